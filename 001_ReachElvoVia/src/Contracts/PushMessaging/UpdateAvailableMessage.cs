@@ -1,0 +1,16 @@
+namespace Reach.ElvoVia.Contracts.PushMessaging
+{
+    /// <summary>
+    /// Push payload that announces a newer app version and its download location.
+    /// </summary>
+    public class UpdateAvailableMessage : PushMessage
+    {
+        public UpdateAvailableMessage()
+        {
+            Name = PushMessageName.AlertText;
+        }
+
+        public string Version { get; set; }
+        public string DownloadUrl { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Reach.ElvoVia.Contracts.Renderer
+{
+    public interface IMessageRenderer
+    {
+        /// <summary>
+        /// Needs only the controller, because a message item takes no option data.
+        /// </summary>
+        void CreateControl(ISurveyItemController surveyItemController);
+    }
+}

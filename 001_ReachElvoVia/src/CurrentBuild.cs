@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using Reach.ElvoVia.Enums;
+
+namespace Reach.ElvoVia
+{
+    public static class CurrentBuild
+    {
+        /// <summary>
+        /// Builds three keys for each Servers value, for example "LiveServerName", "LiveSyncUrl"
+        /// and "LiveServerId" for a display name of "Live".
+        /// </summary>
+        public static Dictionary<string, string> GetVariables()
+        {
+            var @ret = new Dictionary<string, string>();
+            foreach (var val in Enum.GetValues(typeof(Servers)))
+            {
+                var s = (Servers)val;
+
+                var displayName = EnumerationHelper.GetDisplayName(s);
+                var displayDescription = EnumerationHelper.GetDisplayDescription(s);
+                var serverNameKey = string.Format("{0}ServerName", displayName);
+                var syncUrlKey = string.Format("{0}SyncUrl", displayName);
+                var serverKey = string.Format("{0}ServerId", displayName);
+
+                // Add throws if two Servers values share a display name, because that gives
+                // duplicate keys.
+                @ret.Add(serverNameKey, displayName);
+                // The sync URL is taken from the enum value's display description.
+                @ret.Add(syncUrlKey, displayDescription);
+                @ret.Add(serverKey, ((int)val).ToString());
+            }
+            @ret.Add("DefaultServerId", ((int)Servers.Live).ToString());
+
+            // With a debugger attached the default server becomes Local instead of Live.
+            if (Debugger.IsAttached)
+            {
+                @ret["DefaultServerId"] = ((int)Servers.Local).ToString();
+            }
+            @ret.Add("GcmSenderId", "GCM_SENDER_ID_PLACEHOLDER");
+            
+            return @ret;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using Reach.ElvoVia.Contracts;
+using Reach.ElvoVia.Contracts.Repos;
+
+namespace Reach.ElvoVia.Data.Repos
+{
+    /// <summary>
+    /// Notifications for a user, newest first.
+    /// </summary>
+    public class NotificationData : BaseData, INotificationData
+    {
+        public int Insert(Notification notification)
+        {
+            // The name suggests an id, but the value is whatever InsertExisting returns.
+            var insertedId = Database.InsertExisting(notification);
+            return insertedId;
+        }
+
+        public IList<Notification> GetNotificationsForUser(int userId)
+        {
+            string queryString = string.Format("SELECT * FROM Notification WHERE UserId = {0} ORDER BY Id DESC", userId);
+            IList<Notification> allUsers = Database.GetByQueryString<Notification>(queryString);
+            return allUsers;
+        }
+
+        public void Delete(int notificationId)
+        {
+            Database.Delete<Notification>(notificationId);
+        }
+    }
+}

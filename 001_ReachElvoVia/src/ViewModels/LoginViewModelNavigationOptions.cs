@@ -1,0 +1,21 @@
+using Reach.ElvoVia.Contracts;
+using Reach.ElvoVia.Credentials;
+using Reach.ElvoVia.Enums;
+using Reach.ElvoVia.Events;
+using Cirrious.MvvmCross.ViewModels;
+using Cirrious.CrossCore;
+
+namespace Reach.ElvoVia.ViewModels
+{
+    /// <summary>
+    /// Navigation parameters for the login screen; AppStart sets AutoLoginIfRememberMe to false.
+    /// </summary>
+    public class LoginViewModelNavigationOptions
+    {
+        public bool AutoLoginIfRememberMe { get; set; }
+        public bool ShowUnhandledError { get; set; }
+        public bool LoginCredentailsHaveChagedOnServer { get; set; }
+        public bool ShowMessage { get; set; }
+        public string MessageText { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Reach.ElvoVia.ViewModels
+{
+    public class SyncViewModelNavigationOptions
+    {
+		public bool GoToAcceptVisitsScreenAfterSync { get; set; }
+    }
+}

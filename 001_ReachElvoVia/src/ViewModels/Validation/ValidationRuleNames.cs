@@ -1,0 +1,9 @@
+namespace Reach.ElvoVia.ViewModels.Validation {
+
+	public enum ValidationRuleNames {
+		/// <summary>
+		/// The member names act as rule keys.
+		/// </summary>
+		Required
+	}
+}
