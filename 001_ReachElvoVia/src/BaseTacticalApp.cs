@@ -46,7 +46,9 @@ namespace Reach.ElvoVia
         {
             // Registered as a single instance, so every resolver of IErrorSource subscribes to the
             // same ErrorReported event.
-            Mvx.RegisterSingleton<IErrorSource>(new ErrorApplicationObject());
+            var errorApplicationObject = new ErrorApplicationObject();
+            Mvx.RegisterSingleton<IErrorSource>(errorApplicationObject);
+            Mvx.RegisterSingleton<IErrorReporter>(errorApplicationObject);
         }
 
         void InitialiseServices()

@@ -14,6 +14,8 @@ namespace Reach.ElvoVia
         public static Dictionary<string, string> GetVariables()
         {
             var @ret = new Dictionary<string, string>();
+            // The setting ELVOVIA_SYNC_URL, when set, is every server's sync URL (runs and tests reach a local sync server).
+            var syncUrlSetting = Environment.GetEnvironmentVariable("ELVOVIA_SYNC_URL");
             foreach (var val in Enum.GetValues(typeof(Servers)))
             {
                 var s = (Servers)val;
@@ -28,7 +30,7 @@ namespace Reach.ElvoVia
                 // duplicate keys.
                 @ret.Add(serverNameKey, displayName);
                 // The sync URL is taken from the enum value's display description.
-                @ret.Add(syncUrlKey, displayDescription);
+                @ret.Add(syncUrlKey, string.IsNullOrEmpty(syncUrlSetting) ? displayDescription : syncUrlSetting);
                 @ret.Add(serverKey, ((int)val).ToString());
             }
             @ret.Add("DefaultServerId", ((int)Servers.Live).ToString());
@@ -36,7 +38,7 @@ namespace Reach.ElvoVia
             // With a debugger attached the default server becomes Local instead of Live.
             if (Debugger.IsAttached)
             {
-                @ret["DefaultServerId"] = ((int)Servers.Local).ToString();
+                @ret["DefaultServerId"] = ((int)Servers.LocalDebug).ToString();
             }
             @ret.Add("GcmSenderId", "GCM_SENDER_ID_PLACEHOLDER");
             

@@ -22,11 +22,11 @@ namespace Reach.ElvoVia.Contracts
         /// correspond to SyncDownCampaignSummary and SyncDownOutletSummary.
         /// </summary>
         Task<SyncResultData<SyncDownCampaignSummary>> GetSyncDownCampaignSummary(string lastSyncDownTime, CancellationToken token);
-        Task<SyncResultData<Campaign>> GetCampaign(int campaignId, CancellationToken token);
+        Task<SyncResultData<Campaign>> GetCampaign(int campaignId, CancellationToken cancelToken);
         Task<SyncResultData<SyncDownOutletSummary>> GetSyncDownOutletSummary(string lastSyncDownTime, CancellationToken token);
         Task<SyncResultData<Outlet>> GetOutlet(int outletId, string companyIds, CancellationToken token);
         Task<SyncResultData<CallfileVisitCollection>> GetUnassignedVisits(int campaignId, string searchText, CancellationToken token);
-        Task<SyncResultData<CampaignCollection>> GetCampaignsWithUnassignedVisits(CancellationToken token);
+        Task<SyncResultData<CampaignCollection>> GetCampaignsWithUnassignedVisits(CancellationToken cancelToken);
         /// <summary>
         /// Uploads are named with a Post suffix here but an Upload prefix in IRestApi; for example,
         /// PhotoPost corresponds to UploadPhoto.

@@ -2,7 +2,6 @@ using Cirrious.CrossCore;
 using Reach.ElvoVia.Contracts;
 using Reach.ElvoVia.Contracts.Repos;
 using Reach.ElvoVia.Contracts.View;
-using Reach.ElvoVia.Controller.PageFlow;
 using Reach.ElvoVia.Data;
 using Reach.ElvoVia.Enums;
 using Reach.ElvoVia.Services;

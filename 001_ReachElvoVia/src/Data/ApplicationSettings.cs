@@ -1,6 +1,6 @@
 using Cirrious.CrossCore;
 using Android.Runtime;
-using Reach.ElvoVia.Annotations;
+using SQLite;
 using Reach.ElvoVia.Contracts.Repos;
 
 namespace Reach.ElvoVia.Data

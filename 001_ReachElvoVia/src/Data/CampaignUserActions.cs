@@ -1,4 +1,4 @@
-using Reach.ElvoVia.Annotations;
+using SQLite;
 using Reach.ElvoVia.Contracts.Repos;
 using Android.Runtime;
 

@@ -2,7 +2,7 @@ using Android.Runtime;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
 using Reach.ElvoVia.Contracts.Repos;
-using Reach.ElvoVia.Annotations;
+using SQLite;
 
 namespace Reach.ElvoVia.Data
 {

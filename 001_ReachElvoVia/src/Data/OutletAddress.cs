@@ -1,7 +1,7 @@
 using System;
 using Android.Runtime;
 using Newtonsoft.Json;
-using Reach.ElvoVia.Annotations;
+using SQLite;
 using Reach.ElvoVia.Contracts.Repos;
 
 namespace Reach.ElvoVia.Data

@@ -1,6 +1,6 @@
 using Android.Runtime;
 using Newtonsoft.Json;
-using Reach.ElvoVia.Annotations;
+using SQLite;
 using Reach.ElvoVia.Contracts.Repos;
 
 namespace Reach.ElvoVia.Data

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Reach.ElvoVia.Annotations;
+using SQLite;
 using Reach.ElvoVia.Contracts.Repos;
 
 namespace Reach.ElvoVia.Data

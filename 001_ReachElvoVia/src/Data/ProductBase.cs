@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Reach.ElvoVia.Annotations;
+using SQLite;
 
 namespace Reach.ElvoVia.Data
 {

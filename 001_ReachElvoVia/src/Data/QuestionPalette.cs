@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using Reach.ElvoVia.Annotations;
+using SQLite;
 using Reach.ElvoVia.Contracts.Repos;
 
 namespace Reach.ElvoVia.Data

@@ -1,6 +1,5 @@
 using Reach.ElvoVia.Contracts.Repos;
-using Reach.ElvoVia.Annotations;
-using System.Diagnostics.CodeAnalysis;
+using SQLite;
 
 using System.Runtime.Serialization;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Reach.ElvoVia.Contracts.Repos;
-using Reach.ElvoVia.Annotations;
-using System.Diagnostics.CodeAnalysis;
+using SQLite;
 
 using System.Runtime.Serialization;
 

@@ -1,7 +1,6 @@
 using System;
 using Reach.ElvoVia.Contracts.Repos;
-using Reach.ElvoVia.Annotations;
-using System.Diagnostics.CodeAnalysis;
+using SQLite;
 using System.Diagnostics;
 
 using System.Runtime.Serialization;

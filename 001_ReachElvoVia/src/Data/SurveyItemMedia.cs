@@ -1,6 +1,6 @@
 using System;
 using Reach.ElvoVia.Contracts.Repos;
-using Reach.ElvoVia.Annotations;
+using SQLite;
 using System.Runtime.Serialization;
 using Android.Runtime;
 

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 using System.ServiceModel;
-using Reach.ElvoVia.Annotations;
+using SQLite;
 using Reach.ElvoVia.Contracts.Repos;
 using Android.Runtime;
 

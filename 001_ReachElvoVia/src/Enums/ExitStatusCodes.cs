@@ -9,6 +9,8 @@ namespace Reach.ElvoVia.Enums {
 		Pending,            // initial status for task created on device
 		Completed,          // not currently in use by gc
 		InProgress,         // task in progress
-		Exited              // user exited task, data is sent to sync, then task status is changed to completed
+		Exited,             // user exited task, data is sent to sync, then task status is changed to completed
+		Skipped,
+		ContinueVisit
 	}
 }

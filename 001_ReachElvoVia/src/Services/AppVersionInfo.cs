@@ -1,5 +1,4 @@
 using Reach.ElvoVia.Contracts;
-using Reach.ElvoVia.Reference;
 using Cirrious.MvvmCross.Platform;
 
 namespace Reach.ElvoVia.Services

@@ -230,7 +230,7 @@ namespace Reach.ElvoVia.Services
                 User user = await Execute<User>(request, ct);
                 // Login only succeeds when the service returns a user. An empty body gives Failed
                 // rather than Unauthorised.
-                return new Tuple<User, LoginCodes>(user, user != null ? LoginCodes.Success : LoginCodes.Failed);
+                return new Tuple<User, LoginCodes>(user, user != null ? LoginCodes.Authorised : LoginCodes.Failed);
             }
             catch (UnauthorisedHttpException)
             {

@@ -1,16 +1,12 @@
 using Cirrious.CrossCore;
 using Newtonsoft.Json;
 using Reach.ElvoVia.Data;
-using Reach.ElvoVia.Types;
 using System;
 using System.Linq;
 using Reach.ElvoVia.Contracts;
 
 using Reach.ElvoVia.Enums;
-using Reach.ElvoVia.Helpers;
 using Reach.ElvoVia.Data.WebDto;
-using Reach.ElvoVia.Contracts.Decorators;
-using Reach.ElvoVia.Data.Exceptions;
 using Reach.ElvoVia.Data.Collections;
 using Reach.ElvoVia.Services;
 using Reach.ElvoVia.Sync;

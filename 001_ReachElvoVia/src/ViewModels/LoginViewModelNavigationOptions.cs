@@ -1,7 +1,6 @@
 using Reach.ElvoVia.Contracts;
 using Reach.ElvoVia.Credentials;
 using Reach.ElvoVia.Enums;
-using Reach.ElvoVia.Events;
 using Cirrious.MvvmCross.ViewModels;
 using Cirrious.CrossCore;
 

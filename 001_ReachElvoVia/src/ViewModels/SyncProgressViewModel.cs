@@ -2,7 +2,6 @@ using System;
 using Reach.ElvoVia.Contracts.Repos;
 using Reach.ElvoVia.Data;
 using Reach.ElvoVia.Enums;
-using Reach.ElvoVia.Extensions;
 using Reach.ElvoVia.Sync;
 using Cirrious.MvvmCross.ViewModels;
 using Cirrious.CrossCore;

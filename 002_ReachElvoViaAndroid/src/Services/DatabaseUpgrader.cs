@@ -104,27 +104,32 @@ namespace Reach.ElvoVia.Android.Services
             }
             catch (Exception e)
             {
-                ((IUpgradeLog)this).WriteError("Exception occurred upgrading database: {0}", e.ToString());
+                ((IUpgradeLog)this).LogError("Exception occurred upgrading database: {0}", e.ToString());
                 // Any exception, including creating the file, becomes a false result after being
                 // logged; callers never see it thrown.
                 return false;
             }
         }
 
-        void IUpgradeLog.WriteError(string format, params object[] args)
+        void IUpgradeLog.LogError(string format, params object[] args)
         {
             _logger.WriteError(format, args);
         }
 
-        void IUpgradeLog.WriteInformation(string format, params object[] args)
+        void IUpgradeLog.LogInformation(string format, params object[] args)
         {
             _logger.WriteInformation(format, args);
         }
 
-        void IUpgradeLog.WriteWarning(string format, params object[] args)
+        void IUpgradeLog.LogWarning(string format, params object[] args)
         {
             _logger.WriteWarning(format, args);
         }
+
+        // DbUp 6 names: its trace, debug and exception messages go to the same logger.
+        void IUpgradeLog.LogTrace(string format, params object[] args) { _logger.WriteInformation(format, args); }
+        void IUpgradeLog.LogDebug(string format, params object[] args) { _logger.WriteInformation(format, args); }
+        void IUpgradeLog.LogError(Exception ex, string format, params object[] args) { _logger.WriteError(format, args); _logger.WriteError("{0}", ex); }
 
         /// <summary>
         /// Gets a Dictionary of all the variables to be available in DBUp update scripts.

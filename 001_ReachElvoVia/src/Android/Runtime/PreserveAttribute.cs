@@ -1,3 +1,5 @@
+// sqlite-net also declares a PreserveAttribute; the models import both namespaces and mean this one.
+global using PreserveAttribute = Android.Runtime.PreserveAttribute;
 using System;
 
 //

@@ -4,7 +4,7 @@ using Reach.ElvoVia.Data;
 
 namespace Reach.ElvoVia.Contracts.Renderer
 {
-    public interface ICheckBoxListRenderer
+    public interface ICheckBoxListRenderer : IRenderedSurveyItem
     {
         void CreateControl(ISurveyItemController checkBoxListController, IList<RenderItem> dataSource);
         /// <summary>

@@ -2,7 +2,7 @@ using Reach.ElvoVia.Enums;
 
 namespace Reach.ElvoVia.Contracts.Renderer
 {
-    public interface IDateTimeRenderer
+    public interface IDateTimeRenderer : IRenderedSurveyItem
     {
         /// <summary>
         /// createDatePicker chooses whether a date picker is built; the time handler takes is24Hour

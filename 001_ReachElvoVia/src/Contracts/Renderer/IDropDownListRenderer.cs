@@ -3,7 +3,7 @@ using Reach.ElvoVia.Data;
 
 namespace Reach.ElvoVia.Contracts.Renderer
 {
-    public interface IDropDownListRenderer
+    public interface IDropDownListRenderer : IRenderedSurveyItem
     {
         void CreateControl(ISurveyItemController dropDownListController, IList<RenderItem> dataSource);
         string GetDummySelectionText();

@@ -1,6 +1,6 @@
 namespace Reach.ElvoVia.Contracts.Renderer
 {
-    public interface IMessageRenderer
+    public interface IMessageRenderer : IRenderedSurveyItem
     {
         /// <summary>
         /// Needs only the controller, because a message item takes no option data.

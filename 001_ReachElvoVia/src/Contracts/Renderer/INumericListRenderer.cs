@@ -2,7 +2,7 @@ using Reach.ElvoVia.Data;
 
 namespace Reach.ElvoVia.Contracts.Renderer
 {
-    public interface INumericListRenderer
+    public interface INumericListRenderer : IRenderedSurveyItem
     {
         void CreateControl(ISurveyItemController surveyItemController);
         /// <summary>

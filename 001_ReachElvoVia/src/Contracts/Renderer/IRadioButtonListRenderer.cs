@@ -3,7 +3,7 @@ using Reach.ElvoVia.Data;
 
 namespace Reach.ElvoVia.Contracts.Renderer
 {
-    public interface IRadioButtonListRenderer
+    public interface IRadioButtonListRenderer : IRenderedSurveyItem
     {
         void CreateControl(ISurveyItemController radioButtonListController, IList<RenderItem> dataSource);
         /// <summary>

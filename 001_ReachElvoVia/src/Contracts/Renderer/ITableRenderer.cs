@@ -1,6 +1,6 @@
 namespace Reach.ElvoVia.Contracts.Renderer
 {
-    public interface ITableRenderer
+    public interface ITableRenderer : IRenderedSurveyItem
     {
         /// <summary>
         /// Builds the table from a table controller rather than a plain item controller.

@@ -2,7 +2,7 @@ using Reach.ElvoVia.Enums;
 
 namespace Reach.ElvoVia.Contracts.Renderer
 {
-    public interface ITextBoxRenderer
+    public interface ITextBoxRenderer : IRenderedSurveyItem
     {
         /// <summary>
         /// textBoxLines sets how many lines the text box shows.

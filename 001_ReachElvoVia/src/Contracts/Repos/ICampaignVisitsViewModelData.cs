@@ -17,6 +17,6 @@ namespace Reach.ElvoVia.Contracts.Repos {
 		/// Executes a command to get campaign and callfile details for the specified user
 		/// and populates a list of view models
 		/// </summary>
-		IList<CampaignVisitsViewModel> GetViewModelsForUser(int userId, bool getAcceptedVisits, bool displayInactiveCampaignsAndCallfiles);
+		IList<CampaignVisitsViewModel> GetViewModelsForUser(int userId, bool getAcceptedVisits = false, bool displayInactiveCampaignsAndCallfiles = false);
 	}
 }

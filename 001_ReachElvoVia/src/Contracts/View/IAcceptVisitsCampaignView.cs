@@ -33,7 +33,7 @@ namespace Reach.ElvoVia.Contracts.View {
 		/// <summary>
 		/// A null loadFinished leaves it open whether loading has finished.
 		/// </summary>
-		void ReloadListView(bool? loadFinished);
+		void ReloadListView(bool? reSelect = null);
 
 		void CloseWorkInProgressPopup();
 

@@ -6,7 +6,6 @@ using Reach.ElvoVia.Contracts.Renderer;
 using Reach.ElvoVia.Data;
 using Reach.ElvoVia.Enums;
 using Reach.ElvoVia.Services;
-using Reach.ElvoVia.Shared.Extensions;
 
 namespace Reach.ElvoVia.Controller.Render
 {
@@ -35,8 +34,8 @@ namespace Reach.ElvoVia.Controller.Render
             {
                 SurveyItem.SurveyItemDateTime = new SurveyItemDateTime()
                 {
-                    DateTimeType = (int)DateFormatType.DateTime,
-                    DateFormat = (int)DateTimeFormatType.BasicDate
+                    DateTimeType = (int)DateTimeType.DateTime,
+                    DateFormat = (int)DateFormatTypes.DayMonthYear
                 };
             }
 
@@ -105,7 +104,7 @@ namespace Reach.ElvoVia.Controller.Render
 
                 // The min/max check needs a real SelectedDate; time-only and day-of-week answers
                 // do not set one, so they skip the range check.
-                if (isValid && SurveyItem.SurveyItemDateTime.DateTimeType != (int)DateFormatType.TimeOnly && SurveyItem.SurveyItemDateTime.DateFormat != (int)DateTimeFormatType.DayOfWeek)
+                if (isValid && SurveyItem.SurveyItemDateTime.DateTimeType != (int)DateTimeType.Time && SurveyItem.SurveyItemDateTime.DateFormat != (int)DateFormatTypes.DayOfWeek)
                 {
                     isValid = CheckDateRange();
                 }
@@ -218,28 +217,28 @@ namespace Reach.ElvoVia.Controller.Render
             var formatForTimeDisplay = string.Empty;
 
             //Date
-            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateTime || SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateOnly)
+            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.DateTime || SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.Date)
             {
                 if (SurveyItem.SurveyItemDateTime.DateFormat.HasValue)
                 {
                     switch (SurveyItem.SurveyItemDateTime.DateFormat.Value)
                     {
-                        case (int)DateTimeFormatType.BasicDate:
-                        case (int)DateTimeFormatType.CalendarDate:
+                        case (int)DateFormatTypes.DayMonthYear:
+                        case (int)DateFormatTypes.DatePicker:
                             formatsForDate.Add("dd/MM/yyyy");
                             formatsForDate.Add("d/M/yy");
                             formatsForDate.Add("d/M/yyyy");
                             formatForDateDisplay = "dd/mm/yyyy";
                             break;
-                        case (int)DateTimeFormatType.DayMonth:
+                        case (int)DateFormatTypes.DayMonth:
                             formatsForDate.Add("dd/MM");
                             formatsForDate.Add("d/M");
                             formatForDateDisplay = "dd/mm";
                             break;
-                        case (int)DateTimeFormatType.MonthYear:
+                        case (int)DateFormatTypes.MonthYear:
                             // MonthYear, Month and Year only produce formats for DateOnly items;
                             // combined with DateTime they add none, leaving only time formats.
-                            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateOnly)
+                            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.Date)
                             {
                                 formatsForDate.Add("MM/yyyy");
                                 formatsForDate.Add("M/yy");
@@ -248,13 +247,13 @@ namespace Reach.ElvoVia.Controller.Render
                                 break;
                             }
                             break;
-                        case (int)DateTimeFormatType.DayOfWeek:
+                        case (int)DateFormatTypes.DayOfWeek:
                             formatsForDate.Add("dddd");
                             formatsForDate.Add("ddd");
                             formatForDateDisplay = "DayOfWeek";
                             break;
-                        case (int)DateTimeFormatType.Month:
-                            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateOnly)
+                        case (int)DateFormatTypes.Month:
+                            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.Date)
                             {
                                 formatsForDate.Add("MM");
                                 formatsForDate.Add("M");
@@ -262,8 +261,8 @@ namespace Reach.ElvoVia.Controller.Render
                                 break;
                             }
                             break;
-                        case (int)DateTimeFormatType.Year:
-                            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateOnly)
+                        case (int)DateFormatTypes.Year:
+                            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.Date)
                             {
                                 formatsForDate.Add("yyyy");
                                 formatsForDate.Add("yy");
@@ -276,7 +275,7 @@ namespace Reach.ElvoVia.Controller.Render
             }
 
             //Time
-            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateTime || SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.TimeOnly)
+            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.DateTime || SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.Time)
             {
                 if (TwentyFourHourTimeRequired())
                 {
@@ -333,10 +332,10 @@ namespace Reach.ElvoVia.Controller.Render
         {
             // DayOfWeek answers cannot go through DateTime parsing because a day name alone
             // carries no date; they are checked against the DayOfWeek enum names instead.
-            if (SurveyItem.SurveyItemDateTime.DateFormat != (int) DateTimeFormatType.DayOfWeek)
+            if (SurveyItem.SurveyItemDateTime.DateFormat != (int) DateFormatTypes.DayOfWeek)
             {
                 // A single-digit month such as "3" is padded to "03" before parsing.
-                if (SurveyItem.SurveyItemDateTime.DateFormat == (int)DateTimeFormatType.Month && dateToValidate.Length == 1)
+                if (SurveyItem.SurveyItemDateTime.DateFormat == (int)DateFormatTypes.Month && dateToValidate.Length == 1)
                 {
                     dateToValidate = "0" + dateToValidate;
                 }
@@ -357,7 +356,7 @@ namespace Reach.ElvoVia.Controller.Render
                 SelectedHour = SelectedDate.Hour;
                 SelectedMinute = SelectedDate.Minute;
             }
-            else if (SurveyItem.SurveyItemDateTime.DateTimeType == (int) DateFormatType.DateTime)
+            else if (SurveyItem.SurveyItemDateTime.DateTimeType == (int) DateTimeType.DateTime)
             {
                 //Find the space that separates the date fom the time
                 var indexOfSpace = dateToValidate.IndexOf(' ');
@@ -454,8 +453,8 @@ namespace Reach.ElvoVia.Controller.Render
         private bool DatePickerRequired()
         {
             // A picker is offered only for calendar dates, whether or not a time is included.
-            if ((SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateOnly && SurveyItem.SurveyItemDateTime.DateFormat == (int)DateTimeFormatType.CalendarDate) ||
-                (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateTime && SurveyItem.SurveyItemDateTime.DateFormat == (int)DateTimeFormatType.CalendarDate))
+            if ((SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.Date && SurveyItem.SurveyItemDateTime.DateFormat == (int)DateFormatTypes.DatePicker) ||
+                (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.DateTime && SurveyItem.SurveyItemDateTime.DateFormat == (int)DateFormatTypes.DatePicker))
             {
                 return true;
             }
@@ -465,9 +464,9 @@ namespace Reach.ElvoVia.Controller.Render
 
         private bool DateTimeRequired()
         {
-            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int) DateFormatType.TimeOnly ||
-                (SurveyItem.SurveyItemDateTime.DateTimeType == (int) DateFormatType.DateTime &&
-                 SurveyItem.SurveyItemDateTime.DateFormat == (int)DateTimeFormatType.CalendarDate))
+            if (SurveyItem.SurveyItemDateTime.DateTimeType == (int) DateTimeType.Time ||
+                (SurveyItem.SurveyItemDateTime.DateTimeType == (int) DateTimeType.DateTime &&
+                 SurveyItem.SurveyItemDateTime.DateFormat == (int)DateFormatTypes.DatePicker))
             {
                 return true;
             }
@@ -505,7 +504,7 @@ namespace Reach.ElvoVia.Controller.Render
                 {
                     // Defaulting to today overrides all per-format default fields.
                     SelectedDate = DateTime.Now;
-                    if (SurveyItem.SurveyItemDateTime.DateTimeType == (int) DateFormatType.DateTime)
+                    if (SurveyItem.SurveyItemDateTime.DateTimeType == (int) DateTimeType.DateTime)
                     {
                         SetToDefaultTime(true);
                     }
@@ -519,7 +518,7 @@ namespace Reach.ElvoVia.Controller.Render
             }
 
             //Basic, DayMonth, MonthYear, DayOfWeek, Month, Year or Calendar
-            if (SurveyItem.SurveyItemDateTime.DateFormat == (int)DateTimeFormatType.BasicDate)
+            if (SurveyItem.SurveyItemDateTime.DateFormat == (int)DateFormatTypes.DayMonthYear)
             {
                 if (SurveyItem.SurveyItemDateTime.DefaultDay.HasValue &&
                     SurveyItem.SurveyItemDateTime.DefaultMonth.HasValue &&
@@ -530,7 +529,7 @@ namespace Reach.ElvoVia.Controller.Render
                     if (DateTime.TryParseExact(defaultDate, "d/M/yyyy", null, System.Globalization.DateTimeStyles.None, out startDate))
                     {
                         SelectedDate = startDate;
-                        if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateTime)
+                        if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.DateTime)
                         {
                             SetToDefaultTime(true);
                         }
@@ -546,7 +545,7 @@ namespace Reach.ElvoVia.Controller.Render
                 }
             }
 
-            if (SurveyItem.SurveyItemDateTime.DateFormat == (int) DateTimeFormatType.DayMonth)
+            if (SurveyItem.SurveyItemDateTime.DateFormat == (int) DateFormatTypes.DayMonth)
             {
                 if (SurveyItem.SurveyItemDateTime.DefaultDay.HasValue &&
                     SurveyItem.SurveyItemDateTime.DefaultMonth.HasValue)
@@ -556,7 +555,7 @@ namespace Reach.ElvoVia.Controller.Render
                     if (DateTime.TryParseExact(defaultDate, "d/M", null, System.Globalization.DateTimeStyles.None, out startDate))
                     {
                         SelectedDate = startDate;
-                        if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateTime)
+                        if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.DateTime)
                         {
                             SetToDefaultTime(true);
                         }
@@ -570,7 +569,7 @@ namespace Reach.ElvoVia.Controller.Render
                 }
             }
 
-            if (SurveyItem.SurveyItemDateTime.DateFormat == (int) DateTimeFormatType.MonthYear)
+            if (SurveyItem.SurveyItemDateTime.DateFormat == (int) DateFormatTypes.MonthYear)
             {
                 if (SurveyItem.SurveyItemDateTime.DefaultMonth.HasValue &&
                     SurveyItem.SurveyItemDateTime.DefaultYear.HasValue)
@@ -587,11 +586,11 @@ namespace Reach.ElvoVia.Controller.Render
                 }
             }
 
-            if (SurveyItem.SurveyItemDateTime.DateFormat == (int) DateTimeFormatType.DayOfWeek)
+            if (SurveyItem.SurveyItemDateTime.DateFormat == (int) DateFormatTypes.DayOfWeek)
             {
                 if (SurveyItem.SurveyItemDateTime.DefaultDayOfWeek.HasValue && SurveyItem.SurveyItemDateTime.DefaultDayOfWeek.Value >= 0 && SurveyItem.SurveyItemDateTime.DefaultDayOfWeek.Value < 7)
                 {
-                    if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateTime)
+                    if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.DateTime)
                     {
                         SelectedDate = DateTime.Now;
                         var day = (int) SelectedDate.DayOfWeek;
@@ -614,7 +613,7 @@ namespace Reach.ElvoVia.Controller.Render
                 }
             }
 
-            if (SurveyItem.SurveyItemDateTime.DateFormat == (int)DateTimeFormatType.Month)
+            if (SurveyItem.SurveyItemDateTime.DateFormat == (int)DateFormatTypes.Month)
             {
                 if (SurveyItem.SurveyItemDateTime.DefaultMonth.HasValue)
                 {
@@ -636,7 +635,7 @@ namespace Reach.ElvoVia.Controller.Render
                 }
             }
 
-            if (SurveyItem.SurveyItemDateTime.DateFormat == (int)DateTimeFormatType.Year)
+            if (SurveyItem.SurveyItemDateTime.DateFormat == (int)DateFormatTypes.Year)
             {
                 if (SurveyItem.SurveyItemDateTime.DefaultYear.HasValue)
                 {
@@ -653,12 +652,12 @@ namespace Reach.ElvoVia.Controller.Render
                 }
             }
 
-            if (SurveyItem.SurveyItemDateTime.DateFormat == (int)DateTimeFormatType.CalendarDate)
+            if (SurveyItem.SurveyItemDateTime.DateFormat == (int)DateFormatTypes.DatePicker)
             {
                 if (SurveyItem.SurveyItemDateTime.DefaultDate.HasValue)
                 {
                     SelectedDate = SurveyItem.SurveyItemDateTime.DefaultDate.Value;
-                    if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateFormatType.DateTime)
+                    if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.DateTime)
                     {
                         SetToDefaultTime(true);
                     }

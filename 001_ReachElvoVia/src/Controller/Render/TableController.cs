@@ -5,8 +5,6 @@ using Reach.ElvoVia.Data;
 using Reach.ElvoVia.Enums;
 using System.Collections.Generic;
 using System.Linq;
-using Reach.ElvoVia.Exceptions;
-using Reach.ElvoVia.Utility.Extensions;
 
 namespace Reach.ElvoVia.Controller.Render
 {
@@ -415,23 +413,23 @@ namespace Reach.ElvoVia.Controller.Render
         private IRenderedSurveyItem GetRendererForSurveyItem(SurveyItem surveyItem)
         {
             switch (surveyItem.SurveyItemTypeId) {
-                case (int)SurveyItemTypes.CheckBoxList:
+                case (int)SurveyItemType.CheckBox:
                     return _surveyView.InstantiateCheckBoxListRenderer();               
-			    case (int)SurveyItemTypes.DropDownList:
+			    case (int)SurveyItemType.DropDownList:
 				    return _surveyView.InstantiateDropDownListRenderer();
-		        case (int)SurveyItemTypes.Message:
+		        case (int)SurveyItemType.Message:
                     return _surveyView.InstantiateMessageRenderer();
-                case (int)SurveyItemTypes.MultiLine:
+                case (int)SurveyItemType.MultiLine:
                     return _surveyView.InstantiateMultiLineRenderer();
-                case (int)SurveyItemTypes.Numeric:
+                case (int)SurveyItemType.Numeric:
                     return _surveyView.InstantiateNumericRenderer();
-                case (int)SurveyItemTypes.RadioButtonList:
+                case (int)SurveyItemType.RadioButton:
                     return _surveyView.InstantiateRadioButtonListRenderer();
-                case (int)SurveyItemTypes.SingleLine:
+                case (int)SurveyItemType.SingleLine:
                     return _surveyView.InstantiateSingleLineRenderer();
-				case (int)SurveyItemTypes.NumericList:
+				case (int)SurveyItemType.NumericList:
 					return _surveyView.InstantiateNumericListRenderer();
-                case (int)SurveyItemTypes.DateTime:
+                case (int)SurveyItemType.DateTime:
                     return _surveyView.InstantiateDateTimeRenderer();
             }
 
@@ -447,25 +445,25 @@ namespace Reach.ElvoVia.Controller.Render
         private ISurveyItemController GetSurveyItemController(Data.SurveyItem surveyItem, List<SurveyItemResponse> currentResponses, IRenderedSurveyItem renderedItem, SurveyItemSubject subject)
         {
             switch (surveyItem.SurveyItemTypeId) {
-                case (int)SurveyItemTypes.CheckBoxList:
+                case (int)SurveyItemType.CheckBox:
                         return new CheckBoxListController(currentResponses, surveyItem, (ICheckBoxListRenderer)renderedItem, subject);
-				case (int)SurveyItemTypes.DropDownList:
+				case (int)SurveyItemType.DropDownList:
 					return new DropDownListController(currentResponses, surveyItem, (IDropDownListRenderer)renderedItem, subject);
-                case (int)SurveyItemTypes.Message:
+                case (int)SurveyItemType.Message:
                     return new MessageController(currentResponses, surveyItem, (IMessageRenderer)renderedItem, subject);
-                case (int)SurveyItemTypes.MultiLine:
+                case (int)SurveyItemType.MultiLine:
                     return new MultiLineController(currentResponses, surveyItem, (ITextBoxRenderer)renderedItem, subject);
-                case (int)SurveyItemTypes.Numeric:
+                case (int)SurveyItemType.Numeric:
                     return new NumericController(currentResponses, surveyItem, (ITextBoxRenderer)renderedItem, subject);
-                case (int)SurveyItemTypes.RadioButtonList:
+                case (int)SurveyItemType.RadioButton:
                     return new RadioButtonListController(currentResponses, surveyItem, (IRadioButtonListRenderer)renderedItem, subject);
-                case (int)SurveyItemTypes.SingleLine:
+                case (int)SurveyItemType.SingleLine:
                     // Single-line questions use TextBoxController directly; its subclasses cover
                     // the multi-line and numeric types.
                     return new TextBoxController(currentResponses, surveyItem, (ITextBoxRenderer)renderedItem, subject);
-				case (int)SurveyItemTypes.NumericList:
+				case (int)SurveyItemType.NumericList:
 					return new NumericListController(currentResponses, surveyItem, (INumericListRenderer)renderedItem, subject);
-                case (int)SurveyItemTypes.DateTime:
+                case (int)SurveyItemType.DateTime:
                     return new DateTimeController(currentResponses, surveyItem, (IDateTimeRenderer)renderedItem, subject);
             }
 

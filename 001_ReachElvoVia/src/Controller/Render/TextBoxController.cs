@@ -4,7 +4,6 @@ using System.Linq;
 using Reach.ElvoVia.Contracts.Renderer;
 using Reach.ElvoVia.Data;
 using Reach.ElvoVia.Enums;
-using Reach.ElvoVia.Utility.Extensions;
 
 namespace Reach.ElvoVia.Controller.Render
 {

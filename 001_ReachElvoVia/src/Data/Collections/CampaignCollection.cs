@@ -1,4 +1,3 @@
-using Reach.Collections;
 
 using System.Xml.Serialization;
 using System.Runtime.Serialization;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using System.Text;
+using Reach.ElvoVia.Enums;
 
 
 namespace Reach.ElvoVia.Data.Repos
@@ -52,7 +53,7 @@ namespace Reach.ElvoVia.Data.Repos
         {
             var sql = new StringBuilder("SELECT cfv.* FROM CallfileVisit cfv LEFT OUTER JOIN SurveyResponse sr ON cfv.Id = sr.CallfileVisitId AND sr.IsDeleted = 0");
             sql.Append(string.Format(" WHERE CallfileId = {0} AND cfv.IsDeleted = 0", callfileId));
-            sql.Append(string.Format(" AND (sr.ExitStatusId IS NULL OR (sr.ExitStatusId <> {0} AND sr.ExitStatusId <> {1}))", (int)ExitStatusEnum.Completed, (int)ExitStatusEnum.Skipped));
+            sql.Append(string.Format(" AND (sr.ExitStatusId IS NULL OR (sr.ExitStatusId <> {0} AND sr.ExitStatusId <> {1}))", (int)ExitStatusCodes.Completed, (int)ExitStatusCodes.Skipped));
 
             IList<CallfileVisit> cfvCollection = Database.GetByQueryString<CallfileVisit>(sql.ToString());
             if (cfvCollection != null)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
+using Reach.ElvoVia.Enums;
 using Reach.ElvoVia.Contracts.Repos;
 
 namespace Reach.ElvoVia.Data.Repos
@@ -21,7 +22,7 @@ namespace Reach.ElvoVia.Data.Repos
         {
             var sql = new StringBuilder("SELECT c.FullName CampaignName, c.Id CampaignId, c.BriefPDF");
             // Don't count VisitPerformed records unless camp is Live and callfile InProgress
-            sql.Append(string.Format(", Sum(Case When cf.CallfileStatusId = {2} AND c.CampaignStatusId = {3} AND (sr.ExitStatusId IS NULL OR sr.IsSyncedUpToWeb = 0 OR (sr.ExitStatusId <> {0} AND sr.ExitStatusId <> {1})) Then 1 Else 0 End) VisitCount", (int)ExitStatusEnum.Completed, (int)ExitStatusEnum.Skipped, (int)CallfileStatusEnum.Today, (int)CampaignStatusEnum.Live));
+            sql.Append(string.Format(", Sum(Case When cf.CallfileStatusId = {2} AND c.CampaignStatusId = {3} AND (sr.ExitStatusId IS NULL OR sr.IsSyncedUpToWeb = 0 OR (sr.ExitStatusId <> {0} AND sr.ExitStatusId <> {1})) Then 1 Else 0 End) VisitCount", (int)ExitStatusCodes.Completed, (int)ExitStatusCodes.Skipped, (int)CallfileStatusCodes.Active, (int)CampaignStatusCodes.Active));
             // A user with no action row counts as not having declined.
             sql.Append(", IfNull(cua.UserDeclinedCampaign, 0) UnassignedVisitsDeclined");
             // Inner joins drop campaigns that have no call file or no visits.

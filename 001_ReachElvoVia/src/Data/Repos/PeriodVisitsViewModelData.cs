@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Reach.ElvoVia.Enums;
 using Reach.ElvoVia.Contracts.Repos;
 
 namespace Reach.ElvoVia.Data.Repos
@@ -20,7 +21,7 @@ namespace Reach.ElvoVia.Data.Repos
         {
             var sql = new StringBuilder("SELECT cf.Id CallfileId, cf.PeriodName");
             // Don't count VisitPerformed records unless camp is Live and callfile InProgress
-            sql.Append(string.Format(", Sum(Case When cf.CallfileStatusId = {2} AND c.CampaignStatusId = {3} AND (sr.ExitStatusId IS NULL OR sr.IsSyncedUpToWeb = 0 OR (sr.ExitStatusId <> {0} AND sr.ExitStatusId <> {1})) Then 1 Else 0 End) VisitCount", (int)ExitStatusEnum.Completed, (int)ExitStatusEnum.Skipped, (int)CallfileStatusEnum.Today, (int)CampaignStatusEnum.Live));
+            sql.Append(string.Format(", Sum(Case When cf.CallfileStatusId = {2} AND c.CampaignStatusId = {3} AND (sr.ExitStatusId IS NULL OR sr.IsSyncedUpToWeb = 0 OR (sr.ExitStatusId <> {0} AND sr.ExitStatusId <> {1})) Then 1 Else 0 End) VisitCount", (int)ExitStatusCodes.Completed, (int)ExitStatusCodes.Skipped, (int)CallfileStatusCodes.Active, (int)CampaignStatusCodes.Active));
             sql.Append(" FROM Campaign c INNER JOIN Callfile cf ON c.Id = cf.CampaignId INNER JOIN CallfileVisit cfv ON cf.Id = cfv.CallfileId");
             sql.Append(" LEFT OUTER JOIN SurveyResponse sr ON cfv.Id = sr.CallfileVisitId AND sr.IsDeleted = 0");
             sql.Append(string.Format(" WHERE cfv.UserId = {0}", userId));

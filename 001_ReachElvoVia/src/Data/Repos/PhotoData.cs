@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Reach.ElvoVia.Contracts.Repos;
 using Reach.ElvoVia.Contracts;
-using Reach.ElvoVia.Contracts.Api;
 
 namespace Reach.ElvoVia.Data.Repos
 {

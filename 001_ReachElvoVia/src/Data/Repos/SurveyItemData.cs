@@ -47,7 +47,7 @@ namespace Reach.ElvoVia.Data.Repos
 			{
 				// Only DateTime items get their SurveyItemDateTime loaded; it stays null if no row
 				// exists.
-				foreach (var surveyItem in surveyItemCollection.Where(si => si.SurveyItemTypeId == (int)Enums.SurveyType.DateTime))
+				foreach (var surveyItem in surveyItemCollection.Where(si => si.SurveyItemTypeId == (int)Enums.SurveyItemType.DateTime))
 				{
 					query = string.Format("SELECT Id, SurveyItemId, DateTimeType, DateFormat, DefaultDate, MinDate, MaxDate, Is24Hour, DefaultTime, IsAM, DefaultToCurrentDate, DefaultToCurrentTime, DefaultDay, DefaultDayOfWeek, DefaultMonth, DefaultYear FROM SurveyItemDateTime WHERE SurveyItemId={0}", surveyItem.SurveyItemId);
 					surveyItem.SurveyItemDateTime = Database.GetByQueryString<SurveyItemDateTime>(query).FirstOrDefault();

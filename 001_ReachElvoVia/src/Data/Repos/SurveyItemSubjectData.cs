@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Reach.ElvoVia.Model;
 
 namespace Reach.ElvoVia.Data.Repos
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Reach.ElvoVia.Model;
 
 namespace Reach.ElvoVia.Data.Repos
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Reach.ElvoVia.Model;
+using Reach.ElvoVia.Enums;
 
 namespace Reach.ElvoVia.Data.Repos
 {
@@ -107,7 +107,7 @@ namespace Reach.ElvoVia.Data.Repos
                 surveyResponse = existingResponse;
 				surveyResponse.UpdatedDateTime = DateTime.Now;
 				surveyResponse.VisitTimeOut = DateTime.Now;
-				surveyResponse.ExitStatusId = (int)ExitStatusTypes.Complete;
+				surveyResponse.ExitStatusId = (int)ExitStatusCodes.Completed;
 
 				rowsAffected += Database.Save(surveyResponse);
             }

@@ -1,6 +1,5 @@
 using System.Linq;
 using Reach.ElvoVia.Contracts.Repos;
-using Reach.ElvoVia.Model;
 
 namespace Reach.ElvoVia.Data.Repos
 {

@@ -1,6 +1,5 @@
 using Cirrious.CrossCore;
 using Reach.ElvoVia.Contracts.Repos;
-using Reach.ElvoVia.Model;
 
 namespace Reach.ElvoVia.Data.Repos
 {

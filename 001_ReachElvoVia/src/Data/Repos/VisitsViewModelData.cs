@@ -106,17 +106,17 @@ namespace Reach.ElvoVia.Data.Repos
             if ((!displayInactiveCampaignsAndCallfiles || !getAcceptedVisits))
             {
                 stringBuilder.Append(getAcceptedVisits
-                   ? string.Format(" AND cfv.UserAcceptedVisit = {0}", (int)AcceptedVisitStatus.UserAccepted)
-                   : string.Format(" AND cfv.UserAcceptedVisit = {0}", (int)AcceptedVisitStatus.UserNotAccepted));
+                   ? string.Format(" AND cfv.UserAcceptedVisit = {0}", (int)VisitAcceptanceStatus.Accepted)
+                   : string.Format(" AND cfv.UserAcceptedVisit = {0}", (int)VisitAcceptanceStatus.AwaitingDecision));
             }
             else
             {
                 // get all accepted visits
                 // or get unaccepted visits for open or closed callfiles & campaigns
                 stringBuilder.Append(string.Format(" AND (cfv.UserAcceptedVisit = {0} OR (cfv.UserAcceptedVisit = {1} AND cf.CallfileStatusId in ({2}, {3}) AND c.CampaignStatusId in ({4}, {5})))",
-                        (int)AcceptedVisitStatus.UserAccepted, (int)AcceptedVisitStatus.UserNotAccepted,
-                        (int)CallfileStatus.Open, (int)CallfileStatus.Closed,
-                        (int)CampaignStatus.Open, (int)CampaignStatus.Closed));
+                        (int)VisitAcceptanceStatus.Accepted, (int)VisitAcceptanceStatus.AwaitingDecision,
+                        (int)CallfileStatusCodes.Active, (int)CallfileStatusCodes.Inactive,
+                        (int)CampaignStatusCodes.Active, (int)CampaignStatusCodes.Inactive));
             }
         }
 
@@ -126,11 +126,11 @@ namespace Reach.ElvoVia.Data.Repos
         /// </summary>
         public void BuildWhereVisitsDisplayableClause(StringBuilder stringBuilder, bool displayInactiveCampaignsAndCallfiles)
         {
-            stringBuilder.Append(string.Format(" AND cfv.IsDeleted = 0 AND ((cf.CallfileStatusId = {0} AND c.CampaignStatusId = {1})", (int)CallfileStatus.Open, (int)CampaignStatus.Open));
+            stringBuilder.Append(string.Format(" AND cfv.IsDeleted = 0 AND ((cf.CallfileStatusId = {0} AND c.CampaignStatusId = {1})", (int)CallfileStatusCodes.Active, (int)CampaignStatusCodes.Active));
             if (displayInactiveCampaignsAndCallfiles)
             {
                 // allow visits for closed campaigns & closed callfiles
-                stringBuilder.Append(string.Format(" OR (cf.CallfileStatusId in ({0}, {1}) AND c.CampaignStatusId in ({2}, {3}) ))", (int)CallfileStatus.Open, (int)CallfileStatus.Closed, (int)CampaignStatus.Open, (int)CampaignStatus.Closed));
+                stringBuilder.Append(string.Format(" OR (cf.CallfileStatusId in ({0}, {1}) AND c.CampaignStatusId in ({2}, {3}) ))", (int)CallfileStatusCodes.Active, (int)CallfileStatusCodes.Inactive, (int)CampaignStatusCodes.Active, (int)CampaignStatusCodes.Inactive));
             }
             else
             {
@@ -145,7 +145,7 @@ namespace Reach.ElvoVia.Data.Repos
         private void BuildIncompleteVisitsClause(StringBuilder stringBuilder)
         {
             // only return visits that are to be surveyed
-            stringBuilder.Append(string.Format(" AND (sr.ExitStatusId IS NULL OR sr.IsSyncedUpToWeb = 0 OR (sr.ExitStatusId <> {0} AND sr.ExitStatusId <> {1}))", (int)ExitStatusCode.Completed, (int)ExitStatusCode.ContinueVisit));
+            stringBuilder.Append(string.Format(" AND (sr.ExitStatusId IS NULL OR sr.IsSyncedUpToWeb = 0 OR (sr.ExitStatusId <> {0} AND sr.ExitStatusId <> {1}))", (int)ExitStatusCodes.Completed, (int)ExitStatusCodes.ContinueVisit));
         }
     }
 }

@@ -4,7 +4,6 @@ using Reach.ElvoVia.Enums;
 using Reach.ElvoVia.Data;
 using System.Threading;
 using Reach.ElvoVia.Contracts;
-using Reach.ElvoVia.DTO;
 
 namespace Reach.ElvoVia.ViewModels.SyncTask
 {

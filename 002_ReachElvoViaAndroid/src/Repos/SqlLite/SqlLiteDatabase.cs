@@ -3,6 +3,7 @@ using SQLite;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 
 namespace Reach.ElvoVia.Android.Repos.SqlLite
 {
@@ -45,6 +46,15 @@ namespace Reach.ElvoVia.Android.Repos.SqlLite
             lock (synObj)
             {
                 return this.Query<T>(sqlQuery, parameters);
+            }
+        }
+
+        public IEnumerable<T> FindMany<T>(Expression<Func<T, bool>> predicate)
+            where T : new()
+        {
+            lock (synObj)
+            {
+                return this.Table<T>().Where(predicate).ToList();
             }
         }
 
