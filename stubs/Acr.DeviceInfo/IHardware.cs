@@ -8,3 +8,16 @@ namespace Acr.DeviceInfo
         string OperatingSystem { get; }
     }
 }
+
+namespace Acr.DeviceInfo
+{
+    // The library's Android resource class; the app's Resource.UpdateIdValues() copies its ids into it.
+    public partial class Resource
+    {
+        public partial class String
+        {
+            public static int ApplicationName;
+            public static int Hello;
+        }
+    }
+}
