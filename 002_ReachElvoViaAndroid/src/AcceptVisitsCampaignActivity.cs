@@ -103,7 +103,7 @@ namespace Reach.ElvoVia.Android
                     case SyncCodes.AcceptanceWindowNotOpen: // An acceptance window is not currently open.
                         alertMessage = Resources.GetString(Resource.String.AcceptActivityAcceptWindowNotOpenMessage);
                         break;
-                    case SyncCodes.Success: // No errors.
+                    case SyncCodes.Successful: // No errors.
                         alertMessage = Resources.GetString(Resource.String.AcceptActivityCampaignStillUpdatingMessage);
                         break;
                 }

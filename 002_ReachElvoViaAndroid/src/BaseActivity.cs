@@ -8,7 +8,6 @@ using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Droid.Views;
 using Reach.ElvoVia.Android.Styles;
 using Reach.ElvoVia.Controller;
-using Reach.ElvoVia.Model;
 using Reach.ElvoVia.Contracts;
 using System;
 using Java.Lang.Reflect;

@@ -34,7 +34,7 @@ namespace Reach.ElvoVia.Android
             {
                 errorMessage = Intent.Extras.Get(ErrorMessageKey).ToString();
                 // so it wont be passed around in intent after fix reboot
-                Intent.Extras.Remove(ErrorMessageKey);
+                Intent.RemoveExtra(ErrorMessageKey);
             }
 
             var errorStackTrace = string.Empty;
@@ -42,7 +42,7 @@ namespace Reach.ElvoVia.Android
             {
                 errorStackTrace = Intent.Extras.Get(ErrorStackTraceKey).ToString();
                 // so it wont be passed around in intent after fix reboot
-                Intent.Extras.Remove(ErrorStackTraceKey);
+                Intent.RemoveExtra(ErrorStackTraceKey);
             }
 
             // The resolved modal provider is given Finish for both of its callbacks, so either

@@ -83,10 +83,10 @@ namespace Reach.ElvoVia.Android
             var changedLoginMessage = string.Empty;
             if (Intent.HasExtra(ChangedLoginKey))
             {
-                EventLogging.Log(EventSeverity.Info, "has changed login");
+                EventLogging.Log(EventSeverity.InformationOnly, "has changed login");
                 changedLoginMessage = Intent.Extras.Get(ChangedLoginKey).ToString();
                 // Removing the extra keeps the message from being shown again for the same intent.
-                Intent.Extras.Remove(ChangedLoginKey);
+                Intent.RemoveExtra(ChangedLoginKey);
             }
 
             if (!string.IsNullOrEmpty(changedLoginMessage))

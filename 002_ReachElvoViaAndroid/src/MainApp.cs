@@ -29,6 +29,7 @@ using Reach.ElvoVia.Support;
 using Reach.ElvoVia.Enums;
 using System.Net;
 using Java.IO;
+using Notification = Android.App.Notification;
 
 namespace Reach.ElvoVia.Android
 {
@@ -303,7 +304,7 @@ namespace Reach.ElvoVia.Android
 				{
 					switch (pushMessage.Name)
 					{
-						case PushMessageName.UserAlert:
+						case PushMessageName.AlertText:
 							{
 								this.DisplayAlert((UserAlertPushMessage)pushMessage);
 							}

@@ -10,6 +10,7 @@ using Reach.ElvoVia.Android.Styles;
 using Reach.ElvoVia.Contracts;
 using Reach.ElvoVia.Contracts.Repos;
 using Reach.ElvoVia.Data;
+using Notification = Reach.ElvoVia.Data.Notification;
 
 namespace Reach.ElvoVia.Android
 {
@@ -42,9 +43,9 @@ namespace Reach.ElvoVia.Android
             {
                 LayoutParameters = layoutParameters,
             };
-            StyleHelper.SetStyle(NotificationsBarTextView, _context, incomingFontSizeChangeOperator: 20);
+            StyleHelper.SetStyle(NotificationsBarTextView, _context, 20);
             NotificationsBarTextView.SetBackgroundResource(Resource.Drawable.background_border_rounded_yellow);
-            StyleHelper.SetToScrollIfTooMuchText(NotificationsBarTextView, incomingFontOffSet: 0);
+            StyleHelper.SetToScrollIfTooMuchText(NotificationsBarTextView, 0);
             // Starts hidden; DisplayUserNotifications shows it only when there is text.
             NotificationsBarTextView.Visibility = ViewStates.Gone;
             NotificationsBarTextView.Click += NotificationsBarClick;

@@ -7,7 +7,6 @@ using Cirrious.CrossCore;
 using Reach.ElvoVia.Contracts.View;
 using Reach.ElvoVia.Android.Styles;
 using Reach.ElvoVia.Controller;
-using Reach.ElvoVia.Model;
 using System;
 using System.Linq;
 
@@ -86,8 +85,8 @@ namespace Reach.ElvoVia.Android
 
       outletAddressStreet.Text = _outletController.OutletDetails.OutletAddressStreet;
       outletAddressTownCounty.Text = _outletController.OutletDetails.OutletAddressTownCounty;
-      outletCountryPostcode.Text = _outletController.OutletDetails.Country;
-      outletCountryCode.Text = _outletController.OutletDetails.Postcode;
+      outletCountryPostcode.Text = _outletController.OutletDetails.Postcode;
+      outletCountryCode.Text = _outletController.OutletDetails.Country;
       outletChainDetails.Text = string.Format (Resources.GetString (Resource.String.OutletDetails_ChainExternalRef), _outletController.OutletDetails.ChainRefExternal);
       outletDataRef.Text = string.Format (Resources.GetString (Resource.String.OutletDetails_ExternalRef), _outletController.OutletDetails.OutletId);
       chainName.Text = string.Format (Resources.GetString (Resource.String.OutletDetails_Chain), _outletController.OutletDetails.Chain);

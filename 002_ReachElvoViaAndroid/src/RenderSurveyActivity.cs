@@ -12,7 +12,6 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using Cirrious.CrossCore;
-using Reach.ElvoVia.Android.Adapter;
 using Reach.ElvoVia.Android.Render;
 using Reach.ElvoVia.Android.Styles;
 using Reach.ElvoVia.Controller;
@@ -405,10 +404,10 @@ namespace Reach.ElvoVia.Android
                 QuestionNavigation questionNavigation;
                 switch (result)
                 {
-                    case QuestionNavigation.NavigateNextSection:
+                    case QuestionNavigation.AboveMaxQuestions:
                         questionNavigation = await LoadNextQuestion();
                         break;
-                    case QuestionNavigation.NavigatePreviousSection:
+                    case QuestionNavigation.BeforeFirstQuestion:
                         questionNavigation = await LoadPreviousQuestion();
                         break;
                     default:
@@ -429,16 +428,16 @@ namespace Reach.ElvoVia.Android
         {
             switch (result)
             {
-                case QuestionNavigation.RenderQuestion:
+                case QuestionNavigation.Ok:
                     UpdateQuestionDisplay();
                     break;
 
-                case QuestionNavigation.ShowError:
+                case QuestionNavigation.FailedValidation:
                     ShowErrorMessages();
                     break;
 
-                case QuestionNavigation.NavigateNextSection:
-                case QuestionNavigation.NavigatePreviousSection:
+                case QuestionNavigation.AboveMaxQuestions:
+                case QuestionNavigation.BeforeFirstQuestion:
                     HandleEndOfNavigation(result);
                     break;
             }
@@ -505,7 +504,7 @@ namespace Reach.ElvoVia.Android
                     return CheckNextQuestion();
                 }
 
-                return QuestionNavigation.ShowError;
+                return QuestionNavigation.FailedValidation;
             });
         }
 
@@ -521,13 +520,13 @@ namespace Reach.ElvoVia.Android
 
                 if (!_surveyController.IsQuestionHidden(_survey, SurveyController.CurrentRenderedQuestionPosition))
                 {
-                    return QuestionNavigation.RenderQuestion;
+                    return QuestionNavigation.Ok;
                 }
 
                 return CheckNextQuestion();
             }
 
-            return QuestionNavigation.NavigateNextSection;
+            return QuestionNavigation.AboveMaxQuestions;
         }
 
         private async void PreviousButtonClick(object sender, EventArgs e)
@@ -577,13 +576,13 @@ namespace Reach.ElvoVia.Android
 
                 if (!_surveyController.IsQuestionHidden(_survey, SurveyController.CurrentRenderedQuestionPosition))
                 {
-                    return QuestionNavigation.RenderQuestion;
+                    return QuestionNavigation.Ok;
                 }
 
                 return CheckPreviousQuestion();
             }
 
-            return QuestionNavigation.NavigatePreviousSection;
+            return QuestionNavigation.BeforeFirstQuestion;
         }
 
         private void UpdateQuestionDisplay()

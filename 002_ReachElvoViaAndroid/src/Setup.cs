@@ -9,6 +9,7 @@ using Reach.ElvoVia.Android.Bindings;
 using Reach.ElvoVia.Android.Services;
 using Reach.ElvoVia.Contracts;
 using Reach.ElvoVia.Contracts.Repos;
+using Reach.ElvoVia.Android.Repos.SqlLite;
 using Cirrious.MvvmCross.Binding.Bindings.Target.Construction;
 using Serilog;
 using Serilog.Sinks.RollingFileAlternate;

@@ -12,22 +12,13 @@ using Reach.ElvoVia.Contracts;
 using Reach.ElvoVia.Contracts.Repos;
 using Reach.ElvoVia.Contracts.View;
 using Reach.ElvoVia.Controller;
-using Reach.ElvoVia.Controller.Logging;
 using Reach.ElvoVia.Controller.Render.Enums;
 using Reach.ElvoVia.Data;
-using Reach.ElvoVia.Data.Enums;
-using Reach.ElvoVia.Data.Builders;
-using Reach.ElvoVia.Data.Extensions;
-using Reach.ElvoVia.Data.Resources;
 using Reach.ElvoVia.Android.Adapters;
 using Reach.ElvoVia.Android.Styles;
-using Reach.ElvoVia.Android.Extensions;
-using Reach.ElvoVia.Android.Util;
 using Reach.ElvoVia.Data.Repos;
 using Cirrious.CrossCore;
-using Reach.ElvoVia.Data.Localisation;
 using Newtonsoft.Json;
-using Reach.ElvoVia.Controller.Helpers;
 
 namespace Reach.ElvoVia.Android
 {

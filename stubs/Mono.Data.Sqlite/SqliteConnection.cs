@@ -38,6 +38,8 @@ namespace Mono.Data.Sqlite
                 {
                 }
             }
+            // Mono's connections are not pooled: a deleted and recreated database file (the app's reset) is opened anew.
+            builder.Pooling = false;
             return builder.ConnectionString;
         }
     }

@@ -3,7 +3,6 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using Cirrious.MvvmCross.Binding.Droid.Views;
-using Reach.ElvoVia.Android.Views;
 using Reach.ElvoVia.Contracts.Renderer;
 using Reach.ElvoVia.Data;
 using System.Linq;

@@ -120,16 +120,16 @@ namespace Reach.ElvoVia.Android.Render
             string errorMessageText = string.Empty;
             switch (failedValidationType)
             {
-                case RenderDateTimeFailedValidationTypes.Required:
+                case RenderDateTimeFailedValidationTypes.MandatoryDateNotProvided:
                     errorMessageText = SurveyContext.Resources.GetString(Resource.String.RequiredValidationText);
                     break;
-                case RenderDateTimeFailedValidationTypes.Format:
+                case RenderDateTimeFailedValidationTypes.DateNotCorrectFormat:
                     errorMessageText = string.Format(SurveyContext.Resources.GetString(Resource.String.RenderDateTimeInvalidFormatValidationText), dateLimitOrFormat);
                     break;
-                case RenderDateTimeFailedValidationTypes.MaxDateTime:
+                case RenderDateTimeFailedValidationTypes.DateExceedsMaxDate:
                     errorMessageText = string.Format(SurveyContext.Resources.GetString(Resource.String.RenderDateTimeLaterTimeValidationText), dateLimitOrFormat);
                     break;
-                case RenderDateTimeFailedValidationTypes.MinDateTime:
+                case RenderDateTimeFailedValidationTypes.DatePreceedsMinDate:
                     errorMessageText = string.Format(SurveyContext.Resources.GetString(Resource.String.RenderDateTimeEarlierTimeValidationText), dateLimitOrFormat);
                     break;
             }

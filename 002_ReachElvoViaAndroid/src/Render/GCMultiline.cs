@@ -15,8 +15,8 @@ namespace Reach.ElvoVia.Android.Render
         {
             base.CreateControl(surveyItemController, textBoxLines);
 
-            // This assignment replaces the whole input type, so only the multiline flag is left.
-            TextBox.InputType = InputTypes.TextFlagMultiLine;
+            // This assignment replaces the whole input type, so the text class goes with the multiline flag.
+            TextBox.InputType = InputTypes.ClassText | InputTypes.TextFlagMultiLine;
             // Shows textBoxLines lines; SetSingleLine(false) keeps the box from folding to one
             // line.
             TextBox.SetLines(textBoxLines);

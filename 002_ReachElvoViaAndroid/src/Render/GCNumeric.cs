@@ -34,26 +34,26 @@ namespace Reach.ElvoVia.Android.Render
             string validationMessage = string.Empty;;
             switch (failedValidationReason)
             {
-                case RenderTextBoxFailedValidationTypes.Null:
+                case RenderTextBoxFailedValidationTypes.ResponseEmpty:
                     validationMessage = SurveyContext.Resources.GetString(Resource.String.RenderTextBoxNumericNull);
                     break;
-                case RenderTextBoxFailedValidationTypes.Decimal:
+                case RenderTextBoxFailedValidationTypes.WrongNumberOfDecimalPlaces:
                     // DecimalPlaces fills the message placeholder, so 2 reads as "2" in the text.
                     validationMessage = string.Format(SurveyContext.Resources.GetString(Resource.String.RenderDecimalPlacesAllowedText), SurveyItem.DecimalPlaces);
                     break;
-                case RenderTextBoxFailedValidationTypes.NonNumeric:
+                case RenderTextBoxFailedValidationTypes.InvalidNumeric:
                     validationMessage = SurveyContext.Resources.GetString(Resource.String.RenderNonNumeric);
                     break;
-                case RenderTextBoxFailedValidationTypes.NonIntegral:
+                case RenderTextBoxFailedValidationTypes.NoDecimalPlace:
                     validationMessage = SurveyContext.Resources.GetString(Resource.String.RenderNonIntegral);
                     break;
-                case RenderTextBoxFailedValidationTypes.Integer:
+                case RenderTextBoxFailedValidationTypes.InvalidInteger:
                     validationMessage = SurveyContext.Resources.GetString(Resource.String.RenderIntegerText);
                     break;
-                case RenderTextBoxFailedValidationTypes.MinValue:
+                case RenderTextBoxFailedValidationTypes.ResponseExceedsMinValue:
                     validationMessage = string.Format(SurveyContext.Resources.GetString(Resource.String.RenderMinValueText), SurveyItem.MinValue);
                     break;
-                case RenderTextBoxFailedValidationTypes.MaxValue:
+                case RenderTextBoxFailedValidationTypes.ResponseExceedsMaxValue:
                     validationMessage = string.Format(SurveyContext.Resources.GetString(Resource.String.RenderMaxValueText), SurveyItem.MaxValue);
                     break;
             }

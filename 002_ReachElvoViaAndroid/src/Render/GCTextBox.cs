@@ -64,7 +64,7 @@ namespace Reach.ElvoVia.Android.Render
             TextBox.RequestFocus();
             var validationMessage = string.Empty;
             // None here means a required answer is missing.
-            if (failedValidationReason == RenderTextBoxFailedValidationTypes.None)
+            if (failedValidationReason == RenderTextBoxFailedValidationTypes.ResponseEmpty)
             {
                 validationMessage = SurveyContext.Resources.GetString(Resource.String.RenderTextBoxRequiredValidationText);
             }

@@ -96,7 +96,7 @@ namespace Reach.ElvoVia.Android.Render
             // Get photo button
             var photo = new ImageButton(SurveyContext);
 
-            StyleHelper.StylePhotoImage(photo, displayMandatoryPhotoIcon ? RenderPhotoTypes.AttachMandatoryPhoto : RenderPhotoTypes.AttachOptionalPhoto);
+            StyleHelper.StylePhotoImage(photo, displayMandatoryPhotoIcon ? RenderPhotoTypes.AddMandatory : RenderPhotoTypes.AddOptional);
             photo.Click += AttachPhotosClick;
 
             PhotoContent.AddView(photo);
@@ -148,21 +148,21 @@ namespace Reach.ElvoVia.Android.Render
             // nothing is shown.
             switch (failedValidationType)
             {
-                case RenderSurveyItemFailedValidationTypes.MeetOriginalMandatoryPhotoRequirementFailed:
+                case RenderSurveyItemFailedValidationTypes.MandatoryPhotosNotProvided:
                     // The resource string is a format string taking the mandatory photo count as
                     // its first argument.
                     message = string.Format(SurveyContext.Resources.GetString(Resource.String.RenderSurveyItemFailedValidationMeetOriginalMandatoryPhotoRequirementFailed), SurveyItem.NumberOfPhotosMandatory);
                     break;
 
-                case RenderSurveyItemFailedValidationTypes.AllOptionsRequiredFailed:
+                case RenderSurveyItemFailedValidationTypes.UnansweredMandatoryQuestions:
                     message = SurveyContext.Resources.GetString(Resource.String.RenderSurveyItemFailedValidationMessageAllOptionsRequiredFailed);
                     break;
 
-                case RenderSurveyItemFailedValidationTypes.MeetOptionsFailed:
+                case RenderSurveyItemFailedValidationTypes.DropDownOptionNotSelected:
                     message = SurveyContext.Resources.GetString(Resource.String.RenderSurveyItemFailedValidationMeetOption);
                     break;
 
-                case RenderSurveyItemFailedValidationTypes.AllOptionsFailed:
+                case RenderSurveyItemFailedValidationTypes.RadioButtonOptionNotSelected:
                     message = SurveyContext.Resources.GetString(Resource.String.RenderSurveyItemFailedValidationAllOption);
                     break;
             }

@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using Reach.ElvoVia.Android.Views;
 using System;
 
 namespace Reach.ElvoVia.Android.Services

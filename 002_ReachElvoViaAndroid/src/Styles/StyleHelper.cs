@@ -6,7 +6,6 @@ using Android.Text;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Reach.ElvoVia.Android.Util;
 using Reach.ElvoVia.Controller.Render.Enums;
 
 namespace Reach.ElvoVia.Android.Styles
@@ -58,7 +57,7 @@ namespace Reach.ElvoVia.Android.Styles
             }
         }
 
-        public static void SetStyle(this TextView textView, Context context, float textSize)
+        public static void SetStyle(this TextView textView, Context context, float textSize = 15)
         { 
             var applicationTypeface = RenderingHelper.ApplicationTypeface(context.Assets);
 
@@ -94,7 +93,7 @@ namespace Reach.ElvoVia.Android.Styles
             textView.Selected = true;
         }
 
-        public static void StylePurple(this Button button, Context context, float textSize, bool changeWidth = true)
+        public static void StylePurple(this Button button, Context context, float textSize = 15, bool changeWidth = true)
         {
             button.SetBackgroundResource(Resource.Drawable.CustomTransparentButton);
 
@@ -139,7 +138,7 @@ namespace Reach.ElvoVia.Android.Styles
             }
         }
 
-        public static void AnimateTransparency(View view, float fromAlpha, float toAlpha)
+        public static void AnimateTransparency(this View view, float fromAlpha, float toAlpha)
         {
             var growAndShrink = new global::Android.Views.Animations.AlphaAnimation(fromAlpha, toAlpha);
             growAndShrink.Duration = 1000;
@@ -170,13 +169,13 @@ namespace Reach.ElvoVia.Android.Styles
 
             switch (photoType)
             {
-                case RenderPhotoTypes.Store:
+                case RenderPhotoTypes.AddMandatory:
                     drawableId = Resource.Drawable.StoreMerchPhoto;
                     break;
-                case RenderPhotoTypes.Competitor:
+                case RenderPhotoTypes.AddOptional:
                     drawableId = Resource.Drawable.CompartorMerchPhoto;
                     break;
-                case RenderPhotoTypes.Depot:
+                case RenderPhotoTypes.EditPhoto:
                     drawableId = Resource.Drawable.DepotMerchPhoto;
                     break;
             }
@@ -195,7 +194,7 @@ namespace Reach.ElvoVia.Android.Styles
             ((ViewGroup.MarginLayoutParams)radioGroup.LayoutParameters).RightMargin = RenderingHelper.ConvertDpToPixels(10);
         }
 
-        public static void SetDrawableImageAndStyle(this RadioButton radioButton, Context context, float textSize)
+        public static void SetDrawableImageAndStyle(this RadioButton radioButton, Context context, float textSize = 15)
         {
             radioButton.SetButtonDrawable(Resource.Drawable.RadioButtonImage);
 
@@ -233,7 +232,7 @@ namespace Reach.ElvoVia.Android.Styles
             }
         }
 
-        public static void SetDrawableImageAndStyle(this CheckBox checkBox, Context context, float textSize)
+        public static void SetDrawableImageAndStyle(this CheckBox checkBox, Context context, float textSize = 15)
         {
             checkBox.SetButtonDrawable(Resource.Drawable.CheckBoxSelectedDeselectedImage);
 

@@ -5,7 +5,7 @@ namespace Reach.ElvoVia.Contracts.PushMessaging
     public enum PushMessageName
     {
         UpdateAvailable = 0,
-        AlertText = 0
+        AlertText = 1
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ namespace Reach.ElvoVia.Contracts.PushMessaging
     {
         public UpdateAvailableMessage()
         {
-            Name = PushMessageName.AlertText;
+            Name = PushMessageName.UpdateAvailable;
         }
 
         public string Version { get; set; }

@@ -17,6 +17,6 @@ namespace Reach.ElvoVia.Contracts.Renderer
 
         void RenderControl();
         bool IsValidInput();
-        void UpdateResponses(bool passedValidation);
+        void UpdateResponses(bool passedValidation = false);
     }
 }
