@@ -46,10 +46,18 @@ namespace Reach.ElvoVia.Tests
         public void Start()
         {
             Device.Start(AppFolder, typeof(Reach.ElvoVia.Android.Resource));
-            Idle();
+            // The startup actions run off the UI thread: wait until the app has moved on or asks something.
+            WaitFor(() => Device.Dialogs.Count > 0 || (Activity != "SplashScreen" && Activity != "StartupView"));
         }
 
         public static void Idle() => Assert.True(Device.WaitIdle(30000), "The device did not become idle.");
+
+        /// <summary>Waits until the condition holds, for work the app runs off the UI thread (e.g. a sync).</summary>
+        public static void WaitFor(Func<bool> condition, int timeoutMillis = 30000)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(timeoutMillis);
+            while (!condition()) { Assert.True(DateTime.UtcNow < end, "Timed out waiting."); System.Threading.Thread.Sleep(20); Idle(); }
+        }
 
         public void Tap(string key, int index = 0) { Device.Click(key, index); Idle(); }
         public void Type(string key, string text) { Device.Type(Device.Find(key) ?? throw new ArgumentException("No view " + key), text); Idle(); }
@@ -64,6 +72,18 @@ namespace Reach.ElvoVia.Tests
             Type("loginEmailTextBox", email);
             Type("loginPasswordTextBox", password);
             Tap("loginButton");
+        }
+
+        /// <summary>Logs in, accepts the first-login sync prompt, waits for the sync to succeed and returns to Home.</summary>
+        public void LogInAndSync(string email = "ann@example.com", string password = "ann-pass1")
+        {
+            WaitFor(() => Activity == "LoginView");
+            LogIn(email, password);
+            Press("OK");
+            WaitFor(() => Device.Dialogs.Count > 0 && Activity == "SyncView");
+            Assert.Contains("Dialog: AlertDialog \"Sync successful.\"", Screen);
+            Press("OK");
+            Assert.Equal("HomeView", Activity);
         }
 
         public void Dispose()

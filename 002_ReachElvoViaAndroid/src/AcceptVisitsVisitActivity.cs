@@ -103,20 +103,24 @@ namespace Reach.ElvoVia.Android
             PopulateListView();
 
             var searchButton = FindViewById<ImageButton>(Resource.Id.VisitSearch_VisitListSearchButton);
-            // LoadView can run on every resume, and each run adds another Click handler here, so
-            // one tap can trigger the search several times.
+            // LoadView runs on every resume, so each handler is removed before it is added, and one
+            // tap runs it once.
+            searchButton.Click -= SearchButtonClick;
             searchButton.Click += SearchButtonClick;
 
             var confirmSelectionButton = FindViewById<Button>(Resource.Id.VisitSearch_ConfirmSelectionButton);
             StyleHelper.StylePurple(confirmSelectionButton, this, 16, true);
+            confirmSelectionButton.Click -= ConfirmSelectionButtonClick;
             confirmSelectionButton.Click += ConfirmSelectionButtonClick;
 
             var acceptAllButton = FindViewById<Button>(Resource.Id.VisitSearch_AcceptAllButton);
             StyleHelper.StylePurple(acceptAllButton, this, 16, true);
+            acceptAllButton.Click -= AcceptAllButtonClick;
             acceptAllButton.Click += AcceptAllButtonClick;
 
             var declineAllButton = FindViewById<Button>(Resource.Id.VisitSearch_DeclineAllButton);
             StyleHelper.StylePurple(declineAllButton, this, 16, true);
+            declineAllButton.Click -= DeclineAllButtonClick;
             declineAllButton.Click += DeclineAllButtonClick;
 
             StyleHelper.StylePurple(GetUnassignedButton, this, 16, true);

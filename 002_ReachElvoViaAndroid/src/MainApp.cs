@@ -256,6 +256,7 @@ namespace Reach.ElvoVia.Android
 					if(manager != null)
 					    manager.Notify(message.MessageId, notification);
 
+					Mvx.Resolve<INotificationData>().Insert(new Reach.ElvoVia.Data.Notification { UserId = message.UserId, NotificationText = message.AlertText, SentOn = message.SentOn, ReceivedOn = DateTime.Now });
 					if (this.CurrentUser != null && this.CurrentUser.UserId == message.UserId)
 						this.CurrentUser.HasNotifications = true;
 				});

@@ -164,7 +164,8 @@ namespace Android.App
         {
             Tappable(view);
             var edit = view as EditText ?? throw new ArgumentException("Not an EditText: " + view);
-            return () => { edit.RequestFocus(); edit.Text = text; };
+            // Typing hides an error shown on the field unless the edit itself sets one (Android's TextView.hideErrorIfUnchanged).
+            return () => { edit.RequestFocus(); var error = edit.Error; edit.Text = text; if (edit.Error == error) edit.Error = null; };
         });
 
         public static void Check(View view, bool isChecked) => Do(() =>
@@ -172,7 +173,7 @@ namespace Android.App
             Tappable(view);
             var box = view as CompoundButton ?? throw new ArgumentException("Not a check box or radio button: " + view);
             if (box.Checked == isChecked) return () => { };
-            if (box is RadioButton) throw new InvalidOperationException("A radio button cannot be unchecked by tapping it.");
+            if (box is RadioButton && !isChecked) throw new InvalidOperationException("A radio button cannot be unchecked by tapping it.");
             return () => box.PerformClick();
         });
 
@@ -180,6 +181,7 @@ namespace Android.App
         public static void Pick(View view, int position) => Do(() =>
         {
             Tappable(view);
+            if (!view.Enabled) throw new InvalidOperationException("The view is disabled.");
             var list = view as AdapterView ?? throw new ArgumentException("Not a list or spinner: " + view);
             if (list.RawAdapter == null || position < 0 || position >= list.RawAdapter.Count) throw new ArgumentOutOfRangeException(nameof(position));
             if (list is Spinner spinner) return () => { spinner.SetSelection(position); spinner.Layout(); };

@@ -37,6 +37,8 @@ namespace SyncServer
         }
 
         public JObject Data { get; private set; }
+        /// <summary>Called with each request's resource before it is served (a test watches or holds a sync with it).</summary>
+        public Action<string> Received { get; set; }
         public List<JObject> Devices { get; } = new List<JObject>();
         public List<JObject> SyncHistories { get; } = new List<JObject>();
         public List<JObject> SurveyResponses { get; } = new List<JObject>();

@@ -442,13 +442,16 @@ namespace Reach.ElvoVia.Controller
 
         private void StopWorkInProgressThread()
         {
-            if (_cancellationToken != null)
+            // A finished load's continuation disposes and clears the field on another thread (e.g. while
+            // OnPause runs as the brief opens), so the field is read once and a disposed source is left alone.
+            CancellationTokenSource cancellationToken = _cancellationToken;
+            if (cancellationToken != null)
             {
                 EventLog.Log(
                    eventSeverity: EventSeverity.InformationOnly,
                     eventMessage: "Previous accept visits campaign work in progress thread cancelled"
                 );
-                _cancellationToken.Cancel();
+                try { cancellationToken.Cancel(); } catch (ObjectDisposedException) { }
             }
         }
 

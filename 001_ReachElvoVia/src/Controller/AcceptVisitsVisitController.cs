@@ -309,7 +309,7 @@ namespace Reach.ElvoVia.Controller
             _cancellationToken = new CancellationTokenSource();
             var token = _cancellationToken.Token;
 
-            Task.Factory.StartNew(async () => 
+            Task.Run(async () => 
             {
                 EventLog.Log(EventSeverity.InformationOnly, "Unassigned Visits thread Loading Started");
                 _syncCode = SyncCodes.Successful;

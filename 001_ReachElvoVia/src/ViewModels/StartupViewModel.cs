@@ -133,6 +133,8 @@ namespace Reach.ElvoVia.ViewModels
             if (HasNavigatedOnwards == false)
             {
                 HasNavigatedOnwards = true;
+                // An update found later (by a sync) is the sync's to install, not this left-behind screen's.
+                Unsubscribe<UpdateAvailableMessage>(_updateAvailableMessageSubscription);
                 this.ShowViewModel<LoginViewModel>(new LoginViewModelNavigationOptions() {AutoLoginIfRememberMe = false});
             }
         }

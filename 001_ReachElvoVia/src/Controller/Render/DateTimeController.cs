@@ -101,6 +101,11 @@ namespace Reach.ElvoVia.Controller.Render
                 {
                     DateTimeControlRenderer.DisplayFailedValidationMessage(RenderDateTimeFailedValidationTypes.DateNotCorrectFormat, _dateFormatForDisplay);
                 }
+                else
+                {
+                    // Shows the normalised text, which UpdateResponses then stores.
+                    UpdateControl();
+                }
 
                 // The min/max check needs a real SelectedDate; time-only and day-of-week answers
                 // do not set one, so they skip the range check.
