@@ -31,18 +31,7 @@ namespace Reach.ElvoVia.Tests
 
         static void Shows(AppHarness app, string text) => AppHarness.WaitFor(() => app.Screen.Contains(text));
 
-        // Holds the server's answer to the resource (once) until the returned gate is set.
-        static ManualResetEventSlim Hold(AppHarness app, string resource)
-        {
-            var gate = new ManualResetEventSlim();
-            app.State.Received = r => { if (r == resource) { app.State.Received = null; gate.Wait(30000); } };
-            return gate;
-        }
-
         static void Offer(SyncState state, int visitId) { state.Visit(visitId)["UserId"] = 11; state.Visit(visitId)["UserAcceptedVisit"] = 0; }
-
-        static string[] Texts(AppHarness app, string id)
-            => app.Screen.Split('\n').Where(l => l.Contains("#" + id + " \"")).Select(l => l.Split('"')[1]).ToArray();
 
         // Each visit row's choice: A(ccept), D(ecline) or - (none).
         static string Choices(AppHarness app)
@@ -74,7 +63,7 @@ namespace Reach.ElvoVia.Tests
             app.Tap("accessRecentInformationButton");
             app.Pick("WorkAllocationCampaignListView", 0);
             app.Pick("list_Periods", 0);
-            return Texts(app, "textView_outletName");
+            return app.Texts("textView_outletName");
         }
 
         [Fact]
@@ -82,21 +71,21 @@ namespace Reach.ElvoVia.Tests
         {
             using (var app = OnAcceptVisits())
             {
-                Assert.Equal(new[] { "Winter Range Audit" }, Texts(app, "CompoundVisitCampaignName"));
-                Assert.Equal(new[] { "(1)" }, Texts(app, "CompoundVisitsCount"));
+                Assert.Equal(new[] { "Winter Range Audit" }, app.Texts("CompoundVisitCampaignName"));
+                Assert.Equal(new[] { "(1)" }, app.Texts("CompoundVisitsCount"));
 
                 app.Tap("CompoundVisitCampaignName");
                 Assert.Equal("Please open the campaign brief first.", Device.Toasts.Last().Text);
                 Assert.Equal("AcceptVisitsCampaignActivity", app.Activity);
                 OpenVisits(app, 0);
                 Assert.EndsWith("/GlobalConnect/CampaignMedia/brief-101.pdf", Device.Opened.Last().Intent.Data.ToString());
-                Assert.Equal(new[] { "Green Grocers Mill Lane" }, Texts(app, "textView_outletName"));
+                Assert.Equal(new[] { "Green Grocers Mill Lane" }, app.Texts("textView_outletName"));
 
                 app.Back();
                 app.Tap("CompoundVisitCampaignAcceptDeclineButton");
                 Assert.Contains("\"Decline all unassigned visits for this campaign?\" [Yes] [No]", app.Screen);
                 app.Press("Yes");
-                Assert.Equal(new[] { "Winter Range Audit" }, Texts(app, "CompoundVisitCampaignName"));
+                Assert.Equal(new[] { "Winter Range Audit" }, app.Texts("CompoundVisitCampaignName"));
                 Assert.DoesNotContain("#CompoundVisitCampaignAcceptDeclineButton", app.Screen);
             }
         }
@@ -106,25 +95,25 @@ namespace Reach.ElvoVia.Tests
         {
             using (var app = OnAcceptVisits())
             {
-                var gate = Hold(app, "CampaignsWithUnassignedVisits");
+                var gate = app.Hold("CampaignsWithUnassignedVisits");
                 Device.Click("viewCampaignsWithUnassignedVisitsButton");
                 Assert.Contains("#WorkInProgressTitleTextView \"Getting campaigns with unassigned visits...\"", app.Screen);
                 app.Tap("WorkInProgressCancelButton");
                 Shows(app, "\"The campaign brief download was cancelled.\"");
                 app.Press("OK");
                 gate.Set();
-                Assert.Equal(new[] { "Winter Range Audit" }, Texts(app, "CompoundVisitCampaignName"));
+                Assert.Equal(new[] { "Winter Range Audit" }, app.Texts("CompoundVisitCampaignName"));
 
                 app.Tap("viewCampaignsWithUnassignedVisitsButton");
                 Shows(app, "[OK]");
                 app.Press("OK");
-                Assert.Equal(new[] { "Spring Listings", "Winter Range Audit" }, Texts(app, "CompoundVisitCampaignName"));
-                Assert.Equal(new[] { "(0)", "(1)" }, Texts(app, "CompoundVisitsCount"));
+                Assert.Equal(new[] { "Spring Listings", "Winter Range Audit" }, app.Texts("CompoundVisitCampaignName"));
+                Assert.Equal(new[] { "(0)", "(1)" }, app.Texts("CompoundVisitsCount"));
                 Assert.DoesNotContain("#viewCampaignsWithUnassignedVisitsButton", app.Screen);
 
                 app.Tap("CompoundVisitCampaignAcceptDeclineButton", 0);
                 app.Press("Yes");
-                Assert.Equal(new[] { "Winter Range Audit" }, Texts(app, "CompoundVisitCampaignName"));
+                Assert.Equal(new[] { "Winter Range Audit" }, app.Texts("CompoundVisitCampaignName"));
 
                 // Next time round, the declined campaign is not offered again.
                 app.Back();
@@ -134,7 +123,7 @@ namespace Reach.ElvoVia.Tests
                 app.Tap("viewCampaignsWithUnassignedVisitsButton");
                 Shows(app, "[OK]");
                 app.Press("OK");
-                Assert.Equal(new[] { "Winter Range Audit" }, Texts(app, "CompoundVisitCampaignName"));
+                Assert.Equal(new[] { "Winter Range Audit" }, app.Texts("CompoundVisitCampaignName"));
             }
         }
 
@@ -144,7 +133,7 @@ namespace Reach.ElvoVia.Tests
             using (var app = OnAcceptVisits(state => Offer(state, 404)))
             {
                 OpenVisits(app, 0);
-                Assert.Equal(new[] { "Station Kiosk", "Green Grocers Mill Lane" }, Texts(app, "textView_outletName"));
+                Assert.Equal(new[] { "Station Kiosk", "Green Grocers Mill Lane" }, app.Texts("textView_outletName"));
                 Assert.Equal("--", Choices(app));
                 app.Tap("radioButton_accept", 0);
                 app.Tap("radioButton_decline", 1);
@@ -157,7 +146,7 @@ namespace Reach.ElvoVia.Tests
                 // Search narrows the rows; "all" then acts on the rows shown only.
                 app.Type("VisitSearch_VisitListSearchTextBox", "mill");
                 app.Tap("VisitSearch_VisitListSearchButton");
-                Assert.Equal(new[] { "Green Grocers Mill Lane" }, Texts(app, "textView_outletName"));
+                Assert.Equal(new[] { "Green Grocers Mill Lane" }, app.Texts("textView_outletName"));
                 app.Tap("VisitSearch_DeclineAllButton");
                 app.Type("VisitSearch_VisitListSearchTextBox", "");
                 app.Tap("VisitSearch_VisitListSearchButton");
@@ -177,7 +166,7 @@ namespace Reach.ElvoVia.Tests
                 Assert.Equal("Please open the campaign brief first.", Device.Toasts.Last().Text);
                 OpenVisits(app, 0);
                 Assert.EndsWith("/brief-103.pdf", Device.Opened.Last().Intent.Data.ToString());
-                Assert.Empty(Texts(app, "textView_outletName"));
+                Assert.Empty(app.Texts("textView_outletName"));
 
                 GetUnassigned(app, "Nowhere");
                 Shows(app, "\"There are no unassigned visits.\" [OK]");
@@ -187,7 +176,7 @@ namespace Reach.ElvoVia.Tests
                 Shows(app, "\"There are 1 unassigned visits. Get them now?\" [Yes] [No]");
 
                 // Cancelled while the outlet is fetched: the load stops and nothing is added.
-                var gate = Hold(app, "Outlets");
+                var gate = app.Hold("Outlets");
                 app.Press("Yes");
                 app.Tap("WorkInProgressCancelButton");
                 Shows(app, "\"Getting the unassigned visits was stopped.\" [OK]");
@@ -196,7 +185,7 @@ namespace Reach.ElvoVia.Tests
                 Thread.Sleep(500);
                 AppHarness.Idle();
                 Assert.DoesNotContain("Dialog:", app.Screen);
-                Assert.Empty(Texts(app, "textView_outletName"));
+                Assert.Empty(app.Texts("textView_outletName"));
 
                 GetUnassigned(app, "Dunmore");
                 Shows(app, "\"There are 1 unassigned visits. Get them now?\" [Yes] [No]");
@@ -204,7 +193,7 @@ namespace Reach.ElvoVia.Tests
                 Shows(app, "\"The unassigned visits have been loaded.\" [OK]");
                 app.Press("OK");
                 Assert.Empty(Device.Dialogs);
-                Assert.Equal(new[] { "Station Kiosk" }, Texts(app, "textView_outletName"));
+                Assert.Equal(new[] { "Station Kiosk" }, app.Texts("textView_outletName"));
             }
         }
 
@@ -219,7 +208,7 @@ namespace Reach.ElvoVia.Tests
                 app.Press("Yes");
                 Shows(app, "\"The unassigned visits have been loaded.\" [OK]");
                 app.Press("OK");
-                Assert.Equal(new[] { "Station Kiosk", "Corner Stores Harbour St", "Green Grocers Mill Lane" }, Texts(app, "textView_outletName"));
+                Assert.Equal(new[] { "Station Kiosk", "Corner Stores Harbour St", "Green Grocers Mill Lane" }, app.Texts("textView_outletName"));
 
                 app.State.Visit(404)["UserId"] = 12;
                 app.Tap("radioButton_accept", 0);
@@ -251,7 +240,7 @@ namespace Reach.ElvoVia.Tests
                 app.Tap("radioButton_accept");
                 app.Tap("VisitSearch_ConfirmSelectionButton");
                 Shows(app, "\"1 visits sent, 0 failed.\" [OK]");
-                Assert.Single(Texts(app, "WorkInProgressTitleTextView"));
+                Assert.Single(app.Texts("WorkInProgressTitleTextView"));
                 app.Press("OK");
                 Assert.Equal("HomeView", app.Activity);
                 Assert.Single(app.State.SyncHistories);

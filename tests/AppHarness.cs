@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using Android.App;
 using Microsoft.AspNetCore.Builder;
 using SyncServer;
@@ -58,6 +60,17 @@ namespace Reach.ElvoVia.Tests
             var end = DateTime.UtcNow.AddMilliseconds(timeoutMillis);
             while (!condition()) { Assert.True(DateTime.UtcNow < end, "Timed out waiting."); System.Threading.Thread.Sleep(20); Idle(); }
         }
+
+        /// <summary>Holds the server's answer to the resource (once) until the returned gate is set, so the app is seen waiting.</summary>
+        public ManualResetEventSlim Hold(string resource)
+        {
+            var gate = new ManualResetEventSlim();
+            State.Received = r => { if (r == resource) { State.Received = null; gate.Wait(30000); } };
+            return gate;
+        }
+
+        /// <summary>The shown text of each view with this id, in screen order.</summary>
+        public string[] Texts(string id) => Screen.Split('\n').Where(l => l.Contains("#" + id + " \"")).Select(l => l.Split('"')[1]).ToArray();
 
         public void Tap(string key, int index = 0) { Device.Click(key, index); Idle(); }
         public void Type(string key, string text) { Device.Type(Device.Find(key) ?? throw new ArgumentException("No view " + key), text); Idle(); }

@@ -40,20 +40,12 @@ namespace Reach.ElvoVia.Tests
             return line.Split('"')[1];
         }
 
-        // Holds the server's answer to the given resource until the returned gate is set, so a sync is seen running.
-        static ManualResetEventSlim Hold(AppHarness app, string resource)
-        {
-            var gate = new ManualResetEventSlim();
-            app.State.Received = r => { if (r == resource) gate.Wait(30000); };
-            return gate;
-        }
-
         [Fact]
         public void FullSync_RegistersUploadsAndDownloads_ShowsProgress_ThenTheWorkShowsInWorkAllocation()
         {
             using (var app = LoggedIn())
             {
-                var gate = Hold(app, "Callfiles");
+                var gate = app.Hold("Callfiles");
                 app.Tap("visitResultsUploadButton");
                 AppHarness.WaitFor(() => app.Screen.Contains("\"Downloading visits 1 of 1\""));
                 Assert.Contains("#BusyStatusText \"Downloading...\"", app.Screen);
@@ -84,7 +76,7 @@ namespace Reach.ElvoVia.Tests
         {
             using (var app = LoggedIn())
             {
-                var gate = Hold(app, "Callfiles");
+                var gate = app.Hold("Callfiles");
                 app.Tap("visitResultsUploadButton");
                 AppHarness.WaitFor(() => app.Screen.Contains("\"Downloading visits 1 of 1\""));
                 app.Tap("CancelSyncButton");
@@ -96,7 +88,7 @@ namespace Reach.ElvoVia.Tests
                 Assert.Equal("HomeView", app.Activity);
                 gate.Set();
 
-                gate = Hold(app, "Callfiles");
+                gate = app.Hold("Callfiles");
                 app.Tap("visitResultsUploadButton");
                 AppHarness.WaitFor(() => app.Screen.Contains("\"Downloading visits 1 of 1\""));
                 app.Back();

@@ -29,12 +29,6 @@ namespace Reach.ElvoVia.Tests
             return app;
         }
 
-        // The shown text of each view with this id, in screen order.
-        static string[] Texts(AppHarness app, string id)
-        {
-            return app.Screen.Split('\n').Where(l => l.Contains("#" + id + " ")).Select(l => l.Split('"')[1]).ToArray();
-        }
-
         // Each list row's lines, in order.
         static string[] Rows(AppHarness app)
         {
@@ -46,22 +40,22 @@ namespace Reach.ElvoVia.Tests
         {
             using (var app = WorkAllocation())
             {
-                Assert.Equal(new[] { "All visits", "Spring Listings", "Winter Range Audit" }, Texts(app, "textView_campaign"));
-                Assert.Equal(new[] { "(4)", "(1)", "(3)" }, Texts(app, "textView_count"));
+                Assert.Equal(new[] { "All visits", "Spring Listings", "Winter Range Audit" }, app.Texts("textView_campaign"));
+                Assert.Equal(new[] { "(4)", "(1)", "(3)" }, app.Texts("textView_count"));
 
                 app.Tap("textView_campaign", 2);
                 Assert.Equal("PeriodActivity", app.Activity);
-                Assert.Equal(new[] { "No visit date set", "Week 2" }, Texts(app, "textView_PeriodQtr"));
-                Assert.Equal(new[] { "(3)", "(3)" }, Texts(app, "textView_count"));
+                Assert.Equal(new[] { "No visit date set", "Week 2" }, app.Texts("textView_PeriodQtr"));
+                Assert.Equal(new[] { "(3)", "(3)" }, app.Texts("textView_count"));
 
                 // The grocers' visit was completed earlier and is not yet uploaded.
                 SurveyResponseData.Insert(new SurveyResponse { SurveyId = 301, CallfileVisitId = 402, CreatedByUserId = 11, VisitDate = DateTime.Today,
                     VisitTimeIn = DateTime.Now, VisitTimeOut = DateTime.Now, ExitStatusId = (int)ExitStatusCodes.Completed });
                 app.Tap("textView_PeriodQtr", 1);
                 Assert.Equal("VisitActivity", app.Activity);
-                Assert.Equal(new[] { "Week 2" }, Texts(app, "txtDetails"));
-                Assert.Equal(new[] { "Station Kiosk", "Corner Stores Harbour St", "Green Grocers Mill Lane" }, Texts(app, "textView_outletName"));
-                Assert.Equal(new[] { "DN3 1EF", "PW1 4AB", "PW2 7CD" }, Texts(app, "textView_postcode"));
+                Assert.Equal(new[] { "Week 2" }, app.Texts("txtDetails"));
+                Assert.Equal(new[] { "Station Kiosk", "Corner Stores Harbour St", "Green Grocers Mill Lane" }, app.Texts("textView_outletName"));
+                Assert.Equal(new[] { "DN3 1EF", "PW1 4AB", "PW2 7CD" }, app.Texts("textView_postcode"));
                 Assert.DoesNotContain("#button_showHideColumn", app.Screen);
 
                 // Opening a question group starts the visit; back on the list it shows as in progress.
@@ -85,10 +79,10 @@ namespace Reach.ElvoVia.Tests
             {
                 app.Tap("textView_campaign", 0);
                 app.Tap("textView_PeriodQtr", 0);
-                Assert.Equal(new[] { "No visit date set" }, Texts(app, "txtDetails"));
-                Assert.Equal(new[] { "Station Kiosk", "Corner Stores Harbour St", "Green Grocers Mill Lane", "Green Grocers Mill Lane" }, Texts(app, "textView_outletName"));
+                Assert.Equal(new[] { "No visit date set" }, app.Texts("txtDetails"));
+                Assert.Equal(new[] { "Station Kiosk", "Corner Stores Harbour St", "Green Grocers Mill Lane", "Green Grocers Mill Lane" }, app.Texts("textView_outletName"));
 
-                string[] Search(string text) { app.Type("edit_outletSearch", text); app.Tap("button_Search"); return Texts(app, "textView_outletName"); }
+                string[] Search(string text) { app.Type("edit_outletSearch", text); app.Tap("button_Search"); return app.Texts("textView_outletName"); }
                 Assert.Equal(new[] { "Station Kiosk" }, Search("503"));
                 Assert.Empty(Search("50"));
                 Assert.Equal(new[] { "Green Grocers Mill Lane", "Green Grocers Mill Lane" }, Search("grocers"));
@@ -98,13 +92,13 @@ namespace Reach.ElvoVia.Tests
                 Assert.Empty(Search("O'Neil"));
                 Assert.Equal(4, Search("").Length);
 
-                Assert.Equal(new[] { "Show campaign" }, Texts(app, "button_showHideColumn"));
-                Assert.Empty(Texts(app, "textView_campaignName"));
+                Assert.Equal(new[] { "Show campaign" }, app.Texts("button_showHideColumn"));
+                Assert.Empty(app.Texts("textView_campaignName"));
                 app.Tap("button_showHideColumn");
-                Assert.Equal(new[] { "Hide campaign" }, Texts(app, "button_showHideColumn"));
-                Assert.Equal(new[] { "Winter Range Audit", "Winter Range Audit", "Winter Range Audit", "Spring Listings" }, Texts(app, "textView_campaignName"));
+                Assert.Equal(new[] { "Hide campaign" }, app.Texts("button_showHideColumn"));
+                Assert.Equal(new[] { "Winter Range Audit", "Winter Range Audit", "Winter Range Audit", "Spring Listings" }, app.Texts("textView_campaignName"));
                 app.Tap("button_showHideColumn");
-                Assert.Empty(Texts(app, "textView_campaignName"));
+                Assert.Empty(app.Texts("textView_campaignName"));
             }
         }
 
@@ -117,10 +111,10 @@ namespace Reach.ElvoVia.Tests
                 app.Tap("textView_PeriodQtr", 1);
                 app.Tap("btn_maps", 1);
                 Assert.Equal("OutletActivity", app.Activity);
-                Assert.Equal(new[] { "Corner Stores Harbour St" }, Texts(app, "txtDetails"));
+                Assert.Equal(new[] { "Corner Stores Harbour St" }, app.Texts("txtDetails"));
                 Assert.Equal(new[] { "Unit 2 Harbour House 14 Harbour Street", "Portwick, Westshire", "PW1 4AB", "UK", "Chain: Corner Stores", "Chain ref: CS-0042", "Outlet ref: 501" },
                     new[] { "txtOutletAddressStreet", "txtOutletAddressTownCounty", "txtOutletCountryPostcode", "txtOutletCountryCode", "txtOutletChainName", "txtOutletChainDetails", "txtOutletDataRef" }
-                        .Select(id => Texts(app, id).Single()));
+                        .Select(id => app.Texts(id).Single()));
                 app.Tap("btnBackToPrevious");
                 Assert.Equal("VisitActivity", app.Activity);
             }
