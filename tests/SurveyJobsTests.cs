@@ -208,7 +208,7 @@ namespace Reach.ElvoVia.Tests
                 app.Tap("On the shelf");
                 app.Tap("Next");
                 app.Check("No", true); app.Tap("Next");
-                Assert.Equal("On the shelf | 2 of 2 questions answered | 1 of 1 mandatory questions answered | Details | 0 of 1 questions answered | 0 of 1 mandatory questions answered", Groups(app));
+                Assert.Equal("On the shelf | 2 of 2 questions answered | 1 of 1 mandatory questions answered", Groups(app));
 
                 // "Yes" brings them back; Gamma as best seller hides the facings count, so Next goes on to the numeric list.
                 app.Tap("On the shelf");

@@ -10,7 +10,8 @@ namespace DeviceProgram
 {
     public static class Program
     {
-        const string Help = "commands: screen | tap KEY [N] | type KEY TEXT | check KEY on|off | pick KEY N | press BUTTON | menu | choose TITLE | back | push TEXT | notification ID | quit";
+        const string Help = "commands: screen | tap KEY | type KEY TEXT | check KEY on|off | pick KEY N | press BUTTON | menu | choose TITLE | back | push TEXT | notification ID | quit"
+            + "\nKEY: a view's id, text or type, of one or more words; a trailing number is its index among the views that match, e.g. tap Log in, type EditText 1 42";
 
         public static int Main(string[] args)
         {
@@ -39,16 +40,16 @@ namespace DeviceProgram
 
         static void Execute(string line)
         {
-            var words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-            string Word(int i) => words.Length > i ? words[i] : throw new ArgumentException(Help);
+            var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             int Index(int i) => words.Length > i ? int.Parse(words[i]) : 0;
+            string Key(int drop) => words.Length > 1 + drop ? string.Join(" ", words, 1, words.Length - 1 - drop) : throw new ArgumentException(Help);
             switch (words.FirstOrDefault())
             {
                 case null: case "screen": break;
-                case "tap": Device.Click(Word(1), Index(2)); break;
-                case "type": Device.Type(View(Word(1)), words.Length > 2 ? words[2] : ""); break;
-                case "check": Device.Check(View(Word(1)), Word(2) == "on"); break;
-                case "pick": Device.Pick(View(Word(1)), Index(2)); break;
+                case "tap": Device.Click(View(Key(0))); break;
+                case "type": Type(words, Key(0)); break;
+                case "check": Device.Check(View(Key(1)), words[^1] == "on"); break;
+                case "pick": Device.Pick(View(Key(1)), Index(words.Length - 1)); break;
                 case "press": Device.Press(line.Substring(6)); break;
                 case "menu": Console.WriteLine(string.Join(" | ", Device.Menu())); break;
                 case "choose": Device.ChooseMenuItem(line.Substring(7)); break;
@@ -70,7 +71,22 @@ namespace DeviceProgram
 
         static int _messageId;
 
-        static Android.Views.View View(string key) => Device.Find(key) ?? throw new ArgumentException("No view " + key);
+        // type KEY TEXT: the longest KEY that names a view and leaves TEXT a word, else the whole line is the KEY.
+        static void Type(string[] words, string key)
+        {
+            for (var n = words.Length - 2; n >= 1; n--)
+                if (Find(string.Join(" ", words, 1, n)) is Android.Views.View view) { Device.Type(view, string.Join(" ", words, n + 1, words.Length - n - 1)); return; }
+            Device.Type(View(key), "");
+        }
+
+        // The view a KEY names: the whole KEY, else its last word is the index among the views the rest names.
+        static Android.Views.View Find(string key)
+        {
+            var last = key.LastIndexOf(' ');
+            return Device.Find(key) ?? (last > 0 && int.TryParse(key.Substring(last + 1), out var index) ? Device.Find(key.Substring(0, last), index) : null);
+        }
+
+        static Android.Views.View View(string key) => Find(key) ?? throw new ArgumentException("No view " + key);
 
         static void Show()
         {

@@ -121,9 +121,11 @@ namespace Android.App
         public static IReadOnlyList<Exception> Exceptions { get { lock (_lock) return _exceptions.ToList(); } }
         public static IReadOnlyList<Exception> Crashes { get { lock (_lock) return _crashes.ToList(); } }
 
-        // The n-th visible view, dialog first, whose id name (Resource.Id.<key>) or text is key.
+        // The n-th visible view, dialog first and the activity's title last, whose id name (Resource.Id.<key>), text or type
+        // (as the screen prints it) is key; of views with that text, those a tap acts on come first.
         public static View Find(string key, int index = 0)
-            => Host(() => Windows().SelectMany(Visible).Where(v => (v.Id != View.NoId && AppResources.NameOf(v.Id) == key) || (v as TextView)?.Text == key).Skip(index).FirstOrDefault());
+            => Host(() => Windows().SelectMany(Visible).Where(v => (v.Id != View.NoId && AppResources.NameOf(v.Id) == key) || (v as TextView)?.Text == key || v.GetType().Name == key)
+                .OrderBy(v => !v.Clickable && (v as TextView)?.Text == key).Skip(index).FirstOrDefault());
 
         // The screen as text: activity and title, each visible view (type, id, text, state), list rows, dialogs,
         // toasts shown since the last call, notifications.
@@ -498,7 +500,7 @@ namespace Android.App
         static IEnumerable<View> Windows()
         {
             var top = Top;
-            return ScreenDialogs().Reverse().Select(d => (View)d.Frame).Concat(top == null || top is StandInApp ? new View[0] : ActivityWindows(top));
+            return ScreenDialogs().Reverse().Select(d => (View)d.Frame).Concat(top == null || top is StandInApp ? new View[0] : ActivityWindows(top).Reverse());
         }
 
         static IEnumerable<View> Visible(View v)
