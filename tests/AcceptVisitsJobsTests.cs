@@ -99,13 +99,13 @@ namespace Reach.ElvoVia.Tests
                 Device.Click("viewCampaignsWithUnassignedVisitsButton");
                 Assert.Contains("#WorkInProgressTitleTextView \"Getting campaigns with unassigned visits...\"", app.Screen);
                 app.Tap("WorkInProgressCancelButton");
-                Shows(app, "\"The campaign brief download was cancelled.\"");
+                Shows(app, "\"Getting campaigns with unassigned visits was cancelled.\"");
                 app.Press("OK");
                 gate.Set();
                 Assert.Equal(new[] { "Winter Range Audit" }, app.Texts("CompoundVisitCampaignName"));
 
                 app.Tap("viewCampaignsWithUnassignedVisitsButton");
-                Shows(app, "[OK]");
+                Shows(app, "\"The campaigns with unassigned visits have been loaded.\"");
                 app.Press("OK");
                 Assert.Equal(new[] { "Spring Listings", "Winter Range Audit" }, app.Texts("CompoundVisitCampaignName"));
                 Assert.Equal(new[] { "(0)", "(1)" }, app.Texts("CompoundVisitsCount"));
@@ -214,7 +214,10 @@ namespace Reach.ElvoVia.Tests
                 app.Tap("radioButton_accept", 0);
                 app.Tap("radioButton_decline", 1);
                 app.Tap("radioButton_accept", 2);
-                app.Tap("VisitSearch_ConfirmSelectionButton");
+                var gate = app.Hold("DeclineVisit");
+                Device.Click("VisitSearch_ConfirmSelectionButton");
+                Shows(app, "\"Confirming visit 3 of 3...\"");
+                gate.Set();
                 Shows(app, "\"1 visits sent, 1 failed." + Environment.NewLine + Environment.NewLine + "Sync now?\" [Yes] [No]");
                 Assert.Equal(new[] { (11, 402) }, app.State.Accepted);
                 Assert.Equal(new[] { (11, 403) }, app.State.Declined);

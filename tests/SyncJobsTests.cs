@@ -49,6 +49,7 @@ namespace Reach.ElvoVia.Tests
                 app.Tap("visitResultsUploadButton");
                 AppHarness.WaitFor(() => app.Screen.Contains("\"Downloading visits 1 of 1\""));
                 Assert.Contains("#BusyStatusText \"Downloading...\"", app.Screen);
+                Assert.Contains("#syncUploadProgressBar 100/100", app.Screen);
                 gate.Set();
                 Assert.Equal("Sync successful.", Finished(app));
                 app.Press("OK");
@@ -209,7 +210,7 @@ namespace Reach.ElvoVia.Tests
         {
             using (var app = LoggedIn("bob@example.com", "bob-pass2"))
             {
-                Assert.Equal("Support files sent.", Sync(app));
+                Assert.Equal("The support request is complete.", Sync(app));
                 app.Press("OK");
                 Assert.Equal("HomeView", app.Activity);
                 var files = Assert.Single(app.State.ApplicationFiles);
@@ -220,7 +221,7 @@ namespace Reach.ElvoVia.Tests
                 Assert.False((bool)app.State.User("bob@example.com")["SupportRequestForDbAndLogs"]);
 
                 File.AppendAllText(app.DbFile, "changed");
-                Assert.Equal("Support files sent.", Sync(app));
+                Assert.Equal("The support request is complete.", Sync(app));
                 app.Press("OK");
                 Assert.Equal(held, File.ReadAllBytes(app.DbFile));
                 Assert.False((bool)app.State.User("bob@example.com")["SupportRequestForOverridingDb"]);

@@ -112,8 +112,8 @@ namespace Reach.ElvoVia.Tests
                 app.Tap("btn_maps", 1);
                 Assert.Equal("OutletActivity", app.Activity);
                 Assert.Equal(new[] { "Corner Stores Harbour St" }, app.Texts("txtDetails"));
-                Assert.Equal(new[] { "Unit 2 Harbour House 14 Harbour Street", "Portwick, Westshire", "PW1 4AB", "UK", "Chain: Corner Stores", "Chain ref: CS-0042", "Outlet ref: 501" },
-                    new[] { "txtOutletAddressStreet", "txtOutletAddressTownCounty", "txtOutletCountryPostcode", "txtOutletCountryCode", "txtOutletChainName", "txtOutletChainDetails", "txtOutletDataRef" }
+                Assert.Equal(new[] { "Corner Stores Harbour St", "Unit 2 Harbour House 14 Harbour Street", "Portwick, Westshire", "PW1 4AB", "UK", "Chain: Corner Stores", "Chain ref: CS-0042", "Outlet ref: 501" },
+                    new[] { "txtOutletName", "txtOutletAddressStreet", "txtOutletAddressTownCounty", "txtOutletCountryPostcode", "txtOutletCountryCode", "txtOutletChainName", "txtOutletChainDetails", "txtOutletDataRef" }
                         .Select(id => app.Texts(id).Single()));
                 app.Tap("btnBackToPrevious");
                 Assert.Equal("VisitActivity", app.Activity);

@@ -83,6 +83,7 @@ namespace Reach.ElvoVia.Android
 
       StyleHelper.StylePurple (btnBack, this, 15f, true);
 
+      outletName.Text = _outletController.OutletDetails.OutletName;
       outletAddressStreet.Text = _outletController.OutletDetails.OutletAddressStreet;
       outletAddressTownCounty.Text = _outletController.OutletDetails.OutletAddressTownCounty;
       outletCountryPostcode.Text = _outletController.OutletDetails.Postcode;

@@ -535,10 +535,11 @@ namespace Reach.ElvoVia.Controller
             // loop through and decline all the visits
             foreach (int callfileVisitId in callfileVisitIdList)
             {
+                currentVisitNumber++;
+
                 EventLog.Log(EventSeverity.InformationOnly, string.Format("Decline visit id '{0}'", callfileVisitId));
 
                 AcceptVisitsVisitView.UpdateWorkInProgressControls(currentVisitNumber, visitCount, callfileVisitId);
-                currentVisitNumber++;
 
                 var result = await _SyncManager.DeclineVisit(callfileVisitId, token);
 
