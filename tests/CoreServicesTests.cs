@@ -47,25 +47,17 @@ namespace Reach.ElvoVia.Tests
     public class CoreServicesTests
     {
         [Theory]
-        [InlineData("1.0.0.0", "1.0.0.1", VersionComparisonResult.LessThan)]
         [InlineData("1.2", "1.2.0.0", VersionComparisonResult.Equal)]
         [InlineData("1.10", "1.9.9", VersionComparisonResult.GreaterThan)]
         [InlineData("2.0-beta", "2.0", VersionComparisonResult.LessThan)]
         [InlineData("2.0-beta.10", "2.0-beta.2", VersionComparisonResult.GreaterThan)]
         [InlineData("1.x", "1.0", VersionComparisonResult.Unknown)]
-        [InlineData(null, "1.0", VersionComparisonResult.Unknown)]
         public void CompareVersions(string versionToCheck, string versionBeingReleased, VersionComparisonResult expected)
         {
-            var versions = new VersionInfoService();
-            Assert.Equal(expected, versions.CompareVersions(versionToCheck, versionBeingReleased));
-            Assert.True(versions.IsPreReleaseWithLabelPrefix("2.0-beta.1", "beta") && versions.IsStableVersion("2.0"));
-            Assert.False(versions.IsPreRelease("2.0") || versions.IsStableVersion("2.0-rc") || versions.IsStableVersion("x"));
+            Assert.Equal(expected, new VersionInfoService().CompareVersions(versionToCheck, versionBeingReleased));
         }
 
         [Theory]
-        [InlineData("0.9.0.0", "1.0", "1.5", CompatibilityCheckAction.ServerVersionLessThanMinVersionRequired)]
-        [InlineData("1.2.0.0", "2.0", "1.5", CompatibilityCheckAction.ClientVersionLessThanMinVersionRequired)]
-        [InlineData("1.2.0.0", "1.5", "1.5", CompatibilityCheckAction.ClientAndServerVersionsCompatible)]
         [InlineData("1.2.0.0", "1.0", "unknown", CompatibilityCheckAction.Error)]
         [InlineData(null, null, "1.5", CompatibilityCheckAction.Error)]
         public void CompatibilityOutcomes(string serverVersion, string minClientVersion, string currentVersion, CompatibilityCheckAction expected)

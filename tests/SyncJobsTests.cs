@@ -99,7 +99,7 @@ namespace Reach.ElvoVia.Tests
                 AppHarness.Idle();
                 Assert.Equal("HomeView", app.Activity);
                 Assert.Empty(Device.Dialogs);
-                Assert.All(app.State.SyncHistories, h => Assert.Null((DateTime?)h["EndDateTime"]));
+                Assert.Equal(new DateTime?[] { null, null }, app.State.SyncHistories.Select(h => (DateTime?)h["EndDateTime"]));
                 Assert.Equal(0, Device.Run(() => BaseData.Database.GetByQueryString<Callfile>("SELECT * FROM Callfile").Count));
             }
         }

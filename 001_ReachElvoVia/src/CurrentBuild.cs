@@ -35,7 +35,7 @@ namespace Reach.ElvoVia
             }
             @ret.Add("DefaultServerId", ((int)Servers.Live).ToString());
 
-            // With a debugger attached the default server becomes Local instead of Live.
+            // With a debugger attached the default server becomes LocalDebug instead of Live.
             if (Debugger.IsAttached)
             {
                 @ret["DefaultServerId"] = ((int)Servers.LocalDebug).ToString();

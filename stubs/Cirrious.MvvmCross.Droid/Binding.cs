@@ -25,11 +25,8 @@ namespace Cirrious.MvvmCross.Binding
 {
     public enum MvxBindingMode
     {
-        Default,
         TwoWay,
-        OneWay,
-        OneTime,
-        OneWayToSource
+        OneWay
     }
 
     internal static class MvxBindingHelpers
@@ -67,16 +64,15 @@ namespace Cirrious.MvvmCross.Binding
 
 namespace Cirrious.MvvmCross.Binding.Bindings
 {
-    /// <summary>One binding: target property name, source path, converter and its parameter, mode.</summary>
+    /// <summary>One binding: target property name, source path, converter and its parameter.</summary>
     public class MvxBindingDescription
     {
         public string TargetName { get; set; }
         public string SourcePath { get; set; }
         public IMvxValueConverter Converter { get; set; }
         public object ConverterParameter { get; set; }
-        public MvxBindingMode Mode { get; set; }
 
-        /// <summary>Reads "Target Source[, Converter=Name][, ConverterParameter=v][, CommandParameter=v][, Mode=m]; Target2 Source2".</summary>
+        /// <summary>Reads "Target Source[, Converter=Name][, CommandParameter=v]; Target2 Source2".</summary>
         public static List<MvxBindingDescription> ParseSwiss(string text)
         {
             var result = new List<MvxBindingDescription>();
@@ -93,13 +89,11 @@ namespace Cirrious.MvvmCross.Binding.Bindings
                     var key = (equals < 0 ? option : option.Substring(0, equals)).Trim();
                     var value = equals < 0 ? "" : option.Substring(equals + 1).Trim();
                     if (key == "Converter") description.Converter = MvxTargetBindingFactoryRegistry.Current.FindConverter(value);
-                    else if (key == "ConverterParameter") description.ConverterParameter = Literal(value);
                     else if (key == "CommandParameter")
                     {
                         description.Converter = new MvxCommandParameterValueConverter();
                         description.ConverterParameter = Literal(value);
                     }
-                    else if (key == "Mode") description.Mode = (MvxBindingMode)Enum.Parse(typeof(MvxBindingMode), value, true);
                     else Trace.TraceWarning("MvxBind: unknown option " + key + " in \"" + text + "\"");
                 }
                 result.Add(description);
@@ -237,7 +231,6 @@ namespace Cirrious.MvvmCross.Binding.Bindings
         readonly IMvxTargetBinding _target;
         readonly MvxBindingDescription _description;
         readonly MvxSourcePath _source;
-        readonly MvxBindingMode _mode;
         object _targetValue;
         bool _updatingTarget, _disposed;
 
@@ -246,9 +239,8 @@ namespace Cirrious.MvvmCross.Binding.Bindings
             _target = target;
             _description = description;
             _source = new MvxSourcePath(description.SourcePath);
-            _mode = description.Mode == MvxBindingMode.Default ? target.DefaultMode : description.Mode;
-            if (_mode == MvxBindingMode.OneWay || _mode == MvxBindingMode.TwoWay) _source.Changed += UpdateTarget;
-            if (_mode == MvxBindingMode.TwoWay || _mode == MvxBindingMode.OneWayToSource) target.ValueChanged += UpdateSource;
+            _source.Changed += UpdateTarget;
+            if (target.DefaultMode == MvxBindingMode.TwoWay) target.ValueChanged += UpdateSource;
         }
 
         public object DataContext
@@ -257,7 +249,7 @@ namespace Cirrious.MvvmCross.Binding.Bindings
             set
             {
                 _source.Root = value;
-                if (_mode != MvxBindingMode.OneWayToSource) UpdateTarget();
+                UpdateTarget();
             }
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the MvvmCross 3 Messenger plugin: small replacement of the message hub (weak/strong
-// subscriptions, main-thread delivery, tags) used by the core's view models and services.
+// subscriptions, main-thread delivery; a subscription's tag is taken, not read) used by the core's view
+// models and services.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,7 +48,6 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
         MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null) where TMessage : MvxMessage;
         void Unsubscribe<TMessage>(MvxSubscriptionToken token) where TMessage : MvxMessage;
         bool HasSubscriptionsFor<TMessage>() where TMessage : MvxMessage;
-        bool HasSubscriptionsForTag<TMessage>(string tag) where TMessage : MvxMessage;
         void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
     }
 
@@ -58,7 +58,6 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
         {
             public Delegate Strong;
             public WeakReference Weak;
-            public string Tag;
             public bool OnMainThread;
             public Delegate Action => Strong ?? (Delegate)Weak.Target;
         }
@@ -74,7 +73,7 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
         MvxSubscriptionToken Add<TMessage>(Action<TMessage> deliveryAction, MvxReference reference, string tag, bool onMainThread)
         {
             var id = Guid.NewGuid();
-            var subscription = new Subscription { Strong = reference == MvxReference.Strong ? deliveryAction : null, Weak = new WeakReference(deliveryAction), Tag = tag, OnMainThread = onMainThread };
+            var subscription = new Subscription { Strong = reference == MvxReference.Strong ? deliveryAction : null, Weak = new WeakReference(deliveryAction), OnMainThread = onMainThread };
             lock (_subscriptions)
             {
                 if (!_subscriptions.TryGetValue(typeof(TMessage), out var forType))
@@ -103,8 +102,6 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
         }
 
         public bool HasSubscriptionsFor<TMessage>() where TMessage : MvxMessage => Live(typeof(TMessage)).Count > 0;
-
-        public bool HasSubscriptionsForTag<TMessage>(string tag) where TMessage : MvxMessage => Live(typeof(TMessage)).Any(s => s.Tag == tag);
 
         public void Publish<TMessage>(TMessage message) where TMessage : MvxMessage
         {

@@ -56,8 +56,7 @@ namespace Android.App
         static readonly List<Toast> _toasts = new List<Toast>();
         static readonly SortedDictionary<int, Notification> _notifications = new SortedDictionary<int, Notification>();
         static readonly List<(string App, Intent Intent)> _opened = new List<(string, Intent)>();
-        static readonly List<Intent> _broadcasts = new List<Intent>();
-        static readonly List<Exception> _exceptions = new List<Exception>(), _crashes = new List<Exception>();
+        static readonly List<Exception> _crashes = new List<Exception>();
         static readonly List<PendingIntent> _alarms = new List<PendingIntent>();
         static readonly NotificationManager _notificationManager = new NotificationManager();
         static readonly AlarmManager _alarmManager = new AlarmManager();
@@ -77,7 +76,6 @@ namespace Android.App
         public static ISet<string> InstalledApps { get; } = new HashSet<string> { Camera, PdfViewer, Installer };
         public static Display Display => WindowManager.DefaultDisplay;
         public static Resources Resources => Resources.App;
-        public static bool IsRunning => App != null;
 
         // Points the resource registry at the app (folder with Resources/, Assets/, AndroidManifest.xml; its Resource class),
         // then starts its process as Android does: the [Application] class and its OnCreate, then the MainLauncher activity.
@@ -98,7 +96,7 @@ namespace Android.App
         public static void Reset() => Host(() =>
         {
             if (App != null) EndProcess(0);
-            lock (_lock) { _toasts.Clear(); _notifications.Clear(); _opened.Clear(); _broadcasts.Clear(); _exceptions.Clear(); _crashes.Clear(); _alarms.Clear(); _toastsShown = 0; }
+            lock (_lock) { _toasts.Clear(); _notifications.Clear(); _opened.Clear(); _crashes.Clear(); _alarms.Clear(); _toastsShown = 0; }
             InstalledApps.Clear();
             InstalledApps.UnionWith(new[] { Camera, PdfViewer, Installer });
             return 0;
@@ -111,14 +109,11 @@ namespace Android.App
         // ---- host API: what is on screen ----
 
         public static Activity CurrentActivity => Host(() => Top);
-        public static IReadOnlyList<Activity> Activities => Host(() => _stack.ToList());
         public static IReadOnlyList<Dialog> Dialogs => Host(() => ScreenDialogs().ToList());
         public static IReadOnlyList<Toast> Toasts { get { lock (_lock) return _toasts.ToList(); } }
         public static IReadOnlyDictionary<int, Notification> Notifications { get { lock (_lock) return new Dictionary<int, Notification>(_notifications); } }
         public static IReadOnlyList<(string App, Intent Intent)> Opened { get { lock (_lock) return _opened.ToList(); } }
-        public static IReadOnlyList<Intent> Broadcasts { get { lock (_lock) return _broadcasts.ToList(); } }
-        // Every exception no app code caught; Crashes are those the app's handler did not handle, which ended the process.
-        public static IReadOnlyList<Exception> Exceptions { get { lock (_lock) return _exceptions.ToList(); } }
+        // The exceptions no app code caught and the app's handler did not handle, which ended the process.
         public static IReadOnlyList<Exception> Crashes { get { lock (_lock) return _crashes.ToList(); } }
 
         // The n-th visible view, dialog first and the activity's title last, whose id name (Resource.Id.<key>), text or type
@@ -430,12 +425,11 @@ namespace Android.App
 
         static void Uncaught(Exception e)
         {
-            lock (_lock) _exceptions.Add(e);
             if (App == null) return;
             var handled = false;
             try { handled = AndroidEnvironment.Raise(e); }
             catch (ProcessExit) { throw; }
-            catch (Exception inner) { lock (_lock) _exceptions.Add(inner); }
+            catch (Exception) { }
             if (handled) return;
             lock (_lock) _crashes.Add(e);
             EndProcess(1);
@@ -447,11 +441,9 @@ namespace Android.App
         internal static Java.Lang.Object SystemService(string name)
             => name == Context.NotificationService ? _notificationManager : name == Context.AlarmService ? (Java.Lang.Object)_alarmManager : null;
 
-        internal static void Record(Java.Lang.Object item)
+        internal static void Record(Toast toast)
         {
-            lock (_lock)
-                if (item is Toast t) _toasts.Add(t);
-                else _broadcasts.Add((Intent)item);
+            lock (_lock) _toasts.Add(toast);
         }
 
         internal static void Notify(int id, Notification notification)

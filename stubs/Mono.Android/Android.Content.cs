@@ -46,7 +46,8 @@ namespace Android.Content
         public PackageManager PackageManager => PackageManager.App;
         public string PackageName => AppResources.Manifest?.Attribute("package")?.Value;
         public Java.Lang.Object GetSystemService(string name) => Device.SystemService(name);
-        public void SendBroadcast(Intent intent) => Device.Record(new Intent(intent));
+        // No receiver on the device listens for the app's broadcasts.
+        public void SendBroadcast(Intent intent) { }
         // From a context that is not an activity, Android insists on NewTask.
         public virtual void StartActivity(Intent intent) => Device.StartActivity(intent, this as Activity, -1);
     }
@@ -98,8 +99,6 @@ namespace Android.Content
         public Intent PutExtra(string name, IParcelable value) { E.PutParcelable(name, value); return this; }
         public bool HasExtra(string name) => _extras != null && _extras.ContainsKey(name);
         public string GetStringExtra(string name) => _extras?.GetString(name);
-        public int GetIntExtra(string name, int defaultValue) => _extras == null ? defaultValue : _extras.GetInt(name, defaultValue);
-        public bool GetBooleanExtra(string name, bool defaultValue) => _extras == null ? defaultValue : _extras.GetBoolean(name, defaultValue);
         public Bundle GetBundleExtra(string name) => _extras?.GetBundle(name);
         public void RemoveExtra(string name) => _extras?.Remove(name);
         public static Intent CreateChooser(Intent target, string title) => new Intent(ActionChooser) { Target = new Intent(target) };

@@ -99,8 +99,6 @@ namespace Android.OS
             _map[key] = new Parceled { Creator = creator, Data = parcel };
         }
         public string GetString(string key) => _map.TryGetValue(key, out var v) ? v as string : null;
-        public int GetInt(string key, int defaultValue = 0) => _map.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public bool GetBoolean(string key, bool defaultValue = false) => _map.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
         public Bundle GetBundle(string key) => _map.TryGetValue(key, out var v) ? v as Bundle : null;
 
         public Java.Lang.Object Get(string key)

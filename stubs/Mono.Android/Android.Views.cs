@@ -85,9 +85,8 @@ namespace Android.Views
 
     public class ViewConfiguration : Java.Lang.Object
     {
-        static bool sHasPermanentMenuKey;
+        static bool sHasPermanentMenuKey; // the app clears it through reflection (BaseActivity.MoveMenuToActionBar)
         public static ViewConfiguration Get(Context context) => new ViewConfiguration();
-        public bool HasPermanentMenuKey => sHasPermanentMenuKey;
     }
 
     public class View : Java.Lang.Object
@@ -193,7 +192,6 @@ namespace Android.Views
 
         public class LayoutParams : Java.Lang.Object
         {
-            public const int FillParent = -1;
             public const int MatchParent = -1;
             public const int WrapContent = -2;
             public LayoutParams(int width, int height) { Width = width; Height = height; }

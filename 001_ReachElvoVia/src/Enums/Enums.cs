@@ -35,10 +35,6 @@ namespace Reach.ElvoVia.Enums {
 		/// Every failure is negative, NoConnection is 0, and any success is positive, so a check of
 		/// greater than zero means success.
 		/// </summary>
-		NotInTrip = -12,
-		NoData = -11,
-		NoTrip = -10,
-		AcceptanceWindowNotOpen = -9,
 		MandatoryUpdateAvailable = -8,
 		CompatibilityCheckError = -7,
 		ServerVersionLessThanMinVersionRequired = -6,
@@ -50,6 +46,10 @@ namespace Reach.ElvoVia.Enums {
 		NoConnection = 0,
 		Successful = 1,
 		Created = 2,
-		SupportWorkCompleted = 3
+		SupportWorkCompleted = 3,
+		NotInTrip = -12,
+		NoData = -11,
+		NoTrip = -10,
+		AcceptanceWindowNotOpen = -9
 	}
 }

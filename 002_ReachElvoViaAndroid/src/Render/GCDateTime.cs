@@ -113,7 +113,7 @@ namespace Reach.ElvoVia.Android.Render
 
         /// <summary>
         /// dateLimitOrFormat fills the placeholder in the format, max and min messages and is
-        /// ignored for Required; an unhandled type leaves the field as it is.
+        /// ignored for MandatoryDateNotProvided; an unhandled type leaves the field as it is.
         /// </summary>
         public void DisplayFailedValidationMessage(RenderDateTimeFailedValidationTypes failedValidationType, string dateLimitOrFormat)
         {

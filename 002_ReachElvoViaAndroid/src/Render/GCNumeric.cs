@@ -25,7 +25,7 @@ namespace Reach.ElvoVia.Android.Render
         }
 
         /// <summary>
-        /// The base call runs first, which focuses the box and shows the required message for None;
+        /// The base call runs first, which focuses the box and shows the required message for ResponseEmpty;
         /// a specific message set here then replaces it.
         /// </summary>
         public override void DisplayFailedValidationMessage(RenderTextBoxFailedValidationTypes failedValidationReason)

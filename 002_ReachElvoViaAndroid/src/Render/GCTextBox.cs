@@ -56,14 +56,14 @@ namespace Reach.ElvoVia.Android.Render
         }
 
         /// <summary>
-        /// Only None maps to the required-field message here; every other reason adds nothing
+        /// Only ResponseEmpty maps to the required-field message here; every other reason adds nothing
         /// unless a subclass handles it.
         /// </summary>
         public virtual void DisplayFailedValidationMessage(RenderTextBoxFailedValidationTypes failedValidationReason)
         {
             TextBox.RequestFocus();
             var validationMessage = string.Empty;
-            // None here means a required answer is missing.
+            // ResponseEmpty here means a required answer is missing.
             if (failedValidationReason == RenderTextBoxFailedValidationTypes.ResponseEmpty)
             {
                 validationMessage = SurveyContext.Resources.GetString(Resource.String.RenderTextBoxRequiredValidationText);

@@ -31,7 +31,7 @@ namespace Reach.ElvoVia.Contracts.View {
 		void UserNotClickedOnPdfPrompt();
 
 		/// <summary>
-		/// A null loadFinished leaves it open whether loading has finished.
+		/// A null reSelect leaves it open whether loading has finished.
 		/// </summary>
 		void ReloadListView(bool? reSelect = null);
 
