@@ -116,8 +116,8 @@ namespace Android.App
         // The exceptions no app code caught and the app's handler did not handle, which ended the process.
         public static IReadOnlyList<Exception> Crashes { get { lock (_lock) return _crashes.ToList(); } }
 
-        // The n-th visible view, dialog first and the activity's title last, whose id name (Resource.Id.<key>), text or type
-        // (as the screen prints it) is key; of views with that text, those a tap acts on come first.
+        // The n-th visible view, dialog first, whose id name (Resource.Id.<key>), text or type (as the screen prints it)
+        // is key; of views with that text, those a tap acts on come first.
         public static View Find(string key, int index = 0)
             => Host(() => Windows().SelectMany(Visible).Where(v => (v.Id != View.NoId && AppResources.NameOf(v.Id) == key) || (v as TextView)?.Text == key || v.GetType().Name == key)
                 .OrderBy(v => !v.Clickable && (v as TextView)?.Text == key).Skip(index).FirstOrDefault());
@@ -492,7 +492,7 @@ namespace Android.App
         static IEnumerable<View> Windows()
         {
             var top = Top;
-            return ScreenDialogs().Reverse().Select(d => (View)d.Frame).Concat(top == null || top is StandInApp ? new View[0] : ActivityWindows(top).Reverse());
+            return ScreenDialogs().Reverse().Select(d => (View)d.Frame).Concat(top == null || top is StandInApp ? new View[0] : ActivityWindows(top));
         }
 
         static IEnumerable<View> Visible(View v)
