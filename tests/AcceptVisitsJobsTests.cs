@@ -159,6 +159,26 @@ namespace Reach.ElvoVia.Tests
         {
             using (var app = OnAcceptVisits())
             {
+                // A failed load of the campaigns, then a failed download of a brief, say so and go home.
+                foreach (var failing in new[] { "CampaignsWithUnassignedVisits", "Campaigns" })
+                {
+                    app.State.Received = r => { if (r == failing) throw new InvalidOperationException(); };
+                    app.Tap("viewCampaignsWithUnassignedVisitsButton");
+                    if (failing == "Campaigns")
+                    {
+                        Shows(app, "[OK]");
+                        app.Press("OK");
+                        app.Tap("CompoundCampaignBriefButton", 0);
+                    }
+                    Shows(app, "\"The visits could not be updated. Please try again later.\" [OK]");
+                    if (failing == "Campaigns") Assert.DoesNotContain("#WorkInProgress", app.Screen);
+                    app.State.Received = null;
+                    app.Press("OK");
+                    app.Tap("acceptFlexVisitsButton");
+                    Shows(app, "\"Sync successful.\"");
+                    app.Press("OK");
+                }
+
                 app.Tap("viewCampaignsWithUnassignedVisitsButton");
                 Shows(app, "[OK]");
                 app.Press("OK");

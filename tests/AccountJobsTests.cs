@@ -96,9 +96,11 @@ namespace Reach.ElvoVia.Tests
                 AppHarness.WaitFor(() => Device.Dialogs.Count > 0);
                 app.Press("OK");
 
+                var firstLogin = Mvx.Resolve<IUserData>().GetUserByEmail("ann@example.com").LastLoggedIn;
                 app.Choose("Log out");
                 LogInToHome(app);
                 Assert.Empty(Device.Dialogs);
+                Assert.True(Mvx.Resolve<IUserData>().GetUserByEmail("ann@example.com").LastLoggedIn > firstLogin);
                 app.Tap("accessRecentInformationButton");
                 Assert.Equal("WorkAllocationActivity", app.Activity);
                 app.Choose("Home");
@@ -165,9 +167,12 @@ namespace Reach.ElvoVia.Tests
             {
                 LogInToHome(app);
                 app.Choose("Settings");
+                app.Check("settingsDataSaverCheckbox", true);
                 app.Tap("settingsSaveSettingsButton");
                 app.Press("OK");
                 Assert.Equal("HomeView", app.Activity);
+                // Including inactive campaigns makes the next sync fetch everything again.
+                Assert.Equal(new DateTime(1980, 1, 1), Mvx.Resolve<IUserData>().GetUserByEmail("ann@example.com").LastSyncGcTime);
 
                 app.Choose("Settings");
                 app.Tap("settingsResetPasswordButton");

@@ -150,6 +150,17 @@ namespace Reach.ElvoVia.Tests
             Assert.Equal(databaseReady ? serverId : 2, Mvx.Resolve<Server>().Id);
         }
 
+        [Fact]
+        public void ClearingARouteAfterAnEarlierOne_PutsItsQuestionsBackInOrder()
+        {
+            var questions = Enumerable.Range(1, 6).Select(i => new SurveyItem { Id = i, Position = i }).ToList();
+            var subject = new SubjectSummaryItem(questions, new List<SurveyItemResponse>());
+            subject.ApplyRoute(new SurveyItemRoute { Id = 1, SurveyItemId = 1, NextSurveyItemId = 3 });
+            subject.ApplyRoute(new SurveyItemRoute { Id = 2, SurveyItemId = 4, NextSurveyItemId = 6 });
+            subject.ClearRoutingFromQuestion(questions[3]);
+            Assert.Equal(new[] { 1, 3, 4, 5, 6 }, subject.GetActiveQuestions().Select(q => q.Id));
+        }
+
         private static IMvxMessenger NewContainer(Func<ApplicationSettings> settingsRow)
         {
             Mvx.ClearAll();

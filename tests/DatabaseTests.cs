@@ -54,6 +54,8 @@ namespace Reach.ElvoVia.Tests
                     var settings = ApplicationSettings.Current;
                     Assert.Equal(("GCM_SENDER_ID_PLACEHOLDER", "Live", "https://sync.example/GcSyncServiceLite"),
                         (settings.GcmSenderId, settings.Server.Name, settings.Server.SyncUrl));
+                    new ApplicationSettingsData().UpdateServer(2);
+                    Assert.Equal(2, new ApplicationSettingsData().GetApplicationSettings().ServerId);
                 }
 
                 Environment.SetEnvironmentVariable("ELVOVIA_SYNC_URL", "http://127.0.0.1:5099/GcSyncServiceLite");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Android.App;
@@ -147,6 +148,17 @@ namespace Reach.ElvoVia.Tests
                 Device.Run(() => { ((DatePickerDialog)Device.Dialogs.Single()).UpdateDate(2027, 5, 30); return 0; });
                 app.Press("OK");
                 Assert.Equal("30/06/2027", Nth<EditText>().Text);
+                // A culture whose date separator is not a slash takes the picked date too.
+                var culture = CultureInfo.DefaultThreadCurrentCulture;
+                CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("ar-SA");
+                try
+                {
+                    app.Tap("Select date");
+                    Device.Run(() => { ((DatePickerDialog)Device.Dialogs.Single()).UpdateDate(2027, 6, 1); return 0; });
+                    app.Press("OK");
+                    Assert.Equal(new DateTime(2027, 7, 1).ToString("dd/MM/yyyy", CultureInfo.DefaultThreadCurrentCulture), Nth<EditText>().Text);
+                }
+                finally { CultureInfo.DefaultThreadCurrentCulture = culture; }
                 Type("1/2/27"); app.Tap("Next");
 
                 // Table: each subject in turn answers the child questions; all subjects must be answered at the end.
@@ -292,6 +304,10 @@ namespace Reach.ElvoVia.Tests
                 Assert.StartsWith("On the shelf | 2 of 6 questions answered", Groups(app));
 
                 AnswerShelf(app);
+                // Gamma as best seller hides the facings count answered above; completing removes that answer.
+                app.Tap("On the shelf");
+                app.Tap("Next"); app.Tap("Next"); app.Tap("Next");
+                Pick(3); app.Tap("Next"); app.Tap("Start");
                 app.Tap("Details");
                 Type("Sam"); TapIcon(0); app.Tap("Take photo"); app.Tap("Close"); app.Tap("Next");
                 app.Tap("Next");
@@ -304,6 +320,7 @@ namespace Reach.ElvoVia.Tests
                 Assert.Contains("ImageView #img_startVisit image VisitList_Completed", app.Screen);
                 var response = SurveyResponseData.GetSurveyResponseByCallfileVisitId(401);
                 Assert.Equal(1, response.ExitStatusId);
+                Assert.DoesNotContain(SurveyItemResponseData.GetSurveyItemResponsesForSurvey(301, 401), r => r.SurveyItemId == 905);
                 Assert.NotEqual(SurveyResponseData.DateForInProgressSurvey, response.VisitTimeOut);
                 app.Choose("Home");
                 Assert.Equal("HomeView", app.Activity);

@@ -221,6 +221,14 @@ namespace Reach.ElvoVia.Tests
                 Assert.False((bool)app.State.User("bob@example.com")["SupportRequestForDbAndLogs"]);
 
                 File.AppendAllText(app.DbFile, "changed");
+                // Content that is not Base64 fails the override and leaves the phone's database alone.
+                files["DbContent"] = "not Base64";
+                var local = File.ReadAllBytes(app.DbFile);
+                app.Tap("visitResultsUploadButton");
+                AppHarness.WaitFor(() => app.Screen.Contains("\"Sync failed: the server reported an error.\""));
+                app.Press("OK");
+                Assert.Equal(local, File.ReadAllBytes(app.DbFile));
+                files["DbContent"] = Convert.ToBase64String(held);
                 Assert.Equal("The support request is complete.", Sync(app));
                 app.Press("OK");
                 Assert.Equal(held, File.ReadAllBytes(app.DbFile));

@@ -227,6 +227,7 @@ namespace Reach.ElvoVia.Controller
             // Otherwise the old task could no longer be cancelled.
             CancelCampaignsWithUnassignedVisitsLoad(false);
             _cancellationToken = new CancellationTokenSource();
+            CancellationTokenSource tokenSource = _cancellationToken;
             CancellationToken token = _cancellationToken.Token;
 
             return Task.Run(
@@ -242,11 +243,12 @@ namespace Reach.ElvoVia.Controller
                     _syncCode = SyncCodes.Successful;
 
                     // On an unsuccessful response the task still completes normally with _syncCode
-                    // left as Successful, so the continuation reloads the list.
+                    // set to the response's code, so the continuation sends the view home with it.
                     var response = await _SyncManager.GetCampaignsWithUnassignedVisits(cancelToken: token);
 
                     if (!response.Success)
                     {
+                        _syncCode = response.Code;
                         return;
                     }
 
@@ -316,7 +318,7 @@ namespace Reach.ElvoVia.Controller
                         // A cancel requested after the work finished still counts as cancelled, so
                         // a replaced or abandoned load does not update the view. This is checked
                         // before the source is disposed below.
-                        if (_cancellationToken.IsCancellationRequested)
+                        if (token.IsCancellationRequested)
                         {
                             cancelled = true;
                         }
@@ -331,9 +333,10 @@ namespace Reach.ElvoVia.Controller
                     try
                     {
                         // Disposal is wrapped so that an error here still lets the view update
-                        // below run.
-                        _cancellationToken.Dispose();
-                        _cancellationToken = null;
+                        // below run. The field is cleared only while it still holds this load's
+                        // source; a newer load may already have replaced it.
+                        Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
+                        tokenSource.Dispose();
                         EventLog.Log(
                             eventSeverity: EventSeverity.InformationOnly,
                             eventMessage: "Campaigns with Unassigned Visits Cancellation token source disposed."
@@ -480,6 +483,7 @@ namespace Reach.ElvoVia.Controller
             // either load cancels the other.
             CancelCampaignsWithUnassignedVisitsLoad(false);
             _cancellationToken = new CancellationTokenSource();
+            CancellationTokenSource tokenSource = _cancellationToken;
             CancellationToken token = _cancellationToken.Token;
 
             Task.Run(
@@ -501,7 +505,9 @@ namespace Reach.ElvoVia.Controller
                     var response = await _SyncManager.GetCampaign(_selectedCampaignVisitsViewModel.CampaignId, cancelToken: token);
                     if (!response.Success)
                     {
-                        AcceptVisitsCampaignView.LoadHomeScreen(syncCode: _syncCode);
+                        AcceptVisitsCampaignView.CloseWorkInProgressPopup();
+                        AcceptVisitsCampaignView.UnlockScreenOrientation();
+                        AcceptVisitsCampaignView.LoadHomeScreen(syncCode: response.Code);
                         return;
                     }
 
@@ -541,8 +547,8 @@ namespace Reach.ElvoVia.Controller
             ).ContinueWith(
                 (task) =>
                 {
-                    _cancellationToken.Dispose();
-                    _cancellationToken = null;
+                    Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
+                    tokenSource.Dispose();
                 }
             );
         }

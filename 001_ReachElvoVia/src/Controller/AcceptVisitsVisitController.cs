@@ -124,9 +124,11 @@ namespace Reach.ElvoVia.Controller
         public void ConfirmSelection()
         {
             // Cancels any earlier operation before this one replaces the shared token source. The
-            // continuation below disposes that source and clears the field once the task ends.
+            // continuation below disposes this operation's source once the task ends, and clears
+            // the field unless a newer operation has replaced it.
             StopWorkInProgress();
             _cancellationToken = new CancellationTokenSource();
+            var tokenSource = _cancellationToken;
             var token = _cancellationToken.Token;
 
             Task t = Task.Run(async () => 
@@ -205,8 +207,8 @@ namespace Reach.ElvoVia.Controller
                 }
             }, token).ContinueWith(a => 
             {
-                _cancellationToken.Dispose();
-                _cancellationToken = null;
+                Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
+                tokenSource.Dispose();
             }); 
         }
 
@@ -259,6 +261,7 @@ namespace Reach.ElvoVia.Controller
             EventLog.Log(EventSeverity.InformationOnly, string.Format("Getting unassigned visits, filter = '{0}'", searchText));
             StopWorkInProgress();
             _cancellationToken = new CancellationTokenSource();
+            var tokenSource = _cancellationToken;
             var token = _cancellationToken.Token;
 
             Task t = Task.Run(async () => 
@@ -272,13 +275,13 @@ namespace Reach.ElvoVia.Controller
 
                 if (result.Success == false)
                 {
-                    AcceptVisitsVisitView.LoadHomeScreen(_syncCode);
+                    AcceptVisitsVisitView.LoadHomeScreen(result.Code);
                     return;
                 }
 
                 _unassignedVisits = result.Data;
 
-                _cancellationToken.Token.ThrowIfCancellationRequested();
+                token.ThrowIfCancellationRequested();
 
                 EventLog.Log(EventSeverity.InformationOnly, "Getting unassigned visits count thread Complete");
 
@@ -291,14 +294,14 @@ namespace Reach.ElvoVia.Controller
                     return;
                 }
 
-                _cancellationToken.Token.ThrowIfCancellationRequested();
+                token.ThrowIfCancellationRequested();
 
                 EventLog.Log(EventSeverity.InformationOnly, string.Format("{0} unassigned visits were found, displaying prompt to user", _unassignedVisits.Count));
                 AcceptVisitsVisitView.DisplayUnassignedVisitsCountPrompt(_unassignedVisits.Count);
             }, token).ContinueWith(a => 
             {
-                _cancellationToken.Dispose();
-                _cancellationToken = null;
+                Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
+                tokenSource.Dispose();
             }); 
         }
         
@@ -307,6 +310,7 @@ namespace Reach.ElvoVia.Controller
             EventLog.Log(EventSeverity.InformationOnly, "Loading the unassigned visits");
             StopWorkInProgress();
             _cancellationToken = new CancellationTokenSource();
+            var tokenSource = _cancellationToken;
             var token = _cancellationToken.Token;
 
             Task.Run(async () => 
@@ -351,8 +355,8 @@ namespace Reach.ElvoVia.Controller
                 AcceptVisitsVisitView.ReloadListViewWithMessage(true);
             }, token).ContinueWith(a => 
             {
-                _cancellationToken.Dispose();
-                _cancellationToken = null;
+                Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
+                tokenSource.Dispose();
             });
         }
 
@@ -493,8 +497,9 @@ namespace Reach.ElvoVia.Controller
                 AcceptVisitsVisitView.UpdateWorkInProgressControls(currentVisitNumber, visitCount, callfileVisitId);
 
                 var result = await _SyncManager.AcceptVisit(callfileVisitId, token);
+                _syncCode = result.Code;
 
-                if (AnalyseWebServerCode(result.Code) == false)
+                if (AnalyseWebServerCode(_syncCode) == false)
                 {
                     return new Tuple<bool, int>(false, currentVisitNumber);
                 }
@@ -543,8 +548,8 @@ namespace Reach.ElvoVia.Controller
 
                 var result = await _SyncManager.DeclineVisit(callfileVisitId, token);
 
-                // Only the decline pass stores its code in _syncCode. ConfirmSelection passes that
-                // field to LoadHomeScreen.
+                // Like the accept pass, the decline pass stores its code in _syncCode.
+                // ConfirmSelection passes that field to LoadHomeScreen.
                 _syncCode = result.Code;
 
                 if (AnalyseWebServerCode(_syncCode) == false)

@@ -286,10 +286,13 @@ namespace Reach.ElvoVia.Controller
                         ? ValidateTableQuestion(surveyItem, SurveyController.CurrentResponses, childQuestions)
                         : ValidateSurveyItem(surveyItem, SurveyController.CurrentResponses);
 
-                    // A result of MandatoryPhotosMissing alone is not counted and does not fail
-                    // the pass.
                     switch(validResponse)
                     {
+                        case ValidationResult.MandatoryPhotosMissing:
+                            missingPhotos[group.Description] += 1;
+                            pass = false;
+                            group.FailedValidation = true;
+                            break;
                         case ValidationResult.MandatoryResponseMissing:
                             invalidResponses[group.Description] += 1;
                             pass = false;
@@ -602,11 +605,10 @@ namespace Reach.ElvoVia.Controller
             }
 
             var subjectIdDefaultValue = subjectid.GetValueOrDefault();
-            // When subjectid is non-null, subjectid == subjectIdDefaultValue is always true, so
-            // every existing photo for the question is removed. When subjectid is null, only
-            // photos whose SubjectId is null are removed.
+            // Only this subject's photos are removed; when subjectid is null, only photos whose
+            // SubjectId is null are removed.
             photos.RemoveAll(
-                a => a.SubjectId == subjectid || subjectid == subjectIdDefaultValue ||
+                a => a.SubjectId == subjectid ||
                      (subjectid != subjectIdDefaultValue && a.SubjectId == null));
             photos.AddRange(thisQuestionsPhotos);
         }

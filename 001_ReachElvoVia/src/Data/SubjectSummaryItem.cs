@@ -125,9 +125,9 @@ namespace Reach.ElvoVia.Data
                     // Undo by route
                     var startQuestionId = route.SurveyItemId;
                     var startQuestion = questions.Single(q => q.SurveyItemId == startQuestionId);
-                    // The start index comes from the full list but is also used as the insert
-                    // position in the active list. These agree only while no earlier route has
-                    // removed questions before the start question.
+                    // The start index comes from the full list; the insert position is taken from
+                    // the active list, where an earlier route may have removed questions before
+                    // the start question.
                     var indexOfStartQuestion = _Questions.IndexOf(startQuestion); // <-- indexed off main questions
 
                     var endQuestionId = route.NextSurveyItemId;
@@ -153,7 +153,7 @@ namespace Reach.ElvoVia.Data
                         var putbackCount = (indexOfEndQuestion - 1) - indexOfStartQuestion;
                         var questionsToPutBack = _Questions.Skip(indexOfStartQuestion + 1).Take(putbackCount).ToArray();
 
-                        questions.InsertRange(indexOfStartQuestion + 1, questionsToPutBack);
+                        questions.InsertRange(questions.IndexOf(startQuestion) + 1, questionsToPutBack);
                     }
                 }
                 catch (System.Exception)

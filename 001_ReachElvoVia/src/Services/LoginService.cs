@@ -130,7 +130,7 @@ namespace Reach.ElvoVia.Services
         {
             user.IsLoggedIn = true;
 
-            if (user.LastLoggedIn.Equals(DateTime.Now.Date))
+            if (user.LastLoggedIn.Date.Equals(DateTime.Now.Date))
                 user.LastLoggedIn = DateTime.Now;
 
             // A new user has no row yet, so it must be inserted; an update would not create one.

@@ -151,11 +151,12 @@ namespace Reach.ElvoVia.Support
                 {
                     var ds = _storagePathProvider.DbFilePath;
 
-                    // OpenCreate replaces the existing database file; a Base64 decoding error
-                    // throws during writing and is reported as Failed.
+                    // The content is decoded before OpenCreate replaces the existing database file,
+                    // so a Base64 decoding error leaves the file as it was and is reported as Failed.
+                    var dbContent = Convert.FromBase64String(downloadResult.Data.DbContent);
                     using (var sqliteFileWriter = new System.IO.BinaryWriter(_fileSystem.OpenCreate(ds)))
                     {
-                        sqliteFileWriter.Write(Convert.FromBase64String(downloadResult.Data.DbContent));
+                        sqliteFileWriter.Write(dbContent);
                     }
 
                     // The support task is flagged complete only after the file was written, so a

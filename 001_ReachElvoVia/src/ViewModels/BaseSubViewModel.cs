@@ -1,5 +1,6 @@
 using System;
 using Cirrious.MvvmCross.Plugins.Messenger;
+using Cirrious.MvvmCross.ViewModels;
 using Reach.ElvoVia.Contracts;
 using Reach.ElvoVia.Contracts.Messages;
 
@@ -12,6 +13,16 @@ namespace Reach.ElvoVia.ViewModels
         public BaseSubViewModel(ViewModelContext vmContext) : base(vmContext)
         {
             MessageId = Guid.NewGuid().ToString();
+        }
+
+        protected override void InitFromBundle(IMvxBundle parameters)
+        {
+            base.InitFromBundle(parameters);
+            // ShowSubViewModel passes the id its result handler waits for.
+            if (parameters.Data.ContainsKey("messageId"))
+            {
+                MessageId = parameters.Data["messageId"];
+            }
         }
 
         protected void ReturnResult(TResult result)

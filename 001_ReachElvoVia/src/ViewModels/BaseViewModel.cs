@@ -288,6 +288,10 @@ namespace Reach.ElvoVia.ViewModels
             MvxSubscriptionToken token = null;
             token = Context.Messenger.Subscribe<ViewResultMessage<TResult>>((msg) =>
                 {
+                    if (msg.MessageId != messageId)
+                    {
+                        return;
+                    }
                     if (token != null)
                     {
                         Context.Messenger.Unsubscribe<ViewResultMessage<TResult>>(token);

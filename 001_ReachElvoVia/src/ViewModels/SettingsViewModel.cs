@@ -400,13 +400,13 @@ namespace Reach.ElvoVia.ViewModels
             // matches more than one.
             _selectedServer = Servers.Single(s => s.Id == ApplicationSettings.ServerId);
 
-            // Both branches hide the user settings. The original inactive-campaigns flag is
-            // recorded only when there is a logged-in user's settings, so SaveChanges can detect
-            // the off-to-on change.
+            // The user settings are shown only for a logged-in user's settings. The original
+            // inactive-campaigns flag is recorded then too, so SaveChanges can detect the
+            // off-to-on change.
             if (UserSettings != null)
             {
                 _orginalDisplayInactiveCampaignsSetting = UserSettings.IncludeInactiveCampaignsCallfiles;
-                ShowUserSettings = false;
+                ShowUserSettings = true;
             }
             else
             {

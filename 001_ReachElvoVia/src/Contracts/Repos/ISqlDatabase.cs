@@ -22,6 +22,7 @@ namespace Reach.ElvoVia.Contracts.Repos {
 		int Execute(string query, params object[] args);
 		void BeginTransaction();
 		void Commit();
+		void Rollback();
 		ISqlDatabase ReInitialise(string dbFilePath);
 	}
 }

@@ -176,7 +176,7 @@ namespace Reach.ElvoVia.Controller.Render
             // leaves SelectedDate and the UI text unchanged. Index 0 of the format list is the
             // canonical output format, so a successful pick always renders in the first pattern
             // built by WorkOutDateFormat.
-            if (DateTime.TryParseExact(dateToConstruct, "dd/MM/yyyy HH:mm", null, System.Globalization.DateTimeStyles.None, out newDate))
+            if (DateTime.TryParseExact(dateToConstruct, "dd/MM/yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out newDate))
             {
                 SelectedDate = newDate;
                 _dateStringInUi = SelectedDate.ToString(_dateFormatsForValidation[0]);
@@ -195,7 +195,7 @@ namespace Reach.ElvoVia.Controller.Render
             var dateToConstruct = string.Format("{0}/{1}/{2} {3}:{4}", SelectedDate.Day.ToString("00"), SelectedDate.Month.ToString("00"), SelectedDate.Year.ToString("0000"), SelectedHour.ToString("00"), SelectedMinute.ToString("00"));
             // Hour and minute are stored before the parse, so if the rebuilt string fails to parse
             // they still change while SelectedDate keeps its old time.
-            if (DateTime.TryParseExact(dateToConstruct, "dd/MM/yyyy HH:mm", null, System.Globalization.DateTimeStyles.None, out newDate))
+            if (DateTime.TryParseExact(dateToConstruct, "dd/MM/yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out newDate))
             {
                 SelectedDate = newDate;
                 _dateStringInUi = SelectedDate.ToString(_dateFormatsForValidation[0]);
@@ -531,7 +531,7 @@ namespace Reach.ElvoVia.Controller.Render
                 {
                     var defaultDate = string.Format("{0}/{1}/{2}", SurveyItem.SurveyItemDateTime.DefaultDay, SurveyItem.SurveyItemDateTime.DefaultMonth, SurveyItem.SurveyItemDateTime.DefaultYear);
                     DateTime startDate;
-                    if (DateTime.TryParseExact(defaultDate, "d/M/yyyy", null, System.Globalization.DateTimeStyles.None, out startDate))
+                    if (DateTime.TryParseExact(defaultDate, "d/M/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out startDate))
                     {
                         SelectedDate = startDate;
                         if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.DateTime)
@@ -557,7 +557,7 @@ namespace Reach.ElvoVia.Controller.Render
                 {
                     var defaultDate = string.Format("{0}/{1}", SurveyItem.SurveyItemDateTime.DefaultDay, SurveyItem.SurveyItemDateTime.DefaultMonth);
                     DateTime startDate;
-                    if (DateTime.TryParseExact(defaultDate, "d/M", null, System.Globalization.DateTimeStyles.None, out startDate))
+                    if (DateTime.TryParseExact(defaultDate, "d/M", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out startDate))
                     {
                         SelectedDate = startDate;
                         if (SurveyItem.SurveyItemDateTime.DateTimeType == (int)DateTimeType.DateTime)
@@ -581,7 +581,7 @@ namespace Reach.ElvoVia.Controller.Render
                 {
                     var defaultDate = string.Format("{0}/{1}", SurveyItem.SurveyItemDateTime.DefaultMonth, SurveyItem.SurveyItemDateTime.DefaultYear);
                     DateTime startDate;
-                    if (DateTime.TryParseExact(defaultDate, "M/yyyy", null, System.Globalization.DateTimeStyles.None, out startDate))
+                    if (DateTime.TryParseExact(defaultDate, "M/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out startDate))
                     {
                         SelectedDate = startDate;
                         _dateStringInUi = SelectedDate.ToString(_dateFormatsForValidation[0]);
@@ -733,7 +733,7 @@ namespace Reach.ElvoVia.Controller.Render
             // Year is written unpadded here, so years below 1000 fail the "yyyy" parse and leave
             // the control unchanged.
             var dateToConstruct = string.Format("{0}/{1}/{2} {3}:{4}", SelectedDate.Day.ToString("00"), SelectedDate.Month.ToString("00"), SelectedDate.Year, SelectedHour.ToString("00"), SelectedMinute.ToString("00"));
-            if (DateTime.TryParseExact(dateToConstruct, "dd/MM/yyyy HH:mm", null, System.Globalization.DateTimeStyles.None, out newDate))
+            if (DateTime.TryParseExact(dateToConstruct, "dd/MM/yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out newDate))
             {
                 SelectedDate = newDate;
                 _dateStringInUi = SelectedDate.ToString(_dateFormatsForValidation[0]);

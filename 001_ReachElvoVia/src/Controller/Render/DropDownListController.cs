@@ -66,8 +66,9 @@ namespace Reach.ElvoVia.Controller.Render
         {
             var isValid = true;
 
-            // check for mandatory selection
-            if (SurveyItem.IsMandatory && _dataSource.Any())
+            // check for mandatory selection; the list always holds the dummy entry, so an
+            // empty option set leaves just that one
+            if (SurveyItem.IsMandatory && _dataSource.Count > 1)
             {
                 // selected index must be greater than zero as the zero index is used for dummy text
                 isValid = DropDownListControlRenderer.GetSelectedDropDownListIndex() > 0;

@@ -25,8 +25,8 @@ namespace Reach.ElvoVia.Data.Repos
 
         public int UpdateServer(int newServerId)
         {
-            string query = @"BEGIN TRANSACTION UPDATE ApplicationSettings SET ServerId = " + newServerId + @" COMMIT ";
-            int result = Database.Execute(query);
+            string query = @"UPDATE ApplicationSettings SET ServerId = ?";
+            int result = Database.Execute(query, newServerId);
             return result;
         }
 

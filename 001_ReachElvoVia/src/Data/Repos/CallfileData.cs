@@ -27,31 +27,40 @@ namespace Reach.ElvoVia.Data.Repos
             // Begin and Commit bracket the file, the visit reset and the new visits, so they are
             // written together.
             Database.BeginTransaction();
-            var result = Database.InsertExisting(callfile);
-            if (result > 0)
+            try
             {
-                totalChanges += result;
-                // Marks the call file's open visits as deleted before the incoming ones are
-                // inserted, so visits dropped by the server stop showing. Completed or skipped
-                // ones are kept.
-                CallfileVisitData.SetAllVisitsAsDeleted(callfile.CallfileId);
-
-                if (callfile.CallfileVisitCollection != null)
+                var result = Database.InsertExisting(callfile);
+                if (result > 0)
                 {
-                    // Adds up the row counts the visit inserts report.
-                    totalChanges += callfile.CallfileVisitCollection.Sum(callfileVisit => CallfileVisitData.Insert(callfileVisit));
-                }
+                    totalChanges += result;
+                    // Marks the call file's open visits as deleted before the incoming ones are
+                    // inserted, so visits dropped by the server stop showing. Completed or skipped
+                    // ones are kept.
+                    CallfileVisitData.SetAllVisitsAsDeleted(callfile.CallfileId);
 
-                if (callfile.Survey != null)
-                {
-                    var result2 = _SurveyData.Insert(callfile.Survey);
-                    // A survey insert that reports zero or fewer changes adds nothing to the
-                    // total.
-                    if (result2 > 0)
+                    if (callfile.CallfileVisitCollection != null)
                     {
-                        totalChanges += result2;
+                        // Adds up the row counts the visit inserts report.
+                        totalChanges += callfile.CallfileVisitCollection.Sum(callfileVisit => CallfileVisitData.Insert(callfileVisit));
+                    }
+
+                    if (callfile.Survey != null)
+                    {
+                        var result2 = _SurveyData.Insert(callfile.Survey);
+                        // A survey insert that reports zero or fewer changes adds nothing to the
+                        // total.
+                        if (result2 > 0)
+                        {
+                            totalChanges += result2;
+                        }
                     }
                 }
+            }
+            catch
+            {
+                // A failed write ends the transaction, so the connection is not left inside it.
+                Database.Rollback();
+                throw;
             }
             // Commit runs even when the call file insert reports no change.
             Database.Commit();

@@ -28,25 +28,34 @@ namespace Reach.ElvoVia.Data.Repos
             Database.BeginTransaction();
             var totalChanges = 0;
 
-            var result = Database.InsertExisting(outlet);
-            if (result > 0)
+            try
             {
-                totalChanges += result;
-                if (outlet.OutletAddress != null)
+                var result = Database.InsertExisting(outlet);
+                if (result > 0)
                 {
-                    var result3 = Database.InsertExisting(outlet.OutletAddress);
-                    if (result3 > 0)
+                    totalChanges += result;
+                    if (outlet.OutletAddress != null)
                     {
-                        totalChanges += result3;
+                        var result3 = Database.InsertExisting(outlet.OutletAddress);
+                        if (result3 > 0)
+                        {
+                            totalChanges += result3;
+                        }
+                    }
+                    // Old group maps are removed before re-adding, so the stored groups match the
+                    // incoming collection.
+                    OutletGroupMapData.DeleteGroupMapsForOutlet(outlet.OutletId);
+                    if (outlet.OutletGroupCollection != null)
+                    {
+                        totalChanges += outlet.OutletGroupCollection.Sum(outletGroup => OutletGroupData.Insert(outletGroup, outlet.OutletId));
                     }
                 }
-                // Old group maps are removed before re-adding, so the stored groups match the
-                // incoming collection.
-                OutletGroupMapData.DeleteGroupMapsForOutlet(outlet.OutletId);
-                if (outlet.OutletGroupCollection != null)
-                {
-                    totalChanges += outlet.OutletGroupCollection.Sum(outletGroup => OutletGroupData.Insert(outletGroup, outlet.OutletId));
-                }
+            }
+            catch
+            {
+                // A failed write ends the transaction, so the connection is not left inside it.
+                Database.Rollback();
+                throw;
             }
             // Commit runs even when the outlet insert reports no change.
             Database.Commit();

@@ -14,7 +14,7 @@ namespace Reach.ElvoVia.Data.Repos
 
         public static int Delete(int surveyResponseId, int surveyItemId, int? subjectId)
         {
-            return Database.Execute("DELETE FROM SurveyItemResponse WHERE SurveyResponseId=? AND SurveyItemId=? AND SurveyItemSubjectId=? ", surveyResponseId, surveyItemId,subjectId);
+            return Database.Execute("DELETE FROM SurveyItemResponse WHERE SurveyResponseId=? AND SurveyItemId=? AND SurveyItemSubjectId IS ? ", surveyResponseId, surveyItemId,subjectId);
         }
 
         /// <summary>
