@@ -123,8 +123,10 @@ namespace Reach.ElvoVia.Tests
                 Assert.Empty(visits.GetViewModelsForUserAndCampaign(7, 10, null, false));
 
                 // A completed response with one answer is read back for upload; once synced, its visit leaves the lists.
+                // Saving a new row gives back its Id, as saving an existing one does (an earlier row makes the Id differ from the row count).
+                SurveyResponseData.Insert(new SurveyResponse { SurveyId = 40, CallfileVisitId = 999, CreatedByUserId = 8 });
                 var response = new SurveyResponse { SurveyId = 40, CallfileVisitId = 50, CreatedByUserId = 7, ExitStatusId = (int)ExitStatusCodes.Completed, VisitDate = DateTime.Today };
-                SurveyResponseData.Insert(response);
+                Assert.Equal(2, db.Save(response));
                 SurveyItemResponseData.UpdateResponses(new[] { new SurveyItemResponse { SurveyItemId = 61, SurveyItemOptionId = 80, IsActive = true, PassedValidation = true } }, response.Id, 61, true, null);
                 var upload = SurveyResponseData.GetResponsesForUpload(7).Single();
                 Assert.Equal((response.Id, DateTime.Today, 80), (upload.Id, upload.VisitDate, upload.SurveyItemResponseCollection.Single().SurveyItemOptionId));

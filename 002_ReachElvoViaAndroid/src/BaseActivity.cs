@@ -130,11 +130,18 @@ namespace Reach.ElvoVia.Android
       // This sets the private sHasPermanentMenuKey field of ViewConfiguration to false through
       // reflection, so devices with a hardware menu key still show the overflow menu in the action
       // bar.
-      var menuKeyField = config.Class.GetDeclaredField("sHasPermanentMenuKey");
-      if (menuKeyField != null)
+      // Platform versions without the field throw NoSuchFieldException and keep their own menu.
+      try
       {
-        menuKeyField.Accessible = true;
-        menuKeyField.SetBoolean(config, false);
+        var menuKeyField = config.Class.GetDeclaredField("sHasPermanentMenuKey");
+        if (menuKeyField != null)
+        {
+          menuKeyField.Accessible = true;
+          menuKeyField.SetBoolean(config, false);
+        }
+      }
+      catch (Java.Lang.NoSuchFieldException)
+      {
       }
     }
 

@@ -244,7 +244,7 @@ namespace Reach.ElvoVia.Android
 						resultIntent = new Intent(this, typeof(LoginView));
 
 					resultIntent.AddFlags(ActivityFlags.ClearTop);
-					PendingIntent resultPendingIntent = PendingIntent.GetActivity(this, 0, resultIntent, PendingIntentFlags.CancelCurrent);
+					PendingIntent resultPendingIntent = PendingIntent.GetActivity(this, message.MessageId, resultIntent, PendingIntentFlags.CancelCurrent);
 
 					var notification = new Notification.Builder(this).SetContentTitle(Resources.GetString(Resource.String.notifications_new_message_title))
 						.SetContentText(Resources.GetString(Resource.String.notifications_dialog_new_message_text))
@@ -334,7 +334,7 @@ namespace Reach.ElvoVia.Android
 		public async Task DownloadAndInstallUpdate(string setupUrl)
 		{
 			// Do the actual download
-			var webClient = new WebClient();
+			using var webClient = new WebClient();
 			var uri = new Uri(setupUrl);
 			var destinationPath = Path.Combine(global::Android.OS.Environment.ExternalStorageDirectory.ToString(), ApplicationSetupFilename);
 			await webClient.DownloadFileTaskAsync(uri, destinationPath);
@@ -417,10 +417,7 @@ namespace Reach.ElvoVia.Android
 		public void LogDisplayAndUserDetailsInInsights()
 		{
 			var displayDetails = this.DisplayDetails;
-			if (displayDetails.ContainsKey("UserId") == false)
-			{
-				displayDetails.Add("UserId", Current.CurrentUser.Id.ToString());
-			}
+			displayDetails["UserId"] = Current.CurrentUser.Id.ToString();
 			Insights.Identify(this.CurrentUser.Email, displayDetails);
 		}
 	}

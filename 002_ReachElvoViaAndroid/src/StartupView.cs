@@ -34,6 +34,12 @@ namespace Reach.ElvoVia.Android
             _timer.Start();
         }
 
+        protected override void OnDestroy()
+        {
+            _timer?.Cancel();
+            base.OnDestroy();
+        }
+
         private void SplashAnimationFinished()
         {
             ViewModel.SplashScreenComplete = true;

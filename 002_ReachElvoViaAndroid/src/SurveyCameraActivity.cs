@@ -38,7 +38,7 @@ namespace Reach.ElvoVia.Android
         
         /// <summary>
         /// Static so the target file of the camera shot is still known when the result comes back
-        /// to OnActivityResult.
+        /// to OnActivityResult; also kept in the saved state for when the process is recreated.
         /// </summary>
         private static File _file;
 
@@ -76,6 +76,8 @@ namespace Reach.ElvoVia.Android
         protected override void OnCreate(Bundle bundle)
         {
             OnCreate(bundle, false);
+            if (bundle != null && bundle.GetString(PhotoFileKey) != null)
+                _file = new File(bundle.GetString(PhotoFileKey));
 
             // Every numeric extra arrives as a string; a missing one makes int.Parse throw.
             _surveyItemId = int.Parse(Intent.GetStringExtra("SurveyItemId"));
@@ -113,6 +115,15 @@ namespace Reach.ElvoVia.Android
                 closeButton.Click += CloseCameraScreen;
             }
         }
+
+        protected override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            if (_file != null)
+                outState.PutString(PhotoFileKey, _file.Path);
+        }
+
+        private const string PhotoFileKey = "PhotoFile";
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {

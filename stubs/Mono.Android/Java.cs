@@ -48,7 +48,7 @@ namespace Java.Lang
         public Reflect.Field GetDeclaredField(string name)
         {
             var f = _type.GetField(name, BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
-            return f == null ? null : new Reflect.Field(f);
+            return f == null ? throw new NoSuchFieldException(name) : new Reflect.Field(f);
         }
         public override string ToString() => "class " + _type.FullName;
     }
@@ -62,6 +62,11 @@ namespace Java.Lang
     public class RuntimeException : Exception
     {
         public RuntimeException(string message) : base(message) { }
+    }
+
+    public class NoSuchFieldException : Exception
+    {
+        public NoSuchFieldException(string message) : base(message) { }
     }
 
     public static class JavaSystem

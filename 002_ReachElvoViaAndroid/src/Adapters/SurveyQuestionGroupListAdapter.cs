@@ -70,7 +70,7 @@ namespace Reach.ElvoVia.Android.Adapters
                     answeredMandatoryQuestions.SetTypeface(typeface, TypefaceStyle.Bold);
 
                     var linearLayoutSideBySide = view.FindViewById<LinearLayout>(Resource.Id.linearlayout);
-                    // Error is set on failure but never cleared here, so a recycled view can still
+                    // Error is set on failure and cleared otherwise, so a recycled view does not
                     // show a previous row's error.
                     if (viewModel.FailedValidation)
                     {
@@ -78,8 +78,13 @@ namespace Reach.ElvoVia.Android.Adapters
                         answeredMandatoryQuestions.Error = failedValidationMessage;
 
                     }
+                    else
+                    {
+                        answeredMandatoryQuestions.Error = null;
+                    }
 
-                    // Greying is not undone on rebind, so a recycled row can keep the dim colour.
+                    // SetStyle above resets the colour to white on every bind, so only a disabled
+                    // group's row is dimmed.
                     if(viewModel.DisableEntryInGroup)
                     {
                         description.SetTextColor(Color.DimGray);

@@ -73,7 +73,9 @@ namespace Reach.ElvoVia.Android.Repos.SqlLite
                 }
                 else
                 {
-                    retVal = Insert(item);
+                    // Insert sets the new row's Id on the item.
+                    Insert(item);
+                    retVal = item.Id;
                 }
                 return retVal;
             }
@@ -83,17 +85,15 @@ namespace Reach.ElvoVia.Android.Repos.SqlLite
         where T : class, IModelObject, new()
         {
             // Chooses by whether a row with this Id exists, so an item with a preset Id is
-            // inserted rather than updated.
-            if (this.Get<T>(item.Id) != null)
+            // inserted rather than updated. The check and the write hold one lock, so two threads
+            // cannot both insert the same new Id.
+            lock (synObj)
             {
-                lock (synObj)
+                if (this.Get<T>(item.Id) != null)
                 {
                     return Update(item);
                 }
-            }
-            else
-            {
-                lock (synObj)
+                else
                 {
                     return Insert(item);
                 }
