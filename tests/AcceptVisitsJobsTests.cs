@@ -151,6 +151,14 @@ namespace Reach.ElvoVia.Tests
                 app.Type("VisitSearch_VisitListSearchTextBox", "");
                 app.Tap("VisitSearch_VisitListSearchButton");
                 Assert.Equal("AD", Choices(app));
+
+                // Confirming while a search hides a row still sends that row's choice.
+                app.Type("VisitSearch_VisitListSearchTextBox", "mill");
+                app.Tap("VisitSearch_VisitListSearchButton");
+                app.Tap("VisitSearch_ConfirmSelectionButton");
+                Shows(app, "\"1 visits sent, 0 failed.\" [OK]");
+                Assert.Equal(new[] { (11, 404) }, app.State.Accepted);
+                Assert.Equal(new[] { (11, 402) }, app.State.Declined);
             }
         }
 

@@ -547,6 +547,19 @@ namespace Reach.ElvoVia.Controller
             ).ContinueWith(
                 (task) =>
                 {
+                    // A faulted download or save is logged, releases the popup and the orientation
+                    // lock and goes home; a cancelled one leaves the view to the code that cancelled it.
+                    if (task.IsFaulted)
+                    {
+                        EventLog.LogException(
+                            exception: task.Exception,
+                            additionalInformation: "Campaign brief task faulted."
+                        );
+                        AcceptVisitsCampaignView.CloseWorkInProgressPopup();
+                        AcceptVisitsCampaignView.UnlockScreenOrientation();
+                        AcceptVisitsCampaignView.LoadHomeScreen(syncCode: SyncCodes.Failed);
+                    }
+
                     Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
                     tokenSource.Dispose();
                 }

@@ -83,10 +83,12 @@ namespace Reach.ElvoVia.Controller
             }
 
             // The id lists are rebuilt from each model's VisitAccepted flag on every call: 1 means
-            // accept, -1 means decline, and any other value means undecided. Distinct keeps an id
-            // that appears in both the awaiting and unassigned lists from being sent twice.
-            _callfileVisitsToAccept = _displayedVisitsViewModels.Where(vvm => vvm.VisitAccepted == 1).Select(vvm => vvm.CallfileVisitId).Distinct().ToList();
-            _callfileVisitsToDecline = _displayedVisitsViewModels.Where(vvm => vvm.VisitAccepted == -1).Select(vvm => vvm.CallfileVisitId).Distinct().ToList();
+            // accept, -1 means decline, and any other value means undecided. Every awaiting and
+            // unassigned visit counts, shown by the search or not. Distinct keeps an id that
+            // appears in both the awaiting and unassigned lists from being sent twice.
+            var allVisitsViewModels = _VisitsViewModelData.AwaitingAcceptanceVisitsViewModels.Concat(_VisitsViewModelData.UnassignedVisitsViewModels ?? new List<VisitsViewModel>()).ToList();
+            _callfileVisitsToAccept = allVisitsViewModels.Where(vvm => vvm.VisitAccepted == 1).Select(vvm => vvm.CallfileVisitId).Distinct().ToList();
+            _callfileVisitsToDecline = allVisitsViewModels.Where(vvm => vvm.VisitAccepted == -1).Select(vvm => vvm.CallfileVisitId).Distinct().ToList();
 
             return _displayedVisitsViewModels;
         }
@@ -207,6 +209,14 @@ namespace Reach.ElvoVia.Controller
                 }
             }, token).ContinueWith(a => 
             {
+                // A fault is logged, releases the orientation lock and goes home with Failed.
+                if (a.IsFaulted)
+                {
+                    EventLog.LogException(a.Exception, "Confirming Selection thread faulted.");
+                    AcceptVisitsVisitView.UnlockScreenOrientation();
+                    AcceptVisitsVisitView.LoadHomeScreen(SyncCodes.Failed);
+                }
+
                 Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
                 tokenSource.Dispose();
             }); 

@@ -96,7 +96,7 @@ namespace Reach.ElvoVia.ViewModels
                         });
                     }
                 }
-                else
+                else if (_updateInProgress == false)
                 {
                     {
                         _updateInProgress = true;

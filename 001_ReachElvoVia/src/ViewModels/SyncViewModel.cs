@@ -225,6 +225,7 @@ namespace Reach.ElvoVia.ViewModels
                     // makes a later AbortSync log a warning instead of cancelling.
                     _CancellationTokenSource.Dispose();
                     _CancellationTokenSource = null;
+                    InvokeOnMainThread(() => this._SyncCommand.RaiseCanExecuteChanged());
                     Context.EventLog.Log(EventSeverity.InformationOnly, "Sync Task Cancellation token source disposed.");
                 }
                 catch (Exception ex)

@@ -376,9 +376,9 @@ namespace Reach.ElvoVia.Controller.Render
                 var timeValue = dateToValidate.Substring(indexOfSpace + 1);
 
                 DayOfWeek dow;
-                // Enum.TryParse accepts the enum names such as "Monday"; it also accepts numeric
-                // text, so "1" passes as a day.
-                if (!Enum.TryParse(dateValue, out dow))
+                // Enum.TryParse accepts the enum names such as "Monday" but also numeric text, so
+                // the text must be one of the names as well.
+                if (!Enum.TryParse(dateValue, out dow) || !Enum.IsDefined(typeof(DayOfWeek), dateValue))
                 {
                     return false;
                 }
@@ -417,7 +417,7 @@ namespace Reach.ElvoVia.Controller.Render
             else
             {
                 DayOfWeek dow;
-                if (!Enum.TryParse(dateToValidate, out dow))
+                if (!Enum.TryParse(dateToValidate, out dow) || !Enum.IsDefined(typeof(DayOfWeek), dateToValidate))
                 {
                     return false;
                 }
@@ -716,11 +716,11 @@ namespace Reach.ElvoVia.Controller.Render
                 var defaultTime = SurveyItem.SurveyItemDateTime.DefaultTime.Value;
                 if (!TwentyFourHourTimeRequired() && SurveyItem.SurveyItemDateTime.IsAM.HasValue)
                 {
-                    if (!SurveyItem.SurveyItemDateTime.IsAM.Value)
+                    if (!SurveyItem.SurveyItemDateTime.IsAM.Value && defaultTime.Hour < 12)
                     {
                         // A PM default in 12-hour mode is shifted by twelve hours; 03:00 with IsAM
-                        // false becomes 15:00. A stored time already at or past noon would wrap
-                        // into the next day and lose its hour.
+                        // false becomes 15:00. A stored time already at or past noon, such as
+                        // twelve o'clock, is already PM and stays as it is.
                         defaultTime = defaultTime.AddHours(12);
                     }
                 }

@@ -42,10 +42,8 @@ namespace Reach.ElvoVia.Data.Repos
         {
             var sb = new StringBuilder();
 
-            sb.Append(" SELECT SurveyItemOptionSet.Id, SurveyItemOptionSet.FullName, SurveyItemOptionSet.IsActive FROM SurveyItemOptionSet ");
-            sb.Append(" INNER JOIN SurveyItemOptionSetMap ON SurveyItemOptionSetMap.SurveyItemOptionSetId=SurveyItemOptionSet.Id ");
-            // Joins through the map table, so sets with several options may come back once per
-            // option.
+            // Each set comes back once, however many options or items it has, and with none.
+            sb.Append(" SELECT DISTINCT SurveyItemOptionSet.Id, SurveyItemOptionSet.FullName, SurveyItemOptionSet.IsActive FROM SurveyItemOptionSet ");
             sb.Append(" INNER JOIN SurveyItem ON SurveyItem.SurveyItemOptionSetId=SurveyItemOptionSet.Id ");
             sb.Append(" WHERE SurveyItem.Id IN ");
             sb.Append(" (");

@@ -66,6 +66,7 @@ namespace Reach.ElvoVia.ViewModels.SyncTask
 				UpdateProgress(0, 0, 0, uploadCompleteText, uploadInProgressText);
 			}
 			var currentSurveyResponse = 1;
+			var totalSurveyResponsesUploaded = 0;
 			var totalPhotosUploaded = 0;
 			foreach (var item in surveyResponses)
 			{
@@ -100,6 +101,7 @@ namespace Reach.ElvoVia.ViewModels.SyncTask
 				}
 
 				_EventLog.Log(Services.EventSeverity.InformationOnly, "Survey response id: {id} for User: {Email} was uploaded successfully.", item.SurveyResponseId, _Application.CurrentUser.Email);
+				totalSurveyResponsesUploaded++;
 				// Delete the completed survey response record from the db now that its been synced up
 				SurveyResponseData.Delete(item);
 				// The visit is deleted with its response; this happens only after every photo for
@@ -108,7 +110,7 @@ namespace Reach.ElvoVia.ViewModels.SyncTask
 				_EventLog.Log(Services.EventSeverity.InformationOnly, "Survey response id: {id} for User: {Email} was deleted from device after upload.", item.SurveyResponseId, _Application.CurrentUser.Email);
 			}
 
-			var syncHistoryResult = await UpdateSyncHistoryUploadCount(totalSurveyResponses, totalPhotosUploaded, token);
+			var syncHistoryResult = await UpdateSyncHistoryUploadCount(totalSurveyResponsesUploaded, totalPhotosUploaded, token);
 			// Success needs both a clean run and an accepted sync history update; either failure
 			// reports Failed.
 			if (syncHistoryResult && !errorsEncountered)
