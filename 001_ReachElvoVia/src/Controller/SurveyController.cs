@@ -604,12 +604,9 @@ namespace Reach.ElvoVia.Controller
                 SurveyPhotos.Add(surveyItemId, photos);
             }
 
-            var subjectIdDefaultValue = subjectid.GetValueOrDefault();
             // Only this subject's photos are removed; when subjectid is null, only photos whose
             // SubjectId is null are removed.
-            photos.RemoveAll(
-                a => a.SubjectId == subjectid ||
-                     (subjectid != subjectIdDefaultValue && a.SubjectId == null));
+            photos.RemoveAll(a => a.SubjectId == subjectid);
             photos.AddRange(thisQuestionsPhotos);
         }
 
