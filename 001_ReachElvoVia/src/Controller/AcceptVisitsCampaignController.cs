@@ -17,7 +17,7 @@ namespace Reach.ElvoVia.Controller
     public class AcceptVisitsCampaignController : BaseViewController
     {
         private SyncCodes _syncCode;
-        private CancellationTokenSource _cancellationToken;
+        private CancellationTokenSource _cancellationTokenSource;
         private CampaignVisitsViewModel _selectedCampaignVisitsViewModel;
         private int _selectedCampaignIdToDeclineUnassignedVisits;
         private ISyncManager _SyncManager;
@@ -162,7 +162,7 @@ namespace Reach.ElvoVia.Controller
                          UserId = Application.CurrentUser.UserId
                      };
                 campaignUserActions.UserViewedPdf = true;
-                _CampaignUserActionsData.Insert(domain: campaignUserActions);
+                _CampaignUserActionsData.Insert(campaignUserActions);
             }
         }
 
@@ -226,9 +226,9 @@ namespace Reach.ElvoVia.Controller
             // Cancels any load still running before a new token source replaces the shared field.
             // Otherwise the old task could no longer be cancelled.
             CancelCampaignsWithUnassignedVisitsLoad(false);
-            _cancellationToken = new CancellationTokenSource();
-            CancellationTokenSource tokenSource = _cancellationToken;
-            CancellationToken token = _cancellationToken.Token;
+            _cancellationTokenSource = new CancellationTokenSource();
+            CancellationTokenSource tokenSource = _cancellationTokenSource;
+            CancellationToken token = _cancellationTokenSource.Token;
 
             return Task.Run(
                 async () =>
@@ -335,7 +335,7 @@ namespace Reach.ElvoVia.Controller
                         // Disposal is wrapped so that an error here still lets the view update
                         // below run. The field is cleared only while it still holds this load's
                         // source; a newer load may already have replaced it.
-                        Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
+                        Interlocked.CompareExchange(ref _cancellationTokenSource, null, tokenSource);
                         tokenSource.Dispose();
                         EventLog.Log(
                             eventSeverity: EventSeverity.InformationOnly,
@@ -447,14 +447,14 @@ namespace Reach.ElvoVia.Controller
         {
             // A finished load's continuation disposes and clears the field on another thread (e.g. while
             // OnPause runs as the brief opens), so the field is read once and a disposed source is left alone.
-            CancellationTokenSource cancellationToken = _cancellationToken;
-            if (cancellationToken != null)
+            CancellationTokenSource tokenSource = _cancellationTokenSource;
+            if (tokenSource != null)
             {
                 EventLog.Log(
                    eventSeverity: EventSeverity.InformationOnly,
                     eventMessage: "Previous accept visits campaign work in progress thread cancelled"
                 );
-                try { cancellationToken.Cancel(); } catch (ObjectDisposedException) { }
+                try { tokenSource.Cancel(); } catch (ObjectDisposedException) { }
             }
         }
 
@@ -482,9 +482,9 @@ namespace Reach.ElvoVia.Controller
             // Uses the same cancel path and token field as the unassigned-visits load, so starting
             // either load cancels the other.
             CancelCampaignsWithUnassignedVisitsLoad(false);
-            _cancellationToken = new CancellationTokenSource();
-            CancellationTokenSource tokenSource = _cancellationToken;
-            CancellationToken token = _cancellationToken.Token;
+            _cancellationTokenSource = new CancellationTokenSource();
+            CancellationTokenSource tokenSource = _cancellationTokenSource;
+            CancellationToken token = _cancellationTokenSource.Token;
 
             Task.Run(
                 async () =>
@@ -560,7 +560,7 @@ namespace Reach.ElvoVia.Controller
                         AcceptVisitsCampaignView.LoadHomeScreen(syncCode: SyncCodes.Failed);
                     }
 
-                    Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
+                    Interlocked.CompareExchange(ref _cancellationTokenSource, null, tokenSource);
                     tokenSource.Dispose();
                 }
             );
@@ -602,7 +602,7 @@ namespace Reach.ElvoVia.Controller
             campaignUserActions.UserDeclinedCampaign = true;
             // The decline is saved so that StoreCampaignWithUnassignedVisitViewModel leaves this
             // campaign out on later fetches.
-            _CampaignUserActionsData.Insert(domain: campaignUserActions);
+            _CampaignUserActionsData.Insert(campaignUserActions);
 
             if (_CampaignVisitsViewModelData.CampaignsWithUnassignedVisitsViewModels != null)
             {

@@ -18,7 +18,7 @@ namespace Reach.ElvoVia.Controller
     public class AcceptVisitsVisitController : BaseViewController
     {
         private SyncCodes _syncCode;
-        private CancellationTokenSource _cancellationToken;
+        private CancellationTokenSource _cancellationTokenSource;
         private IList<int> _callfileVisitsToAccept = new List<int>();
         private IList<int> _callfileVisitsToDecline = new List<int>();
         private Reach.ElvoVia.Data.Collections.CallfileVisitCollection _unassignedVisits;
@@ -87,8 +87,8 @@ namespace Reach.ElvoVia.Controller
             // unassigned visit counts, shown by the search or not. Distinct keeps an id that
             // appears in both the awaiting and unassigned lists from being sent twice.
             var allVisitsViewModels = _VisitsViewModelData.AwaitingAcceptanceVisitsViewModels.Concat(_VisitsViewModelData.UnassignedVisitsViewModels ?? new List<VisitsViewModel>()).ToList();
-            _callfileVisitsToAccept = allVisitsViewModels.Where(vvm => vvm.VisitAccepted == 1).Select(vvm => vvm.CallfileVisitId).Distinct().ToList();
-            _callfileVisitsToDecline = allVisitsViewModels.Where(vvm => vvm.VisitAccepted == -1).Select(vvm => vvm.CallfileVisitId).Distinct().ToList();
+            _callfileVisitsToAccept = allVisitsViewModels.Where(vvm => vvm.VisitAccepted == (int)VisitAcceptanceStatus.Accepted).Select(vvm => vvm.CallfileVisitId).Distinct().ToList();
+            _callfileVisitsToDecline = allVisitsViewModels.Where(vvm => vvm.VisitAccepted == (int)VisitAcceptanceStatus.Declined).Select(vvm => vvm.CallfileVisitId).Distinct().ToList();
 
             return _displayedVisitsViewModels;
         }
@@ -129,11 +129,11 @@ namespace Reach.ElvoVia.Controller
             // continuation below disposes this operation's source once the task ends, and clears
             // the field unless a newer operation has replaced it.
             StopWorkInProgress();
-            _cancellationToken = new CancellationTokenSource();
-            var tokenSource = _cancellationToken;
-            var token = _cancellationToken.Token;
+            _cancellationTokenSource = new CancellationTokenSource();
+            var tokenSource = _cancellationTokenSource;
+            var token = _cancellationTokenSource.Token;
 
-            Task t = Task.Run(async () => 
+            Task.Run(async () => 
             {
                 EventLog.Log(EventSeverity.InformationOnly, "Confirming Selection thread Started");
                 _syncCode = SyncCodes.Successful;
@@ -217,7 +217,7 @@ namespace Reach.ElvoVia.Controller
                     AcceptVisitsVisitView.LoadHomeScreen(SyncCodes.Failed);
                 }
 
-                Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
+                Interlocked.CompareExchange(ref _cancellationTokenSource, null, tokenSource);
                 tokenSource.Dispose();
             }); 
         }
@@ -232,7 +232,7 @@ namespace Reach.ElvoVia.Controller
 
             foreach (VisitsViewModel visitViewModel in _displayedVisitsViewModels)
             {
-                visitViewModel.VisitAccepted = 1;
+                visitViewModel.VisitAccepted = (int)VisitAcceptanceStatus.Accepted;
             }
 
             AcceptVisitsVisitView.ReloadListView();
@@ -244,7 +244,7 @@ namespace Reach.ElvoVia.Controller
 
             foreach (VisitsViewModel visitViewModel in _displayedVisitsViewModels)
             {
-                visitViewModel.VisitAccepted = -1;
+                visitViewModel.VisitAccepted = (int)VisitAcceptanceStatus.Declined;
             }
 
             AcceptVisitsVisitView.ReloadListView();
@@ -270,11 +270,11 @@ namespace Reach.ElvoVia.Controller
         {
             EventLog.Log(EventSeverity.InformationOnly, string.Format("Getting unassigned visits, filter = '{0}'", searchText));
             StopWorkInProgress();
-            _cancellationToken = new CancellationTokenSource();
-            var tokenSource = _cancellationToken;
-            var token = _cancellationToken.Token;
+            _cancellationTokenSource = new CancellationTokenSource();
+            var tokenSource = _cancellationTokenSource;
+            var token = _cancellationTokenSource.Token;
 
-            Task t = Task.Run(async () => 
+            Task.Run(async () => 
             {
                 EventLog.Log(EventSeverity.InformationOnly, "Getting unassigned visits count thread Started");
                 _syncCode = SyncCodes.Successful;
@@ -310,7 +310,7 @@ namespace Reach.ElvoVia.Controller
                 AcceptVisitsVisitView.DisplayUnassignedVisitsCountPrompt(_unassignedVisits.Count);
             }, token).ContinueWith(a => 
             {
-                Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
+                Interlocked.CompareExchange(ref _cancellationTokenSource, null, tokenSource);
                 tokenSource.Dispose();
             }); 
         }
@@ -319,9 +319,9 @@ namespace Reach.ElvoVia.Controller
         {
             EventLog.Log(EventSeverity.InformationOnly, "Loading the unassigned visits");
             StopWorkInProgress();
-            _cancellationToken = new CancellationTokenSource();
-            var tokenSource = _cancellationToken;
-            var token = _cancellationToken.Token;
+            _cancellationTokenSource = new CancellationTokenSource();
+            var tokenSource = _cancellationTokenSource;
+            var token = _cancellationTokenSource.Token;
 
             Task.Run(async () => 
             {
@@ -365,7 +365,7 @@ namespace Reach.ElvoVia.Controller
                 AcceptVisitsVisitView.ReloadListViewWithMessage(true);
             }, token).ContinueWith(a => 
             {
-                Interlocked.CompareExchange(ref _cancellationToken, null, tokenSource);
+                Interlocked.CompareExchange(ref _cancellationTokenSource, null, tokenSource);
                 tokenSource.Dispose();
             });
         }
@@ -450,10 +450,10 @@ namespace Reach.ElvoVia.Controller
         {
             // Only signals cancellation. The running task stops at its next token check, and its
             // continuation disposes the source.
-            if (_cancellationToken != null)
+            if (_cancellationTokenSource != null)
             {
                 EventLog.Log(EventSeverity.InformationOnly, "Previous work in progress thread cancelled");
-                _cancellationToken.Cancel();
+                _cancellationTokenSource.Cancel();
             }
         }
 
@@ -525,7 +525,7 @@ namespace Reach.ElvoVia.Controller
                     {
                         // The local record is marked accepted only after the server confirms, so
                         // local state follows the server.
-                        callfileVisit.UserAcceptedVisit = 1;
+                        callfileVisit.UserAcceptedVisit = (int)VisitAcceptanceStatus.Accepted;
                         CallfileVisitData.Update(callfileVisit);
                     }
 

@@ -7,6 +7,7 @@ using Reach.ElvoVia.Contracts;
 using Reach.ElvoVia.Contracts.View;
 using Reach.ElvoVia.Data;
 using Reach.ElvoVia.Data.Repos;
+using Reach.ElvoVia.Enums;
 using Cirrious.CrossCore;
 
 namespace Reach.ElvoVia.Controller
@@ -219,11 +220,11 @@ namespace Reach.ElvoVia.Controller
                     CreatedByUserId = CurrentVisit.UserId,
                     CreatedDateTime = DateTime.Now,
                     UpdatedDateTime = DateTime.Now,
-                    SurveySplitType = 0,
+                    SurveySplitType = (int)SurveySplitType.None,
                     VisitDate = surveyResponseVisitDate.Value,
                     VisitTimeIn = DateTime.Now,
                     VisitTimeOut = SurveyResponseData.DateForInProgressSurvey,
-                    ExitStatusId = 2,
+                    ExitStatusId = (int)ExitStatusCodes.InProgress,
                     LoginAuditId = 0,
                     IsDeleted = false,
                     UserHostName = string.Empty,
@@ -362,7 +363,7 @@ namespace Reach.ElvoVia.Controller
         public static ValidationResult ValidateSurveyItem(SurveyItem surveyItem, List<SurveyItemResponse> responses)
         {
             var returnVal = ValidationResult.Ok;
-            if (surveyItem.IsMandatory && surveyItem.SurveyItemTypeId != 1)
+            if (surveyItem.IsMandatory && surveyItem.SurveyItemTypeId != (int)SurveyItemType.CheckBox)
             {
                 var response = responses.FirstOrDefault(r => r.SurveyItemId == surveyItem.SurveyItemId && r.PassedValidation);
                 if (response == null)
@@ -431,7 +432,7 @@ namespace Reach.ElvoVia.Controller
             // Child items never appear in the post-validation collection, so every table child
             // response lands here first and is then reconsidered in the loop.
             routedOrHiddenResponses.AddRange(responses.Where(r => survey.SurveyItemExcludingChildItemsAfterValidationCollection.All(si => si.SurveyItemId != r.SurveyItemId)));
-            var potentialKeypad = new List<SurveyItemResponse>();  
+            var visibleSubjectResponses = new List<SurveyItemResponse>();  
             foreach(var response in routedOrHiddenResponses)
             {
                 // Responses without a subject (null or 0) stay in the hidden set.
@@ -481,12 +482,12 @@ namespace Reach.ElvoVia.Controller
                 var activeQuestions = subjectSummaryItem.GetActiveQuestions();
                 if(activeQuestions!= null && activeQuestions.Any(aq => aq.SurveyItemId == response.SurveyItemId))
                 {
-                    potentialKeypad.Add(response);
+                    visibleSubjectResponses.Add(response);
                 }                
             }
             // Distinct is applied after Except, so a response that appears more than once in the
             // input is returned only once.
-            return routedOrHiddenResponses.Except(potentialKeypad).Distinct().ToList();
+            return routedOrHiddenResponses.Except(visibleSubjectResponses).Distinct().ToList();
         }
 
         private static int RouteToEndOfScriptValue = -10;

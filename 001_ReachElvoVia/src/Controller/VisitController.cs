@@ -58,14 +58,13 @@ namespace Reach.ElvoVia.Controller
 			
 			// Search text is passed straight through; the inactive-campaign flag comes from the
 			// current user's settings.
-			var visitViewModels = _VisitsViewModelData.GetViewModelsForUserCallfileAndCampaign(
+			return _VisitsViewModelData.GetViewModelsForUserCallfileAndCampaign(
 				Application.CurrentUser.UserId, 
 				SelectedCallfile.CallfileId, 
 				SelectedCallfile.CampaignId, 
 				searchCriteria, 
 				true, 
 				Application.CurrentUserSettings.IncludeInactiveCampaignsCallfiles);
-			return visitViewModels;
 		}
 
 

@@ -43,8 +43,7 @@ namespace Reach.ElvoVia.Controller.Render
 
 			foreach (var originalResponse in _originalResponses)
 			{
-				var stringValue = originalResponse.SurveyItemOptionId.ToString();
-				UpdateControlWithResponseText(stringValue);
+				UpdateControlWithResponseText(originalResponse.SurveyItemOptionId.ToString());
 			}
 
 			RenderPhotoIcons();
@@ -67,7 +66,7 @@ namespace Reach.ElvoVia.Controller.Render
 
 		public override void UpdateResponses(bool passedValidation)
 		{
-			const int notAppliciableValue = -1;
+			const int notApplicableValue = -1;
 			var selectedResponses = CheckBoxListControlRenderer.GetCheckedOptionItems();
 
 			var checkedNotApplicable = selectedResponses.FirstOrDefault(r => r.Value == "-1");
@@ -101,9 +100,9 @@ namespace Reach.ElvoVia.Controller.Render
 				CurrentResponses.Add(new SurveyItemResponse
 				{
 					SurveyItemId = SurveyItem.SurveyItemId,
-					SurveyItemOptionId = -1, 
+					SurveyItemOptionId = notApplicableValue, 
 					SurveyItemOptionSetMapId = 0, 
-					ResponseValue = notAppliciableValue, 
+					ResponseValue = notApplicableValue, 
 					ResponseText = string.Empty, 
 					AttributeId = 0, 
 					IsActive = false, 
@@ -127,14 +126,14 @@ namespace Reach.ElvoVia.Controller.Render
 					// reported.
 					if (int.TryParse(item.Value, out value))
 					{
-						if (SurveyItem.IsMandatory && value == notAppliciableValue)
+						if (SurveyItem.IsMandatory && value == notApplicableValue)
 						{
 							CurrentResponses.Add(new SurveyItemResponse
 							{
 								SurveyItemId = SurveyItem.SurveyItemId,
-								SurveyItemOptionId = -1, 
+								SurveyItemOptionId = notApplicableValue, 
 								SurveyItemOptionSetMapId = 0, 
-								ResponseValue = notAppliciableValue, 
+								ResponseValue = notApplicableValue, 
 								ResponseText = string.Empty, 
 								AttributeId = 0, 
 								IsActive = false, 

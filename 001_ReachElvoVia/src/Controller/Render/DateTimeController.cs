@@ -310,7 +310,7 @@ namespace Reach.ElvoVia.Controller.Render
                 }
                 // The display text uses lower-case placeholders meant for the user, not for
                 // parsing.
-                _dateFormatForDisplay = string.Format("{0} {1}", formatForDateDisplay, formatForTimeDisplay);;
+                _dateFormatForDisplay = string.Format("{0} {1}", formatForDateDisplay, formatForTimeDisplay);
             }
             else if (formatsForDate.Any())
             {

@@ -65,12 +65,12 @@ namespace Reach.ElvoVia.Controller.Render
                 if (SurveyItem.IsMinMaxEnabled)
                 {
                     // Both limits are inclusive: a value equal to MinValue or MaxValue passes.
-                    if (_responseValue < (decimal)SurveyItem.MinValue)
+                    if (_responseValue < SurveyItem.MinValue)
                     {
                         TextBoxControlRenderer.DisplayFailedValidationMessage(RenderTextBoxFailedValidationTypes.ResponseExceedsMinValue);                       
                         return false;
                     }
-                    if (_responseValue > (decimal)SurveyItem.MaxValue)
+                    if (_responseValue > SurveyItem.MaxValue)
                     {
                         TextBoxControlRenderer.DisplayFailedValidationMessage(RenderTextBoxFailedValidationTypes.ResponseExceedsMaxValue);
                         return false;

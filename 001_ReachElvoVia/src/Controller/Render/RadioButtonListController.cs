@@ -43,8 +43,7 @@ namespace Reach.ElvoVia.Controller.Render
             if (_originalResponse != null)
             {
                 // load original response if there is one
-                var response = _originalResponse.SurveyItemOptionId;
-                UpdateControlWithResponseText(response.ToString());
+                UpdateControlWithResponseText(_originalResponse.SurveyItemOptionId.ToString());
             }
 
             // draw photos

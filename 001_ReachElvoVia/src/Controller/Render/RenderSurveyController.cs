@@ -3,6 +3,7 @@ using System.Linq;
 using Reach.ElvoVia.Contracts.Renderer;
 using Reach.ElvoVia.Contracts.View;
 using Reach.ElvoVia.Data;
+using Reach.ElvoVia.Enums;
 
 namespace Reach.ElvoVia.Controller.Render
 {
@@ -47,54 +48,45 @@ namespace Reach.ElvoVia.Controller.Render
             {
                 // Type ids 1 to 7 map in order: check box list, drop-down, message, multi-line,
                 // numeric, radio list, single line.
-                case 1:
+                case (int)SurveyItemType.CheckBox:
                     var checkBoxListControl = (ICheckBoxListRenderer)_surveyView.InstantiateCheckBoxListRenderer();
-                    var checkBoxListController = new CheckBoxListController(currentResponses, surveyItem, checkBoxListControl, null);
-                    return checkBoxListController;
+                    return new CheckBoxListController(currentResponses, surveyItem, checkBoxListControl, null);
 
-                case 2:
+                case (int)SurveyItemType.DropDownList:
                     var dropDownListControl = (IDropDownListRenderer)_surveyView.InstantiateDropDownListRenderer();
-                    var dropDownListController = new DropDownListController(currentResponses, surveyItem, dropDownListControl, null);
-                    return dropDownListController;
+                    return new DropDownListController(currentResponses, surveyItem, dropDownListControl, null);
 
-                case 3:
+                case (int)SurveyItemType.Message:
                     var messageControl = (IMessageRenderer)_surveyView.InstantiateMessageRenderer();
-                    var messageController = new MessageController(currentResponses, surveyItem, messageControl, null);
-                    return messageController;
+                    return new MessageController(currentResponses, surveyItem, messageControl, null);
 
-                case 4:
+                case (int)SurveyItemType.MultiLine:
                     var multiLineControl = (ITextBoxRenderer)_surveyView.InstantiateMultiLineRenderer();
-                    var multiLineController = new MultiLineController(currentResponses, surveyItem, multiLineControl, null);
-                    return multiLineController;
+                    return new MultiLineController(currentResponses, surveyItem, multiLineControl, null);
 
-                case 5:
+                case (int)SurveyItemType.Numeric:
                     var numericControl = (ITextBoxRenderer)_surveyView.InstantiateNumericRenderer();
-                    var numericController = new NumericController(currentResponses, surveyItem, numericControl, null);
-                    return numericController;
+                    return new NumericController(currentResponses, surveyItem, numericControl, null);
 
-                case 6:
+                case (int)SurveyItemType.RadioButton:
                     var radioButtonListControl = (IRadioButtonListRenderer)_surveyView.InstantiateRadioButtonListRenderer();
-                    var radioButtonListController = new RadioButtonListController(currentResponses, surveyItem, radioButtonListControl, null);
-                    return radioButtonListController;
+                    return new RadioButtonListController(currentResponses, surveyItem, radioButtonListControl, null);
 
-                case 7:
+                case (int)SurveyItemType.SingleLine:
                     var singleLineControl = (ITextBoxRenderer)_surveyView.InstantiateSingleLineRenderer();
-                    var singleLineController = new TextBoxController(currentResponses, surveyItem, singleLineControl, null);
-                    return singleLineController;
+                    return new TextBoxController(currentResponses, surveyItem, singleLineControl, null);
 
-                case 14:
+                case (int)SurveyItemType.NumericList:
                     var numericListControl = (INumericListRenderer)_surveyView.InstantiateNumericListRenderer();
-                    var numericListController = new NumericListController(currentResponses, surveyItem, numericListControl, null);
-                    return numericListController;
+                    return new NumericListController(currentResponses, surveyItem, numericListControl, null);
 
-                case 21:
+                case (int)SurveyItemType.DateTime:
                     var dateTimeControl = (IDateTimeRenderer)_surveyView.InstantiateDateTimeRenderer();
-                    var dateTimeController = new DateTimeController(currentResponses, surveyItem, dateTimeControl, null);
-                    return dateTimeController;
+                    return new DateTimeController(currentResponses, surveyItem, dateTimeControl, null);
 
                 // Table question: its rows are the items in the group whose parent id is this
                 // item's Id, ordered by Position.
-                case 8:
+                case (int)SurveyItemType.Table:
                     var tableControl = (ITableRenderer)_surveyView.InstantiateTableRenderer();
                     var id = surveyItem.Id;
                     var tableSurveyItems = SurveyController.CurrentGroupSurveyItemCollection.Where(q => q.ParentSurveyItemId == id).OrderBy(a => a.Position).ToList();
@@ -109,9 +101,8 @@ namespace Reach.ElvoVia.Controller.Render
                         surveyItem.SurveyItemSubjectSetId));
 
                     var subjectSet = subjectSetCollection.FirstOrDefault(s => s.Id == surveyItem.SurveyItemSubjectSetId);
-                    var tableController = new TableController(_surveyView, subjectSet, surveyItem, tableSurveyItems, currentResponses, tableControl,
-                        SurveyController.CurrentSurvey.SurveyItemRouteCollection);                  
-                    return tableController;
+                    return new TableController(_surveyView, subjectSet, surveyItem, tableSurveyItems, currentResponses, tableControl,
+                        SurveyController.CurrentSurvey.SurveyItemRouteCollection);
             }
             // Any type id not listed above gets no controller.
             return null;

@@ -140,7 +140,7 @@ namespace Reach.ElvoVia.Controller.Render
 
         public IRenderedSurveyItem SurveyItemControl
         {
-            get { return (IRenderedSurveyItem)_renderer; }
+            get { return _renderer; }
         }
 
         public ITableRenderer TableRenderer

@@ -40,7 +40,7 @@ namespace Reach.ElvoVia.Controller.Render
 
         public override IRenderedSurveyItem SurveyItemControl
         {
-            get { return (IRenderedSurveyItem)TextBoxControlRenderer; }
+            get { return TextBoxControlRenderer; }
         }
 
         public override void RenderControl()
