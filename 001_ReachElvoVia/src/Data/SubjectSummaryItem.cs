@@ -188,7 +188,7 @@ namespace Reach.ElvoVia.Data
         {
             // The inner join keeps only active questions, so answers to routed-over questions are
             // not counted. Only valid, undeleted responses for this subject are kept.
-            var answeredQuestions = GetActiveQuestions().Join(
+            return GetActiveQuestions().Join(
                 _Responses,
                 q => q.SurveyItemId,
                 r => r.SurveyItemId,
@@ -200,8 +200,6 @@ namespace Reach.ElvoVia.Data
                 .Select(a => new System.Collections.Generic.KeyValuePair<SurveyItem, SurveyItemResponse>(a.q, a.r))
                 .GroupBy(a => a.Key)
                 .ToList();
-
-            return answeredQuestions;
         }
 
         /// <summary>
@@ -213,12 +211,10 @@ namespace Reach.ElvoVia.Data
 
             // Except compares SurveyItem references, which works because both sides come from the
             // same active list instances.
-            var activeQuestionsSet = GetActiveQuestions()
+            return GetActiveQuestions()
                 .Where(x => x.IsMandatory).Except(answeredQuestions
                     .Select(x => x.Key))
                     .ToList();
-
-            return activeQuestionsSet;
         }
 
         /// <summary>
@@ -248,8 +244,7 @@ namespace Reach.ElvoVia.Data
                     surveyItemResponse = firstQuestionGrouping.FirstOrDefault().Value;
                 }
 
-                bool keepGoing = false;
-                keepGoing = nextQuestion != null;
+                bool keepGoing = nextQuestion != null;
                 while (keepGoing && !IsLastQuestion(nextQuestion))
                 {
                     var onwardRoute = this.GetOnwardRouteForAnswer(routes, nextQuestion, surveyItemResponse);

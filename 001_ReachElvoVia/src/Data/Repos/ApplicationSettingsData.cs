@@ -26,8 +26,7 @@ namespace Reach.ElvoVia.Data.Repos
         public int UpdateServer(int newServerId)
         {
             string query = @"UPDATE ApplicationSettings SET ServerId = ?";
-            int result = Database.Execute(query, newServerId);
-            return result;
+            return Database.Execute(query, newServerId);
         }
 
         #endregion

@@ -46,12 +46,12 @@ namespace Reach.ElvoVia.Data.Repos
 
                     if (callfile.Survey != null)
                     {
-                        var result2 = _SurveyData.Insert(callfile.Survey);
+                        var surveyChanges = _SurveyData.Insert(callfile.Survey);
                         // A survey insert that reports zero or fewer changes adds nothing to the
                         // total.
-                        if (result2 > 0)
+                        if (surveyChanges > 0)
                         {
-                            totalChanges += result2;
+                            totalChanges += surveyChanges;
                         }
                     }
                 }

@@ -43,8 +43,7 @@ namespace Reach.ElvoVia.Data.Repos
             sql.Append(" GROUP BY c.FullName, c.Id, c.BriefPDF, IfNull(cua.UserDeclinedCampaign, 0)");
             sql.Append(" ORDER BY c.FullName");
             string queryString = sql.ToString();
-            var campaignVisitsViewModels = Database.GetByQueryString<CampaignVisitsViewModel>(queryString);
-            return campaignVisitsViewModels;
+            return Database.GetByQueryString<CampaignVisitsViewModel>(queryString);
         }
     }
 }

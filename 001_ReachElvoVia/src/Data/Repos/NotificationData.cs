@@ -11,16 +11,13 @@ namespace Reach.ElvoVia.Data.Repos
     {
         public int Insert(Notification notification)
         {
-            // The name suggests an id, but the value is whatever InsertExisting returns.
-            var insertedId = Database.InsertExisting(notification);
-            return insertedId;
+            return Database.InsertExisting(notification);
         }
 
         public IList<Notification> GetNotificationsForUser(int userId)
         {
             string queryString = string.Format("SELECT * FROM Notification WHERE UserId = {0} ORDER BY Id DESC", userId);
-            IList<Notification> allUsers = Database.GetByQueryString<Notification>(queryString);
-            return allUsers;
+            return Database.GetByQueryString<Notification>(queryString);
         }
 
         public void Delete(int notificationId)

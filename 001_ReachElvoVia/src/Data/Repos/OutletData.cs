@@ -36,10 +36,10 @@ namespace Reach.ElvoVia.Data.Repos
                     totalChanges += result;
                     if (outlet.OutletAddress != null)
                     {
-                        var result3 = Database.InsertExisting(outlet.OutletAddress);
-                        if (result3 > 0)
+                        var addressChanges = Database.InsertExisting(outlet.OutletAddress);
+                        if (addressChanges > 0)
                         {
-                            totalChanges += result3;
+                            totalChanges += addressChanges;
                         }
                     }
                     // Old group maps are removed before re-adding, so the stored groups match the

@@ -38,8 +38,7 @@ namespace Reach.ElvoVia.Data.Repos
             sql.Append(" GROUP BY cf.Id, cf.PeriodName");
             sql.Append(" ORDER BY cf.PeriodName");
             string queryString = sql.ToString();
-            var periodVisitsViewModels = Database.GetByQueryString<PeriodVisitsViewModel>(queryString);
-            return periodVisitsViewModels;
+            return Database.GetByQueryString<PeriodVisitsViewModel>(queryString);
         }
     }
 }

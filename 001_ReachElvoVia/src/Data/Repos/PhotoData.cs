@@ -28,18 +28,18 @@ namespace Reach.ElvoVia.Data.Repos
             foreach (var surveyItem in survey.SurveyItemCollection)
             {
                 var photos = GetPhotosByRefIdAndVisitId(surveyItem.SurveyItemId,callfileVisitId);
-                var photoIds = new List<PhotoInfo>();
+                var photoInfos = new List<PhotoInfo>();
                 // The index i is the photo's position within the item, so it follows the Id order
                 // of the query, e.g. the third stored photo gets index 2.
                 for (int i = 0; i < photos.Count; i++)
                 {
                     var photo = photos.ElementAt(i);
-                    photoIds.Add(new PhotoInfo(photo.ImageId, i, photo.Id, photo.SurveyItemSubjectId, photo.LocalPath));
+                    photoInfos.Add(new PhotoInfo(photo.ImageId, i, photo.Id, photo.SurveyItemSubjectId, photo.LocalPath));
                 }
 
                 // Every item gets an entry, even with no photos, so callers can index the result
                 // by any SurveyItemId of the survey.
-                dict.Add(surveyItem.SurveyItemId, photoIds);
+                dict.Add(surveyItem.SurveyItemId, photoInfos);
             }
 
             return dict;

@@ -9,7 +9,7 @@ namespace Reach.ElvoVia.Data.Repos
     /// </summary>
     public class ServerData : BaseData, IServerData
     {
-        #region IServersData Members
+        #region IServerData Members
 
         public Server GetServer(int id)
         {

@@ -72,7 +72,7 @@ namespace Reach.ElvoVia.Data.Repos
                 {
                     surveyItem.IsActive = false;
                     Update(surveyItem);
-                    SurveyItemMapData.DeleteForSurveyId(surveyItem.SurveyItemId);
+                    SurveyItemMapData.DeleteForSurveyItemId(surveyItem.SurveyItemId);
                     Data.Repos.SurveyItemRouteData.DeleteRoutingInfoForSurveyItem(surveyItem.SurveyItemId);
                     Data.Repos.SurveyItemHiddenData.DeleteHidingInfoForSurveyItem(surveyItem.SurveyItemId);
                 }

@@ -10,9 +10,9 @@ namespace Reach.ElvoVia.Data.Repos
         }
 
         /// <summary>
-        /// Despite its name, the argument is a SurveyItemId; all map rows of that item are removed.
+        /// All map rows of the item are removed.
         /// </summary>
-        public static void DeleteForSurveyId(int surveyItemId)
+        public static void DeleteForSurveyItemId(int surveyItemId)
         {
             Database.Execute("DELETE FROM SurveyItemMap WHERE SurveyItemId=?", surveyItemId);
         }

@@ -71,15 +71,14 @@ namespace Reach.ElvoVia.Data.Repos
 		/// </summary>
 		private static void UpdateModelItem(SurveyQuestionGroupsViewModel modelItem, Survey survey, SurveyItem surveyItem, List<SurveyItemResponse> responses)
 		{
-			var thisQuestion = surveyItem;
 			// Only routes whose source question is still in the validated list can lock a group.
 			foreach (var triggerRoute in survey.SurveyItemRouteCollection
-														.Where(sir => sir.NextSurveyItemId == thisQuestion.SurveyItemId && 
+														.Where(sir => sir.NextSurveyItemId == surveyItem.SurveyItemId && 
 														survey.SurveyItemExcludingChildItemsAfterValidationCollection.Any(si => si.SurveyItemId == sir.SurveyItemId)))
 			{
 				// Disable entry if the triggering question has not been answered and is in a different group.
 				if (responses.Where(r => r.PassedValidation).All(r => r.SurveyItemId != triggerRoute.SurveyItemId) && 
-				    SurveyItemData.Get(triggerRoute.SurveyItemId).SurveyItemGroupId != thisQuestion.SurveyItemGroupId)
+				    SurveyItemData.Get(triggerRoute.SurveyItemId).SurveyItemGroupId != surveyItem.SurveyItemGroupId)
 				{
 					modelItem.DisableEntryInGroup = true;
 				}
@@ -87,12 +86,12 @@ namespace Reach.ElvoVia.Data.Repos
 
 			// Hiding rules lock the group under the same conditions as routes.
 			foreach (var triggerHidden in survey.SurveyItemHiddenCollection
-														.Where(sih => sih.HideSurveyItemId == thisQuestion.SurveyItemId && 
+														.Where(sih => sih.HideSurveyItemId == surveyItem.SurveyItemId && 
 														survey.SurveyItemExcludingChildItemsAfterValidationCollection.Any(si => si.SurveyItemId == sih.SurveyItemId)))
 			{
 				// Disable entry if the hiding question has not been answered and is in a different group.
 				if (responses.Where(r => r.PassedValidation).All(r => r.SurveyItemId != triggerHidden.SurveyItemId) && 
-				    SurveyItemData.Get(triggerHidden.SurveyItemId).SurveyItemGroupId != thisQuestion.SurveyItemGroupId)
+				    SurveyItemData.Get(triggerHidden.SurveyItemId).SurveyItemGroupId != surveyItem.SurveyItemGroupId)
 				{
 					modelItem.DisableEntryInGroup = true;
 				}

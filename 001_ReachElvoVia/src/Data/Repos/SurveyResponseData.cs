@@ -47,8 +47,7 @@ namespace Reach.ElvoVia.Data.Repos
 		public static SurveyResponse GetSurveyResponseBySurveyAndVisit(int surveyId, int callfileVisitId)
 		{
 			var queryString = string.Format("SELECT * FROM SurveyResponse WHERE SurveyId={0} AND CallfileVisitId={1} AND IsDeleted = 0", surveyId, callfileVisitId);
-			var surveyResponse = Database.GetByQueryString<SurveyResponse>(queryString);
-			return surveyResponse.FirstOrDefault();
+			return Database.GetByQueryString<SurveyResponse>(queryString).FirstOrDefault();
 		}
 
         public static int Insert(SurveyResponse surveyResponse)
@@ -118,8 +117,7 @@ namespace Reach.ElvoVia.Data.Repos
 		public static SurveyResponse GetSurveyResponseByCallfileVisitId(int callfileVisitId)
 		{
 			var queryString = string.Format("SELECT * FROM SurveyResponse WHERE CallfileVisitId={0} AND IsDeleted = 0", callfileVisitId);
-			var surveyResponse = Database.GetByQueryString<SurveyResponse>(queryString);
-			return surveyResponse.FirstOrDefault();
+			return Database.GetByQueryString<SurveyResponse>(queryString).FirstOrDefault();
 		}
 	}
 }
