@@ -66,8 +66,7 @@ namespace Reach.ElvoVia.ViewModels
 
             Title = GetLocalisedString("Title");
 
-            var t = GetType();
-            Serilog.Log.Information("Constructing View Model: {Name}!", t.Name);
+            Serilog.Log.Information("Constructing View Model: {Name}!", GetType().Name);
        }
 
         protected void ReportError(string text)

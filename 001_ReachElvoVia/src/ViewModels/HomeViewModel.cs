@@ -124,8 +124,8 @@ namespace Reach.ElvoVia.ViewModels
                 app.CurrentUser.DisplayCompletedVisitsPrompt = false;
                 _UserData.Update(app.CurrentUser);
 
-                var firstLoginMessage = GetLocalisedString("HomeCompletedVisitSyncRequired");
-                DisplaySyncPrompt(firstLoginMessage);
+                var completedVisitsMessage = GetLocalisedString("HomeCompletedVisitSyncRequired");
+                DisplaySyncPrompt(completedVisitsMessage);
                 return;
             }
         }
@@ -135,7 +135,7 @@ namespace Reach.ElvoVia.ViewModels
             var okMessage = GetSharedLocalisedString("Ok");
             var cancelMessage = GetSharedLocalisedString("Cancel");
             var modal = Context.ModalProvider.GetYesNoModal(message,
-                new Action(ShowSyncScreen),
+                ShowSyncScreen,
                 null,
                 okMessage,
                 cancelMessage);

@@ -193,7 +193,7 @@ namespace Reach.ElvoVia.ViewModels
 
             var cancellationTokenSource = new CancellationTokenSource();
 
-            LoginResult r;
+            LoginResult loginResult;
             using (var modal = Context.ModalProvider.GetBusyModal())
             {
                 modal.TitleText = Context.TextProvider.GetLocalisedString(LoggingInResourceKey, GetType().Name);
@@ -206,17 +206,17 @@ namespace Reach.ElvoVia.ViewModels
                         modal.Close();
                 });
                 modal.Show();
-                r = await this._LoginService.Login(credentials, cancellationTokenSource.Token);
+                loginResult = await this._LoginService.Login(credentials, cancellationTokenSource.Token);
                 modal.Close();
             }
 
             // A null User means the login failed. Unknown codes fall back to the generic error
             // message.
-            if (r.User == null)
+            if (loginResult.User == null)
             {
 
                 string alertMessage;
-                switch (r.Code)
+                switch (loginResult.Code)
                 {
                     case LoginCodes.Failed:
                         alertMessage = GetLocalisedString(FailedLoginUnknownErrorResourceKey);

@@ -13,7 +13,7 @@ namespace Reach.ElvoVia.ViewModels
     {
         public bool AutoLoginIfRememberMe { get; set; }
         public bool ShowUnhandledError { get; set; }
-        public bool LoginCredentailsHaveChagedOnServer { get; set; }
+        public bool LoginCredentialsHaveChangedOnServer { get; set; }
         public bool ShowMessage { get; set; }
         public string MessageText { get; set; }
     }

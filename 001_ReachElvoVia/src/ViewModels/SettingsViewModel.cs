@@ -28,7 +28,7 @@ namespace Reach.ElvoVia.ViewModels
         private MvxSubscriptionToken _token;
 
         private bool _showUserSettings;
-        private bool _orginalDisplayInactiveCampaignsSetting;
+        private bool _originalDisplayInactiveCampaignsSetting;
 
         public SettingsViewModel(ViewModelContext context, IServerData serverData, IApplicationSettingsData appSettingsData, IUserSettingsData userSettingsData, IApplication application, IApplicationResetService appResetService, IUserData userData) : base(context)
         {
@@ -288,14 +288,14 @@ namespace Reach.ElvoVia.ViewModels
 
             // A null server passes a null id, so the reset keeps the current server. The "Reset
             // application" command relies on this.
-            int? i = null;
+            int? newServerId = null;
             if (newServer != null)
             {
-                i = newServer.Id;
+                newServerId = newServer.Id;
             }
             // This is not awaited. Completion is reported only through ResetBusyChangedMessage, so
             // the subscription must be in place before this call.
-            this._appResetService.BeginResetApplicationAsync(i);
+            this._appResetService.BeginResetApplicationAsync(newServerId);
         }
         public ICommand UnlockCommand
         {
@@ -334,7 +334,7 @@ namespace Reach.ElvoVia.ViewModels
                 // Only when the inactive-campaigns option goes from off to on is the last sync
                 // time moved back to 1 January 1980. This makes the next sync fetch everything
                 // again, including the newly included callfiles.
-                if (UserSettings.IncludeInactiveCampaignsCallfiles && !_orginalDisplayInactiveCampaignsSetting)
+                if (UserSettings.IncludeInactiveCampaignsCallfiles && !_originalDisplayInactiveCampaignsSetting)
                 {
                     _application.CurrentUser.LastSyncGcTime = new DateTime(1980, 1, 1);
                     _userData.Update(_application.CurrentUser);
@@ -405,7 +405,7 @@ namespace Reach.ElvoVia.ViewModels
             // off-to-on change.
             if (UserSettings != null)
             {
-                _orginalDisplayInactiveCampaignsSetting = UserSettings.IncludeInactiveCampaignsCallfiles;
+                _originalDisplayInactiveCampaignsSetting = UserSettings.IncludeInactiveCampaignsCallfiles;
                 ShowUserSettings = true;
             }
             else

@@ -55,8 +55,7 @@ namespace Reach.ElvoVia.ViewModels
             {                
                 // Nothing limits the result, so a currentCount above totalCount gives more than
                 // 100.
-                double newProgress = ((double)currentCount) / ((double)totalCount) * 100.0;
-                Progress = newProgress;
+                Progress = (double)currentCount / totalCount * 100.0;
                 ProgressText = string.Format(inProgressFormatString, currentCount, totalCount, itemId);
             }
         }

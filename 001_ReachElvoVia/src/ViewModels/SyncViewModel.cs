@@ -38,7 +38,7 @@ namespace Reach.ElvoVia.ViewModels
         private readonly ICampaignData _CampaignData;
         private readonly ICampaignUserActionsData _CampaignUserActionsData;
         private readonly IStoragePathProvider _StoragePathProvider;
-        private readonly IFileSystem _IFileSystem;
+        private readonly IFileSystem _FileSystem;
         private readonly ICallfileData _CallFileData;
         private readonly IAppVersionInfo _appVersionInfo;
         private bool _isNavigatedAway = false;
@@ -86,7 +86,7 @@ namespace Reach.ElvoVia.ViewModels
             _CampaignData = campaignData;
             _CampaignUserActionsData = campaignUserActionsData;
             _StoragePathProvider = storagePathProvider;
-            _IFileSystem = fileSystem;
+            _FileSystem = fileSystem;
             _CallFileData = callFileData;
             _appVersionInfo = appVersionInfo;
             _SyncTasks = new List<ISyncTask>();
@@ -107,7 +107,7 @@ namespace Reach.ElvoVia.ViewModels
             var checkCompatibilitySyncTask = new CheckCompatibilitySyncTask(Context.EventLog, Context.Application, _CompatibilityChecker, Context.TextProvider);
             _SyncTasks.Add(checkCompatibilitySyncTask);
 
-            var checkUserRequiresSupportFilesSyncTask = new CheckUserRequiresSupportFilesSyncTask(Context.EventLog, Context.Application, _StoragePathProvider, _IFileSystem, _SyncManager, Context.TextProvider, Context.SupportTasks);
+            var checkUserRequiresSupportFilesSyncTask = new CheckUserRequiresSupportFilesSyncTask(Context.EventLog, Context.Application, _StoragePathProvider, _FileSystem, _SyncManager, Context.TextProvider, Context.SupportTasks);
             _SyncTasks.Add(checkUserRequiresSupportFilesSyncTask);
 
             var registerDeviceSyncTask = new RegisterDeviceSyncTask(Context.EventLog, _Hardware, _SyncManager, Context.TextProvider, _appVersionInfo);
@@ -246,8 +246,7 @@ namespace Reach.ElvoVia.ViewModels
 
                 // Result is only read when the task neither faulted nor was cancelled, so it
                 // cannot rethrow here.
-                var code = task.Result;
-                LoadNextScreen(code.SyncCodes);
+                LoadNextScreen(task.Result.SyncCodes);
             }).ConfigureAwait(false);
         }
 
@@ -258,11 +257,11 @@ namespace Reach.ElvoVia.ViewModels
             string messageText = GetLocalisedString("SyncCancelSyncPrompt");
             // A null no action leaves the sync running; only the yes answer cancels it and leaves
             // the screen.
-            this._cancelSyncModal = this.Context.ModalProvider.GetYesNoModal(messageText, new Action(() =>
+            this._cancelSyncModal = this.Context.ModalProvider.GetYesNoModal(messageText, () =>
             {
                 AbortSync();
                 this.ShowHomeScreen();
-            }), null);
+            }, null);
 
             this._cancelSyncModal.Show();
         }
@@ -605,7 +604,7 @@ namespace Reach.ElvoVia.ViewModels
             var loginViewModelNavigationOptions = new LoginViewModelNavigationOptions();
             loginViewModelNavigationOptions.ShowMessage = true;
             loginViewModelNavigationOptions.MessageText = this.GetLocalisedString("LoginPasswordChangedMessage");
-            loginViewModelNavigationOptions.LoginCredentailsHaveChagedOnServer = true;
+            loginViewModelNavigationOptions.LoginCredentialsHaveChangedOnServer = true;
             this.NavigateTo<LoginViewModel>(loginViewModelNavigationOptions, true);
         }
 

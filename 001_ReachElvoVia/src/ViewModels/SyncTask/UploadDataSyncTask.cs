@@ -163,8 +163,8 @@ namespace Reach.ElvoVia.ViewModels.SyncTask
 
 		private async Task<bool> UploadResponse(SurveyResponse item, CancellationToken token)
 		{
-			// Items of type 3 are removed from the response in place before upload.
-			item.SurveyItemResponseCollection.RemoveAll(sir => sir.SurveyItemTypeId == 3);
+			// Message items are removed from the response in place before upload.
+			item.SurveyItemResponseCollection.RemoveAll(sir => sir.SurveyItemTypeId == (int)SurveyItemType.Message);
 
 			// A response with no items left is treated as uploaded without calling the server, so
 			// it is then deleted locally.
@@ -187,16 +187,14 @@ namespace Reach.ElvoVia.ViewModels.SyncTask
 		private async Task<SyncResultData<bool>> UploadPhoto(Contracts.IEventLog eventLog, Photo photo, CancellationToken token)
 		{
 			eventLog.Log(Services.EventSeverity.InformationOnly, string.Format("Uploading photo {0}", photo.Id));
-			var ret = await _SyncManager.PhotoPost(photo, token);
-			return ret;
+			return await _SyncManager.PhotoPost(photo, token);
 		}
 
 		private async Task<SyncResultData<bool>> UploadSurveyResponse(Contracts.IEventLog eventLog, SurveyResponse surveyResponse, CancellationToken token)
 		{
 			eventLog.Log(Services.EventSeverity.InformationOnly, "Uploading survey response {SurveyResponseId} for callfilevisitid {CallFileVisitId}", surveyResponse.Id, surveyResponse.CallfileVisitId);
 
-			var ret = await _SyncManager.SurveyResponsePost(surveyResponse, token);
-			return ret;
+			return await _SyncManager.SurveyResponsePost(surveyResponse, token);
 		}
 
 		private async Task<bool> UpdateSyncHistoryUploadCount(int totalResponses, int totalPhotos, CancellationToken token)
