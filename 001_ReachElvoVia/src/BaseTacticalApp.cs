@@ -27,7 +27,7 @@ namespace Reach.ElvoVia
             InitialiseText();
             InitialiseServices();
             InitialiseDataRepositories();
-            InitaliseErrorSystem();
+            InitialiseErrorSystem();
             InitialiseViewModels();
         }
 
@@ -42,7 +42,7 @@ namespace Reach.ElvoVia
             PluginLoader.Instance.EnsureLoaded();
         }
 
-        private void InitaliseErrorSystem()
+        private void InitialiseErrorSystem()
         {
             // Registered as a single instance, so every resolver of IErrorSource subscribes to the
             // same ErrorReported event.

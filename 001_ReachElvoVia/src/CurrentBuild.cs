@@ -13,7 +13,7 @@ namespace Reach.ElvoVia
         /// </summary>
         public static Dictionary<string, string> GetVariables()
         {
-            var @ret = new Dictionary<string, string>();
+            var variables = new Dictionary<string, string>();
             // The setting ELVOVIA_SYNC_URL, when set, is every server's sync URL (runs and tests reach a local sync server).
             var syncUrlSetting = Environment.GetEnvironmentVariable("ELVOVIA_SYNC_URL");
             foreach (var val in Enum.GetValues(typeof(Servers)))
@@ -28,21 +28,21 @@ namespace Reach.ElvoVia
 
                 // Add throws if two Servers values share a display name, because that gives
                 // duplicate keys.
-                @ret.Add(serverNameKey, displayName);
+                variables.Add(serverNameKey, displayName);
                 // The sync URL is taken from the enum value's display description.
-                @ret.Add(syncUrlKey, string.IsNullOrEmpty(syncUrlSetting) ? displayDescription : syncUrlSetting);
-                @ret.Add(serverKey, ((int)val).ToString());
+                variables.Add(syncUrlKey, string.IsNullOrEmpty(syncUrlSetting) ? displayDescription : syncUrlSetting);
+                variables.Add(serverKey, ((int)val).ToString());
             }
-            @ret.Add("DefaultServerId", ((int)Servers.Live).ToString());
+            variables.Add("DefaultServerId", ((int)Servers.Live).ToString());
 
             // With a debugger attached the default server becomes LocalDebug instead of Live.
             if (Debugger.IsAttached)
             {
-                @ret["DefaultServerId"] = ((int)Servers.LocalDebug).ToString();
+                variables["DefaultServerId"] = ((int)Servers.LocalDebug).ToString();
             }
-            @ret.Add("GcmSenderId", "GCM_SENDER_ID_PLACEHOLDER");
+            variables.Add("GcmSenderId", "GCM_SENDER_ID_PLACEHOLDER");
             
-            return @ret;
+            return variables;
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Reach.ElvoVia.Contracts
         /// Takes two callbacks: one for the registration info and one for each message received.
         /// </summary>
         void EnsureDeviceRegistered(Action<PushMessagingRegistrationInfo> handleInfoCallback, Action<PushMessage> handleMessageCallback);
-        void StopRecievingMessages();
-        void StartRecievingMessages();
+        void StopReceivingMessages();
+        void StartReceivingMessages();
     }
 }

@@ -823,7 +823,7 @@ namespace Reach.ElvoVia.Services
 
             // A 400 response is turned into an exception only when it has a status description. A
             // 400 without one passes through and is treated as success.
-            if ((int)response.StatusCode == 400 && !string.IsNullOrEmpty(response.StatusDescription))
+            if (response.StatusCode == HttpStatusCode.BadRequest && !string.IsNullOrEmpty(response.StatusDescription))
             {
                 WriteToLog(EventSeverity.Error, string.Format("Webservice response has raised a bad request and an application exception has been raised with message = '{0}'", response.StatusDescription));
                 throw new Exception(string.Format("Error retrieving response.  Error description is '{0}'", response.StatusDescription));
@@ -831,7 +831,7 @@ namespace Reach.ElvoVia.Services
 
             // A 406 response is passed on as NotAcceptableException carrying the server's
             // description, so callers can tell it apart from connection failures.
-            if ((int)response.StatusCode == 406)
+            if (response.StatusCode == HttpStatusCode.NotAcceptable)
             {
                 WriteToLog(EventSeverity.Warning, string.Format("NotAcceptable status code returned from webservice"));
                 throw new NotAcceptableException(response.StatusDescription);

@@ -20,13 +20,11 @@ namespace Reach.ElvoVia.Support
 
         public void UploadErrorToWebserver()
         {
-            var token = CancellationToken.None;
-
             /* Start up a thread to do this.. This code should not be accessed many times so should not 
              * hit performance at all running on a new thread 
              * and it saves returning the input and output to calling code, and that would only be required in testing. 
              */
-            Task.Run(() => _supportTasks.PostDeviceFilesToWebserver(ErrorMessage, ErrorStackTrace, token));
+            Task.Run(() => _supportTasks.PostDeviceFilesToWebserver(ErrorMessage, ErrorStackTrace, CancellationToken.None));
         }
 
         /// <summary>

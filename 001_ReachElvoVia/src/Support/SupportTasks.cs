@@ -149,12 +149,12 @@ namespace Reach.ElvoVia.Support
 
                 try
                 {
-                    var ds = _storagePathProvider.DbFilePath;
+                    var dbFilePath = _storagePathProvider.DbFilePath;
 
                     // The content is decoded before OpenCreate replaces the existing database file,
                     // so a Base64 decoding error leaves the file as it was and is reported as Failed.
                     var dbContent = Convert.FromBase64String(downloadResult.Data.DbContent);
-                    using (var sqliteFileWriter = new System.IO.BinaryWriter(_fileSystem.OpenCreate(ds)))
+                    using (var sqliteFileWriter = new System.IO.BinaryWriter(_fileSystem.OpenCreate(dbFilePath)))
                     {
                         sqliteFileWriter.Write(dbContent);
                     }

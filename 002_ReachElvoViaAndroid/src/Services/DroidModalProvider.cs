@@ -27,7 +27,7 @@ namespace Reach.ElvoVia.Android.Services
         /// <summary>
         /// Gets the busy modal.
         /// </summary>
-        public IBusyModal GetBusyModal(string title = "", Action onCancel = null, bool showProgressBar = false, string progressTest = "")
+        public IBusyModal GetBusyModal(string title = "", Action onCancel = null, bool showProgressBar = false, string progressText = "")
         {
             Activity currentActivity = _ViewLifeCycleManger.GetCurrentActivity();
 
@@ -44,7 +44,7 @@ namespace Reach.ElvoVia.Android.Services
                     });
 
             modal.SetProgressBarVisible(showProgressBar);
-            modal.ProgressBarText = progressTest;
+            modal.ProgressBarText = progressText;
             return modal;
         }
 

@@ -29,15 +29,15 @@ namespace Reach.ElvoVia.Android.Services
             _HandleMessageCallback = handleMessageCallback;
             var registrationId = GcmClient.Register(_App.PackageName, ApplicationSettings.Current.GcmSenderId);
             handleInfoCallback(new PushMessagingRegistrationInfo { GcmRegistrationId = registrationId });
-            StartRecievingMessages();
+            StartReceivingMessages();
         }
 
-        public void StopRecievingMessages()
+        public void StopReceivingMessages()
         {
             GcmClient.SetReceiver(_App.PackageName, null);
         }
 
-        public void StartRecievingMessages()
+        public void StartReceivingMessages()
         {
             GcmClient.SetReceiver(_App.PackageName, OnMessage);
         }

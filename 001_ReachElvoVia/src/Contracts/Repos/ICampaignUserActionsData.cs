@@ -19,7 +19,7 @@ namespace Reach.ElvoVia.Contracts.Repos {
         /// </summary>
         CampaignUserActions GetActionsForCampaignAndUser(int campaignId, int userId);
         IList<CampaignUserActions> GetActionsForCampaign(int campaignId);
-        int Insert(CampaignUserActions domain);
+        int Insert(CampaignUserActions campaignUserActions);
         int Update(CampaignUserActions campaignUserActions);
     }
 }
