@@ -1,6 +1,6 @@
 // Stand-in for the sync server (GcSyncServiceLite): its data, loaded from the JSON data file beside it, and what
 // the app sends (devices, sync history, survey responses, photos, application files, visit decisions), kept in
-// memory; Serve answers the 21 endpoints of 001_ReachElvoVia/src/Services/RestApi.cs from them. JSON property
+// memory; Serve answers the 21 endpoints of Reach.ElvoVia/src/Services/RestApi.cs from them. JSON property
 // names are the app's C# property names.
 using System;
 using System.Collections.Generic;
