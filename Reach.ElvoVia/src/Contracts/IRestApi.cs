@@ -1,3 +1,5 @@
+using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Reach.ElvoVia.Credentials;
 using Reach.ElvoVia.Data;
@@ -13,52 +15,52 @@ namespace Reach.ElvoVia.Contracts
         /// <summary>
         /// The UTC time as specified by the server
         /// </summary>
-        System.Nullable<System.DateTime> ResponseDateTime { get; }
+        DateTime? ResponseDateTime { get; }
 
         IReachCredentialStore CredentialStore { get; }
 
-        Task<Data.WebDto.VersionInformation> GetVersionInformation(System.Nullable<System.Threading.CancellationToken> ct = null);
-        Task<ApplicationDetail> GetLatestVersion(System.Nullable<System.Threading.CancellationToken> ct = null);
+        Task<Data.WebDto.VersionInformation> GetVersionInformation(CancellationToken? ct = null);
+        Task<ApplicationDetail> GetLatestVersion(CancellationToken? ct = null);
         /// <summary>
         /// Takes no credentials argument and returns the user together with a login code.
         /// </summary>
-        Task<System.Tuple<User, Enums.LoginCodes>> Login(System.Nullable<System.Threading.CancellationToken> ct = null);
-        Task<Callfile> GetCallfile(int callfileId, System.Nullable<System.Threading.CancellationToken> ct = null);
+        Task<System.Tuple<User, Enums.LoginCodes>> Login(CancellationToken? ct = null);
+        Task<Callfile> GetCallfile(int callfileId, CancellationToken? ct = null);
         /// <summary>
         /// Sync-down times are passed as strings, not DateTime values, so callers choose their
         /// format.
         /// </summary>
         Task<CallfileSyncDown> SyncDownSummary(string lastSyncDownTime, bool includeInactiveCampaignsAndCallfiles,
-            System.Nullable<System.Threading.CancellationToken> ct = null);
-        Task<Campaign> GetCampaign(int campaignId, System.Nullable<System.Threading.CancellationToken> ct = null);
-        Task<SyncDownCampaignSummary> SyncDownCampaignSummary(string lastSyncDownTime, System.Nullable<System.Threading.CancellationToken> ct = null);
+            CancellationToken? ct = null);
+        Task<Campaign> GetCampaign(int campaignId, CancellationToken? ct = null);
+        Task<SyncDownCampaignSummary> SyncDownCampaignSummary(string lastSyncDownTime, CancellationToken? ct = null);
         /// <summary>
         /// companyIds is a single string, not a list.
         /// </summary>
-        Task<Outlet> GetOutlet(int outletId, string companyIds, System.Nullable<System.Threading.CancellationToken> ct = null);
-        Task<Data.Collections.CallfileVisitCollection> GetUnassignedVisits(int campaignId, string searchText, System.Nullable<System.Threading.CancellationToken> ct = null);
-        Task<Data.Collections.CampaignCollection> GetCampaignsWithUnassignedVisits(System.Nullable<System.Threading.CancellationToken> ct = null);
+        Task<Outlet> GetOutlet(int outletId, string companyIds, CancellationToken? ct = null);
+        Task<Data.Collections.CallfileVisitCollection> GetUnassignedVisits(int campaignId, string searchText, CancellationToken? ct = null);
+        Task<Data.Collections.CampaignCollection> GetCampaignsWithUnassignedVisits(CancellationToken? ct = null);
         Task<SyncDownOutletSummary> SyncDownOutletSummary(string lastSyncDownTime,
-            System.Nullable<System.Threading.CancellationToken> ct = null);
+            CancellationToken? ct = null);
 
-        Task<ApplicationFiles> GetDatabaseToOverrideCurrent(int userId, System.Nullable<System.Threading.CancellationToken> ct = null);
+        Task<ApplicationFiles> GetDatabaseToOverrideCurrent(int userId, CancellationToken? ct = null);
         /// <summary>
         /// Uploads report success as a bool rather than returning the stored item.
         /// </summary>
-        Task<bool> UploadPhoto(Photo photo, System.Nullable<System.Threading.CancellationToken> ct = null);
-        Task<bool> UploadSurveyResponse(SurveyResponse surveyResponse, System.Nullable<System.Threading.CancellationToken> ct = null);
-        Task<bool> UploadApplicationFiles(ApplicationFiles applicationFiles, System.Nullable<System.Threading.CancellationToken> ct = null);
+        Task<bool> UploadPhoto(Photo photo, CancellationToken? ct = null);
+        Task<bool> UploadSurveyResponse(SurveyResponse surveyResponse, CancellationToken? ct = null);
+        Task<bool> UploadApplicationFiles(ApplicationFiles applicationFiles, CancellationToken? ct = null);
         
         /// <summary>
         /// Unlike the other uploads, this returns an int.
         /// </summary>
-        Task<int> UploadDeviceRegistration(Data.WebDto.Device device, System.Nullable<System.Threading.CancellationToken> ct = null);
-        Task<bool> SetSyncHistoryAsComplete(int syncDeviceHistoryId, System.Nullable<System.Threading.CancellationToken> ct = null);
+        Task<int> UploadDeviceRegistration(Data.WebDto.Device device, CancellationToken? ct = null);
+        Task<bool> SetSyncHistoryAsComplete(int syncDeviceHistoryId, CancellationToken? ct = null);
         Task<bool> UpdateSyncHistoryUploadCount(UploadSummary uploadSummary,
-            System.Nullable<System.Threading.CancellationToken> ct = null);
-        Task<bool> AcceptVisit(int callfileVisitId, System.Nullable<System.Threading.CancellationToken> ct = null);
-        Task<bool> DeclineVisit(int callfileVisitId, System.Nullable<System.Threading.CancellationToken> ct = null);
+            CancellationToken? ct = null);
+        Task<bool> AcceptVisit(int callfileVisitId, CancellationToken? ct = null);
+        Task<bool> DeclineVisit(int callfileVisitId, CancellationToken? ct = null);
         Task<bool> FlagSupportTaskAsComplete(Enums.DeviceSupportType supportType,
-            System.Nullable<System.Threading.CancellationToken> ct = null);
+            CancellationToken? ct = null);
     }
 }
