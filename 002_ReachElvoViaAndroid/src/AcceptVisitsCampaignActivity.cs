@@ -168,13 +168,13 @@ namespace Reach.ElvoVia.Android
 
         public void LoadAcceptVisitsVisitScreen(Campaign selectedCampaign)
         {
-            var startPendingDataVisitActivity = new Intent(this, typeof(AcceptVisitsVisitActivity));
+            var acceptVisitsVisitIntent = new Intent(this, typeof(AcceptVisitsVisitActivity));
             // The campaign is passed as a parcel holding only its id and full name.
             var campaignIntentParcel = new CampaignParcel { CampaignId = selectedCampaign.CampaignId, CampaignName = selectedCampaign.FullName };
-            startPendingDataVisitActivity.PutExtra(AcceptVisitsVisitActivity.AcceptVisitsCampaignIntentKey, campaignIntentParcel);
-            startPendingDataVisitActivity.AddFlags(ActivityFlags.ClearTop);
+            acceptVisitsVisitIntent.PutExtra(AcceptVisitsVisitActivity.AcceptVisitsCampaignIntentKey, campaignIntentParcel);
+            acceptVisitsVisitIntent.AddFlags(ActivityFlags.ClearTop);
 
-            StartActivity(startPendingDataVisitActivity);
+            StartActivity(acceptVisitsVisitIntent);
         }
 
         public void UserNotClickedOnPdfPrompt()

@@ -203,24 +203,24 @@ namespace Reach.ElvoVia.Android
 
         public void LoadFilterUnassignedVisitsPopup()
         {
-            var filteringDialog = LayoutInflater.Inflate(Resource.Layout.AcceptVisitsGetUnassignedVisits, null);
+            var filteringView = LayoutInflater.Inflate(Resource.Layout.AcceptVisitsGetUnassignedVisits, null);
 
             GetUnassignedVisitsAlertDialog = new AlertDialog.Builder(this).Create();
             GetUnassignedVisitsAlertDialog.SetCancelable(false);
-            GetUnassignedVisitsAlertDialog.SetView(filteringDialog);
+            GetUnassignedVisitsAlertDialog.SetView(filteringView);
 
-            var filterTitle = filteringDialog.FindViewById<TextView>(Resource.Id.GetUnassignedVisitsPopup_FilterTitle);
+            var filterTitle = filteringView.FindViewById<TextView>(Resource.Id.GetUnassignedVisitsPopup_FilterTitle);
             StyleHelper.SetStyle(filterTitle, this);
 
-            var cancelButton = filteringDialog.FindViewById<Button>(Resource.Id.GetUnassignedVisitsPopup_CancelFilterButton);
+            var cancelButton = filteringView.FindViewById<Button>(Resource.Id.GetUnassignedVisitsPopup_CancelFilterButton);
             StyleHelper.StylePurple(cancelButton, this);
             cancelButton.Click += GetUnassignedVisitsCancelButtonClick;
 
-            var filterButton = filteringDialog.FindViewById<Button>(Resource.Id.GetUnassignedVisitsPopup_FilterButton);
+            var filterButton = filteringView.FindViewById<Button>(Resource.Id.GetUnassignedVisitsPopup_FilterButton);
             StyleHelper.StylePurple(filterButton, this);
             filterButton.Click += GetUnassignedVisitsPopupButtonClick;
 
-            GetUnassignedVisitsPopupFilterTextBox = filteringDialog.FindViewById<EditText>(Resource.Id.GetUnassignedVisitsPopup_AssignmentNameFilter);
+            GetUnassignedVisitsPopupFilterTextBox = filteringView.FindViewById<EditText>(Resource.Id.GetUnassignedVisitsPopup_AssignmentNameFilter);
             StyleHelper.SetSearchStyle(GetUnassignedVisitsPopupFilterTextBox, this);
 
             GetUnassignedVisitsAlertDialog.Show();

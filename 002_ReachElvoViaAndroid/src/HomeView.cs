@@ -24,11 +24,11 @@ namespace Reach.ElvoVia.Android
         {
             // Get the buttons
             var accessRecentInformationButton = FindViewById<Button>(Resource.Id.accessRecentInformationButton);
-            var vistingReportsUploadButton = FindViewById<Button>(Resource.Id.visitResultsUploadButton);
+            var visitResultsUploadButton = FindViewById<Button>(Resource.Id.visitResultsUploadButton);
             var acceptFlexVisitsButton = FindViewById<Button>(Resource.Id.acceptFlexVisitsButton);
 
             StyleHelper.StyleOrange(accessRecentInformationButton, this);
-            StyleHelper.StyleOrange(vistingReportsUploadButton, this);
+            StyleHelper.StyleOrange(visitResultsUploadButton, this);
             StyleHelper.StyleOrange(acceptFlexVisitsButton, this);
 
             // Taller screens get extra space below two of the three buttons.

@@ -227,8 +227,7 @@ namespace Reach.ElvoVia.Android
 						                   null); // SyncManager
 				}
 				
-				CancellationToken cToken = CancellationToken.None;
-				Task.Run(() => supportTasks.PostDeviceFilesToWebserver(errorMessage, stackTrace, cToken));
+				Task.Run(() => supportTasks.PostDeviceFilesToWebserver(errorMessage, stackTrace, CancellationToken.None));
 			}
 		}
 
@@ -282,10 +281,9 @@ namespace Reach.ElvoVia.Android
 		{
 			int pendingIntentId = 123456;
 
-			var app = this;
-			Intent startActivity = new Intent(app, typeof(SplashScreen));
-			PendingIntent pendingIntent = PendingIntent.GetActivity(app, pendingIntentId, startActivity, PendingIntentFlags.CancelCurrent);
-			var mgr = (AlarmManager)app.GetSystemService (Context.AlarmService);
+			Intent startActivity = new Intent(this, typeof(SplashScreen));
+			PendingIntent pendingIntent = PendingIntent.GetActivity(this, pendingIntentId, startActivity, PendingIntentFlags.CancelCurrent);
+			var mgr = (AlarmManager)GetSystemService (Context.AlarmService);
 			mgr.Set(AlarmType.Rtc, Java.Lang.JavaSystem.CurrentTimeMillis() + 200, pendingIntent);
 
 			Java.Lang.JavaSystem.Exit(0);

@@ -209,12 +209,12 @@ namespace Reach.ElvoVia.Android
                 {
                     // The refresh callback holds on to this exact controller, so a refresh redraws
                     // it with its current state and does not build a new one.
-                    _currentlyRenderedQuestionController.RefreshDisplay = new Action(() => RenderQuestion(currentController));
+                    _currentlyRenderedQuestionController.RefreshDisplay = () => RenderQuestion(currentController);
                 }
             }
 
             LinearLayout content = new LinearLayout(this) { Orientation = Orientation.Vertical };
-            LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(-1, -1);
+            LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent);
             content.LayoutParameters = layoutParams;
 
             content.SetBackgroundDrawable(MainApp.Current.BackgroundImage);
@@ -237,8 +237,7 @@ namespace Reach.ElvoVia.Android
                         // A control whose content method returns something other than a
                         // LinearLayout adds nothing; its photo content is looked up only when the
                         // main content was added.
-                        object linearLayoutResult = method.Invoke(_currentlyRenderedQuestionController.SurveyItemControl, Type.EmptyTypes);
-                        LinearLayout linearLayout = linearLayoutResult as LinearLayout;
+                        LinearLayout linearLayout = method.Invoke(_currentlyRenderedQuestionController.SurveyItemControl, Type.EmptyTypes) as LinearLayout;
 
                         if (linearLayout != null)
                         {
@@ -246,8 +245,7 @@ namespace Reach.ElvoVia.Android
                             MethodInfo photoMethod = controlType.GetMethod(GetPhotoContentMethod);
                             if (photoMethod != null)
                             {
-                                var photoLayoutResult = photoMethod.Invoke(_currentlyRenderedQuestionController.SurveyItemControl, Type.EmptyTypes);
-                                LinearLayout photoLayout = photoLayoutResult as LinearLayout;
+                                LinearLayout photoLayout = photoMethod.Invoke(_currentlyRenderedQuestionController.SurveyItemControl, Type.EmptyTypes) as LinearLayout;
                                 if (photoLayout != null)
                                 {
                                     content.AddView(photoLayout);
@@ -285,7 +283,7 @@ namespace Reach.ElvoVia.Android
             // added first, then Start, then Next.
             int largerButtonFontSize = 14;
             StyleHelper.StylePurple(navigateStartButton, this, largerButtonFontSize, true);
-            LinearLayout.LayoutParams navigateStartLayoutParams = new LinearLayout.LayoutParams(-2, -2)
+            LinearLayout.LayoutParams navigateStartLayoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent)
             {
                 Weight = 1,
                 LeftMargin = RenderingHelper.ConvertDpToPixels(10),
@@ -294,7 +292,7 @@ namespace Reach.ElvoVia.Android
             navigateStartButton.LayoutParameters = navigateStartLayoutParams;
 
             StyleHelper.StylePurple(navigatePreviousButton, this, largerButtonFontSize, true);
-            LinearLayout.LayoutParams navigatePreviousLayoutParams = new LinearLayout.LayoutParams(-2, -2)
+            LinearLayout.LayoutParams navigatePreviousLayoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent)
             {
                 Weight = 1,
                 LeftMargin = RenderingHelper.ConvertDpToPixels(10),
@@ -302,7 +300,7 @@ namespace Reach.ElvoVia.Android
             navigatePreviousButton.LayoutParameters = navigatePreviousLayoutParams;
 
             StyleHelper.StylePurple(navigateNextButton, this, largerButtonFontSize, true);
-            LinearLayout.LayoutParams navigateNextLayoutParams = new LinearLayout.LayoutParams(-2, -2)
+            LinearLayout.LayoutParams navigateNextLayoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent)
             {
                 Weight = 1,
                 RightMargin = RenderingHelper.ConvertDpToPixels(10),
@@ -311,7 +309,7 @@ namespace Reach.ElvoVia.Android
 
             // Buttonbar.
             LinearLayout buttonBar = new LinearLayout(this) { Orientation = Orientation.Horizontal };
-            LinearLayout.LayoutParams buttonBarLayoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, -1)
+            LinearLayout.LayoutParams buttonBarLayoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.MatchParent)
             {
                 Gravity = GravityFlags.Bottom,
                 BottomMargin = RenderingHelper.ConvertDpToPixels(10),
@@ -337,7 +335,7 @@ namespace Reach.ElvoVia.Android
             buttonBar.SetPadding(0, RenderingHelper.ConvertDpToPixels(5), 0, RenderingHelper.ConvertDpToPixels(5));
             buttonBar.SetVerticalGravity(GravityFlags.Bottom);
 
-            LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(-1, -1)
+            LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent)
             {
                 Gravity = GravityFlags.Bottom
             };
@@ -512,7 +510,7 @@ namespace Reach.ElvoVia.Android
         {
             // Moves forward and skips hidden questions by calling itself again. Example: with 5
             // questions, 3 and 4 hidden, and position 2, the position ends at 5. Reaching the end
-            // of the group returns NavigateNextSection, and the position stays at the last
+            // of the group returns AboveMaxQuestions, and the position stays at the last
             // question.
             if (SurveyController.CurrentRenderedQuestionPosition < SurveyController.TotalNumberOfSurveyQuestionsInGroup())
             {
@@ -569,7 +567,7 @@ namespace Reach.ElvoVia.Android
         private QuestionNavigation CheckPreviousQuestion()
         {
             // Stops at position 1; there is no question 0 to go back to, so the result is
-            // NavigatePreviousSection.
+            // BeforeFirstQuestion.
             if (SurveyController.CurrentRenderedQuestionPosition > 1)
             {
                 SurveyController.CurrentRenderedQuestionPosition -= 1;

@@ -98,7 +98,7 @@ namespace Reach.ElvoVia.Android
             // The lifecycle manager is added as Android activity callbacks and registered under
             // three interfaces, all sharing one instance.
             var lifetimeMonitor = new DroidLifetimeMonitor(new DroidViewLifecycleManager());
-            MainApp.Current.RegisterActivityLifecycleCallbacks((lifetimeMonitor.LifecycleManager as Application.IActivityLifecycleCallbacks));
+            MainApp.Current.RegisterActivityLifecycleCallbacks(lifetimeMonitor.LifecycleManager);
 
             Mvx.RegisterSingleton<IViewLifecycleManager>(lifetimeMonitor.LifecycleManager);
             Mvx.RegisterSingleton<IDroidViewLifecycleManager>(lifetimeMonitor.LifecycleManager);

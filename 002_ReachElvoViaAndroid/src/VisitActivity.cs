@@ -160,10 +160,9 @@ namespace Reach.ElvoVia.Android
         {
             // Reads a static flag, so the campaign column state is shared by every instance of
             // this screen.
-            var txt = VisitController.ShowCampaignColumn
+            ShowHideCampaignButton.Text = VisitController.ShowCampaignColumn
                 ? Resources.GetString(Resource.String.HideCampaign)
                 : Resources.GetString(Resource.String.ShowCampaign);
-            ShowHideCampaignButton.Text = txt;
         }
     }
 }

@@ -21,18 +21,18 @@ namespace Reach.ElvoVia.Android
             _workInProgressView = layoutInflater.Inflate(Resource.Layout.WorkInProgressScreenLayout, null);
 
             // Use controls from view to allow user to cancel selection
-            var workInProgressDialogBuilder = new AlertDialog.Builder(parentContext).Create();
+            var workInProgressDialog = new AlertDialog.Builder(parentContext).Create();
 
             // Back and outside taps are ignored; the popup closes only through the returned
             // dialog.
-            workInProgressDialogBuilder.SetCancelable(false); //cancel button needed to cancel if not loading
+            workInProgressDialog.SetCancelable(false); //cancel button needed to cancel if not loading
             
             // Use the dialog builder to create the dialog window and display it over current view
-            workInProgressDialogBuilder.SetView(_workInProgressView);
-            workInProgressDialogBuilder.Show();
+            workInProgressDialog.SetView(_workInProgressView);
+            workInProgressDialog.Show();
 
             // Callers must keep this dialog to dismiss it.
-            return workInProgressDialogBuilder;
+            return workInProgressDialog;
         }
 
         public static TextView GetWorkInProgressTitle()

@@ -57,7 +57,7 @@ namespace Reach.ElvoVia.Android.Adapters
             if (view != null && _campaignVisitsViewModels.Count > position)
             {
                 var campaignBriefButton = view.FindViewById<Button>(Resource.Id.CompoundCampaignBriefButton);
-                var declineSelectMembersButton = view.FindViewById<Button>(Resource.Id.CompoundVisitCampaignAcceptDeclineButton);
+                var declineUnassignedVisitsButton = view.FindViewById<Button>(Resource.Id.CompoundVisitCampaignAcceptDeclineButton);
 
                 if (needsSettingUp)
                 {
@@ -65,7 +65,7 @@ namespace Reach.ElvoVia.Android.Adapters
                     // their item through the position tags set below, not through closures.
                     view.Click += RowClicked;
                     campaignBriefButton.Click += CampaignBriefButtonClicked;
-                    declineSelectMembersButton.Click += DeclineUnassignedVisitsButtonClicked;
+                    declineUnassignedVisitsButton.Click += DeclineUnassignedVisitsButtonClicked;
                 }
 
                 // A null view model leaves a recycled row showing the previous campaign's data and
@@ -91,7 +91,7 @@ namespace Reach.ElvoVia.Android.Adapters
                     campaignBriefButton.Visibility = ViewStates.Visible;
                     // Both buttons are reset to visible first because a recycled row may have had
                     // them hidden for an earlier campaign.
-                    declineSelectMembersButton.Visibility = ViewStates.Visible;
+                    declineUnassignedVisitsButton.Visibility = ViewStates.Visible;
 
                     if (string.IsNullOrEmpty(campaignVisitsViewModel.BriefPDF))
                     {
@@ -108,12 +108,12 @@ namespace Reach.ElvoVia.Android.Adapters
                     // campaign, so the button is hidden; any other value shows it.
                     if (campaignVisitsViewModel.UnassignedVisitsDeclined == 1)
                     {
-                        declineSelectMembersButton.Visibility = ViewStates.Gone;
+                        declineUnassignedVisitsButton.Visibility = ViewStates.Gone;
                     }
                     else
                     {
-                        StyleHelper.StylePurple(declineSelectMembersButton, _context, 11, true);
-                        StyleHelper.ChangeWidthIfLargeScreen(declineSelectMembersButton);
+                        StyleHelper.StylePurple(declineUnassignedVisitsButton, _context, 11, true);
+                        StyleHelper.ChangeWidthIfLargeScreen(declineUnassignedVisitsButton);
                     }
 
                     // the button can't find the list item using it's position, but if we assign the position as 
@@ -122,7 +122,7 @@ namespace Reach.ElvoVia.Android.Adapters
                     // Each button keys its tag by its own view id, which must match the key read
                     // back in its click handler.
                     campaignBriefButton.SetTag(Resource.Id.CompoundCampaignBriefButton, position);
-                    declineSelectMembersButton.SetTag(Resource.Id.CompoundVisitCampaignAcceptDeclineButton, position);
+                    declineUnassignedVisitsButton.SetTag(Resource.Id.CompoundVisitCampaignAcceptDeclineButton, position);
                 }
             }
 

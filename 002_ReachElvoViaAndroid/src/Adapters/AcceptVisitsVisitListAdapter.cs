@@ -7,6 +7,7 @@ using Android.Widget;
 using Reach.ElvoVia.Android.Styles;
 using Reach.ElvoVia.Controller;
 using Reach.ElvoVia.Data;
+using Reach.ElvoVia.Enums;
 
 namespace Reach.ElvoVia.Android.Adapters
 {
@@ -101,7 +102,7 @@ namespace Reach.ElvoVia.Android.Adapters
                     // and any other value checks decline.
                     if (visitsViewModel.VisitAccepted != null)
                     {
-                        if (visitsViewModel.VisitAccepted.Value == 1)
+                        if (visitsViewModel.VisitAccepted.Value == (int)VisitAcceptanceStatus.Accepted)
                         {
                             radioButtonAccept.Checked = true;
                         }
@@ -147,11 +148,11 @@ namespace Reach.ElvoVia.Android.Adapters
 
                 if (_visitsViewModels.Count > position)
                 {
-                    VisitsViewModel VisitsViewModel = _visitsViewModels[position];
-                    if (VisitsViewModel != null)
+                    VisitsViewModel visitsViewModel = _visitsViewModels[position];
+                    if (visitsViewModel != null)
                     {
-                        VisitsViewModel.VisitAccepted = 1;
-                        _acceptVisitsVisitController.AcceptVisit(VisitsViewModel.CallfileVisitId);
+                        visitsViewModel.VisitAccepted = (int)VisitAcceptanceStatus.Accepted;
+                        _acceptVisitsVisitController.AcceptVisit(visitsViewModel.CallfileVisitId);
                     }
                 }
             }
@@ -170,11 +171,11 @@ namespace Reach.ElvoVia.Android.Adapters
 
                 if (_visitsViewModels.Count > position)
                 {
-                    VisitsViewModel VisitsViewModel = _visitsViewModels[position];
-                    if (VisitsViewModel != null)
+                    VisitsViewModel visitsViewModel = _visitsViewModels[position];
+                    if (visitsViewModel != null)
                     {
-                        VisitsViewModel.VisitAccepted = -1;
-                        _acceptVisitsVisitController.DeclineVisit(VisitsViewModel.CallfileVisitId);
+                        visitsViewModel.VisitAccepted = (int)VisitAcceptanceStatus.Declined;
+                        _acceptVisitsVisitController.DeclineVisit(visitsViewModel.CallfileVisitId);
                     }
                 }
             }
@@ -190,11 +191,11 @@ namespace Reach.ElvoVia.Android.Adapters
 
                 if (_visitsViewModels.Count > position)
                 {
-                    VisitsViewModel VisitsViewModel = _visitsViewModels[position];
+                    VisitsViewModel visitsViewModel = _visitsViewModels[position];
 
-                    if (VisitsViewModel != null)
+                    if (visitsViewModel != null)
                     {
-                        _acceptVisitsVisitController.ViewOutletAddress(VisitsViewModel.OutletId);
+                        _acceptVisitsVisitController.ViewOutletAddress(visitsViewModel.OutletId);
                     }
                 }
             }

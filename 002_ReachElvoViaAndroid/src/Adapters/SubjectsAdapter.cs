@@ -102,8 +102,7 @@ namespace Reach.ElvoVia.Android.Adapters
             TextView progressCounter = view.FindViewById<TextView>(Resource.Id.textViewProgressCounterDropdown);
             int totalQuestions = item.GetActiveQuestionCount();
             int totalAnswers = item.GetNumberOfAnsweredQuestions();
-            var progressCount = string.Format("{0} / {1}", totalAnswers, totalQuestions);
-            progressCounter.Text = progressCount;
+            progressCounter.Text = string.Format("{0} / {1}", totalAnswers, totalQuestions);
 
             // Both branches set the counter colour because a recycled row keeps the colour of the
             // row it last showed.

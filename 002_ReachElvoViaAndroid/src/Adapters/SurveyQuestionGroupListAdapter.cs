@@ -74,8 +74,7 @@ namespace Reach.ElvoVia.Android.Adapters
                     // show a previous row's error.
                     if (viewModel.FailedValidation)
                     {
-                        string failedValidationMessage = _context.Resources.GetString(Resource.String.Mandatory_Questions_Not_Answered);
-                        answeredMandatoryQuestions.Error = failedValidationMessage;
+                        answeredMandatoryQuestions.Error = _context.Resources.GetString(Resource.String.Mandatory_Questions_Not_Answered);
 
                     }
                     else

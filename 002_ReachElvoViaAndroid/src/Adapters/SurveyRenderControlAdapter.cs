@@ -10,16 +10,16 @@ namespace Reach.ElvoVia.Android.Adapters
   /// </summary>
   public class SurveyRenderControlAdapter : ArrayAdapter<RenderItem>
   {
-    private readonly Context context;
+    private readonly Context _context;
 
-    public SurveyRenderControlAdapter(Context cntext, int textViewResourceId) : base(cntext, textViewResourceId)
+    public SurveyRenderControlAdapter(Context context, int textViewResourceId) : base(context, textViewResourceId)
     {
-    context = cntext;
+    _context = context;
     }
 
-    public SurveyRenderControlAdapter(Context cntext, int textViewResourceId, IList<RenderItem> objects) : base(cntext, textViewResourceId, objects)
+    public SurveyRenderControlAdapter(Context context, int textViewResourceId, IList<RenderItem> objects) : base(context, textViewResourceId, objects)
     {
-    context = cntext;
+    _context = context;
     }
   }
 }

@@ -8,6 +8,7 @@ using Reach.ElvoVia.Android.Styles;
 using Reach.ElvoVia.Controller;
 using Reach.ElvoVia.Data;
 using Reach.ElvoVia.Data.Repos;
+using Reach.ElvoVia.Enums;
 
 namespace Reach.ElvoVia.Android.Adapters
 {
@@ -120,7 +121,7 @@ namespace Reach.ElvoVia.Android.Adapters
 
                     // Both the callfile and the campaign must have status 1 for the visit to be
                     // startable; otherwise the button hides and the disabled text shows.
-                    if (visitsViewModel.CallfileStatusId == 1 && visitsViewModel.CampaignStatusId == 1)
+                    if (visitsViewModel.CallfileStatusId == (int)CallfileStatusCodes.Active && visitsViewModel.CampaignStatusId == (int)CampaignStatusCodes.Active)
                     {
                         // Active
                         callRegimen.Visibility = ViewStates.Gone;

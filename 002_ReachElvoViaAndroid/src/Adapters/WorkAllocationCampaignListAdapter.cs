@@ -127,11 +127,11 @@ namespace Reach.ElvoVia.Android.Adapters
 
                 if (_campaignVisitsViewModels.Count > position)
                 {
-                    CampaignVisitsViewModel CampaignVisitsViewModel = _campaignVisitsViewModels[position];
+                    CampaignVisitsViewModel campaignVisitsViewModel = _campaignVisitsViewModels[position];
 
-                    if (CampaignVisitsViewModel != null)
+                    if (campaignVisitsViewModel != null)
                     {
-                        _workAllocationController.LoadPdf(CampaignVisitsViewModel.BriefPDF);
+                        _workAllocationController.LoadPdf(campaignVisitsViewModel.BriefPDF);
                     }
                 }
             }

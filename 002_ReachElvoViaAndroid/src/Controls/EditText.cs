@@ -1,7 +1,6 @@
 using System;
 using Android.Content;
 using Android.Runtime;
-using Android.Graphics.Drawables;
 using Android.Util;
 
 namespace Reach.ElvoVia.Android.Controls
@@ -69,7 +68,7 @@ namespace Reach.ElvoVia.Android.Controls
                     RequestFocus();
 
                     // A null drawable shows the error text without a custom icon.
-                    SetError(_errorText, (Drawable) null);
+                    SetError(_errorText, null);
 
                     // We also set the xamarin error property to reflect an event change in the rendering of the object
                     Error = _errorText;

@@ -32,11 +32,10 @@ namespace Reach.ElvoVia.Android.Render
             _checkBoxListController = checkBoxListController;
             CreateHeader(SurveyItem.VariantText);
 
-            // Despite its name this is a plain LinearLayout, not a RadioGroup, so several boxes
-            // can be checked at once.
-            var radioGroupLayout = new LinearLayout(SurveyContext) { Orientation = Orientation.Vertical, LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent) };
-            radioGroupLayout.SetBackgroundDrawable(SurveyContext.Resources.GetDrawable(Resource.Drawable.field_tabbg));
-            ((ViewGroup.MarginLayoutParams)radioGroupLayout.LayoutParameters).SetMargins(RenderingHelper.ConvertDpToPixels(30), 0, RenderingHelper.ConvertDpToPixels(10), 0);
+            // A plain LinearLayout, not a RadioGroup, so several boxes can be checked at once.
+            var checkBoxLayout = new LinearLayout(SurveyContext) { Orientation = Orientation.Vertical, LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent) };
+            checkBoxLayout.SetBackgroundDrawable(SurveyContext.Resources.GetDrawable(Resource.Drawable.field_tabbg));
+            ((ViewGroup.MarginLayoutParams)checkBoxLayout.LayoutParameters).SetMargins(RenderingHelper.ConvertDpToPixels(30), 0, RenderingHelper.ConvertDpToPixels(10), 0);
 
             _checkBoxes = new List<CheckBox>();
 
@@ -50,7 +49,7 @@ namespace Reach.ElvoVia.Android.Render
                 checkBox.SetDrawableImageAndStyle(SurveyContext);
                 checkBox.CheckedChange += chk_CheckedChange;
                 _checkBoxes.Add(checkBox);
-                radioGroupLayout.AddView(checkBox);
+                checkBoxLayout.AddView(checkBox);
             }
 
             foreach (var option in dataSource)
@@ -60,9 +59,9 @@ namespace Reach.ElvoVia.Android.Render
                 checkBox.SetDrawableImageAndStyle(SurveyContext);
 
                 _checkBoxes.Add(checkBox);
-                radioGroupLayout.AddView(checkBox);
+                checkBoxLayout.AddView(checkBox);
             }
-            Content.AddView(radioGroupLayout);
+            Content.AddView(checkBoxLayout);
         }
 
         private void chk_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
@@ -95,8 +94,7 @@ namespace Reach.ElvoVia.Android.Render
             // left out while it stays checked. The Not Applicable box is returned with Id "-1".
             foreach (var checkedCheckBox in _checkBoxes.Where(cb => cb.Checked && cb.Enabled))
             {
-                var checkedOption = new RenderItem(checkedCheckBox.Text, checkedCheckBox.Id.ToString());
-                checkedOptions.Add(checkedOption);
+                checkedOptions.Add(new RenderItem(checkedCheckBox.Text, checkedCheckBox.Id.ToString()));
             }
 
             return checkedOptions;

@@ -31,7 +31,7 @@ namespace Reach.ElvoVia.Android.Render
         public override void DisplayFailedValidationMessage(RenderTextBoxFailedValidationTypes failedValidationReason)
         {
             base.DisplayFailedValidationMessage(failedValidationReason);
-            string validationMessage = string.Empty;;
+            string validationMessage = string.Empty;
             switch (failedValidationReason)
             {
                 case RenderTextBoxFailedValidationTypes.ResponseEmpty:

@@ -34,8 +34,7 @@ namespace Reach.ElvoVia.Android.Render
         /// </summary>
         public IRenderedSurveyItem InstantiateNumericRenderer(RenderItem optionSet)
         {
-            var numericRenderer = new GcNumeric(SurveyContext) { SubHeaderRenderItem = optionSet };
-            return numericRenderer;
+            return new GcNumeric(SurveyContext) { SubHeaderRenderItem = optionSet };
         }
 
         public void AddChildContentToControl(IRenderedSurveyItem renderedChildControl)

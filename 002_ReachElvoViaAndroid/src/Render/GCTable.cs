@@ -55,10 +55,6 @@ namespace Reach.ElvoVia.Android.Render
 
         void _subjectsSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
-            var spinner = (Spinner) sender;
-            var item = e.Parent.SelectedItem;
-
-            // Only e.Position is used; the spinner and item locals above are not read.
             _controller.NavigateToSubject(e.Position);
         }
 

@@ -121,8 +121,7 @@ namespace Reach.ElvoVia.Android.Services
             using (var stream = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             using (var reader = new StreamReader(stream))
             {
-                string text = reader.ReadToEnd();
-                return text;
+                return reader.ReadToEnd();
             }
         }
 

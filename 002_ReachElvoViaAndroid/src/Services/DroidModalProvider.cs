@@ -13,12 +13,12 @@ namespace Reach.ElvoVia.Android.Services
     /// </summary>
     public class DroidModalProvider : IModalProvider
     {
-        private IDroidViewLifecycleManager _ViewLifeCycleManger;
+        private IDroidViewLifecycleManager _ViewLifecycleManager;
         private readonly ISupportTasks _SupportTasks;
 
-        public DroidModalProvider(IDroidViewLifecycleManager viewLifeCycleManger, ISupportTasks supportTasks)
+        public DroidModalProvider(IDroidViewLifecycleManager viewLifecycleManager, ISupportTasks supportTasks)
         {
-            _ViewLifeCycleManger = viewLifeCycleManger;
+            _ViewLifecycleManager = viewLifecycleManager;
             _SupportTasks = supportTasks;
         }
 
@@ -29,9 +29,9 @@ namespace Reach.ElvoVia.Android.Services
         /// </summary>
         public IBusyModal GetBusyModal(string title = "", Action onCancel = null, bool showProgressBar = false, string progressText = "")
         {
-            Activity currentActivity = _ViewLifeCycleManger.GetCurrentActivity();
+            Activity currentActivity = _ViewLifecycleManager.GetCurrentActivity();
 
-            DroidBusyModal modal = new DroidBusyModal(currentActivity, _ViewLifeCycleManger);
+            DroidBusyModal modal = new DroidBusyModal(currentActivity, _ViewLifecycleManager);
             modal.TitleText = title;
 
             // A given callback replaces the default command, which only closes the modal.
@@ -54,7 +54,7 @@ namespace Reach.ElvoVia.Android.Services
         public IAlertModal GetAlertModal(string messageText = "", Action onOk = null)
         {
             // Without onOk, OK only closes the alert.
-            Activity currentActivity = _ViewLifeCycleManger.GetCurrentActivity();
+            Activity currentActivity = _ViewLifecycleManager.GetCurrentActivity();
 
             DroidAlertModal modal = new DroidAlertModal(currentActivity, currentActivity.LayoutInflater, messageText);
 
@@ -74,7 +74,7 @@ namespace Reach.ElvoVia.Android.Services
         /// </summary>
         public IYesNoModal GetYesNoModal(string messageText = "", Action onYes = null, Action onNo = null, string yesButtonText = "", string noButtonText = "")
         {
-            Activity currentActivity = _ViewLifeCycleManger.GetCurrentActivity();
+            Activity currentActivity = _ViewLifecycleManager.GetCurrentActivity();
 
             DroidYesNoModal modal = new DroidYesNoModal(currentActivity, messageText, yesButtonText, noButtonText);
 
@@ -103,7 +103,7 @@ namespace Reach.ElvoVia.Android.Services
         /// </summary>
         public IOnErrorModal GetOnErrorModal(string messageText, string errorMessage, string stackTrace, Action onOk = null, Action onUploadErrorDetail = null)
         {
-            Activity currentActivity = _ViewLifeCycleManger.GetCurrentActivity();
+            Activity currentActivity = _ViewLifecycleManager.GetCurrentActivity();
 
             DroidOnErrorModal modal = new DroidOnErrorModal(_SupportTasks, currentActivity, messageText);
 

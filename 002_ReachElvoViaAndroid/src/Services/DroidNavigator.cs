@@ -70,9 +70,9 @@ namespace Reach.ElvoVia.Android.Services
 
         public void LoadWorkAllocationScreen()
         {
-            Intent workAllocationActivty = new Intent(_ParentContext, typeof(WorkAllocationActivity));
-            workAllocationActivty.AddFlags(ActivityFlags.ClearTop);
-            _ParentContext.StartActivity(workAllocationActivty);
+            Intent workAllocationScreen = new Intent(_ParentContext, typeof(WorkAllocationActivity));
+            workAllocationScreen.AddFlags(ActivityFlags.ClearTop);
+            _ParentContext.StartActivity(workAllocationScreen);
         }
 
         #endregion

@@ -97,8 +97,7 @@ namespace Reach.ElvoVia.Android.Services
                 // The back stack entry is named after the fragment's type.
                 transaction.AddToBackStack(fragment.GetType().Name);
             }
-            var fragmentDroid = fragment.ToFragment();
-            transaction.Replace(_contentFrameResourceId, fragmentDroid).Commit();
+            transaction.Replace(_contentFrameResourceId, fragment.ToFragment()).Commit();
         }
 
         public override void Close(IMvxViewModel viewModel)

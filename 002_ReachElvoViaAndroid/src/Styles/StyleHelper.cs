@@ -140,12 +140,12 @@ namespace Reach.ElvoVia.Android.Styles
 
         public static void AnimateTransparency(this View view, float fromAlpha, float toAlpha)
         {
-            var growAndShrink = new global::Android.Views.Animations.AlphaAnimation(fromAlpha, toAlpha);
-            growAndShrink.Duration = 1000;
+            var alphaAnimation = new global::Android.Views.Animations.AlphaAnimation(fromAlpha, toAlpha);
+            alphaAnimation.Duration = 1000;
             // FillAfter keeps the final alpha after the one second animation ends.
-            growAndShrink.FillAfter = true;
+            alphaAnimation.FillAfter = true;
 
-            view.StartAnimation((growAndShrink));
+            view.StartAnimation(alphaAnimation);
         }
 
         public static Drawable ConvertDrawableToGrayScale(Drawable drawable)
