@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cirrious.CrossCore;
-using Reach.ElvoVia.Android.Repos.SqlLite;
+using Reach.ElvoVia.Android.Repos.SQLite;
 using Reach.ElvoVia.Android.Services;
 using Reach.ElvoVia.Contracts;
 using Reach.ElvoVia.Contracts.Repos;
@@ -24,14 +24,14 @@ namespace Reach.ElvoVia.Tests
         /// Upgrades a database file in a new temporary folder (twice: the second run must find nothing to do)
         /// and registers it for the repositories.
         /// </summary>
-        private static SqlLiteDatabase NewDatabase()
+        private static SQLiteDatabase NewDatabase()
         {
             var errors = new List<string>();
             var logger = Fake.Of<ILogger>(new Dictionary<string, Func<object[], object>>
                 { { "WriteError", a => { errors.Add(string.Format((string)a[0], (object[])a[1])); return null; } } });
             var path = Path.Combine(Directory.CreateTempSubdirectory("elvovia").FullName, "elvovia.db3");
             Assert.True(new DatabaseUpgrader(logger).TryUpgrade(path) && new DatabaseUpgrader(logger).TryUpgrade(path), string.Join("\n", errors));
-            var db = new SqlLiteDatabase(path);
+            var db = new SQLiteDatabase(path);
             Mvx.RegisterSingleton<ISqlDatabase>(db);
             Mvx.RegisterSingleton<IApplicationSettingsData>(new ApplicationSettingsData());
             Mvx.RegisterSingleton<IServerData>(new ServerData());

@@ -9,7 +9,7 @@ using Reach.ElvoVia.Android.Bindings;
 using Reach.ElvoVia.Android.Services;
 using Reach.ElvoVia.Contracts;
 using Reach.ElvoVia.Contracts.Repos;
-using Reach.ElvoVia.Android.Repos.SqlLite;
+using Reach.ElvoVia.Android.Repos.SQLite;
 using Cirrious.MvvmCross.Binding.Bindings.Target.Construction;
 using Serilog;
 using Serilog.Sinks.RollingFileAlternate;
@@ -66,7 +66,7 @@ namespace Reach.ElvoVia.Android
 
                 Mvx.LazyConstructAndRegisterSingleton<IFileSystem, DroidFileSystem>();
                 Mvx.LazyConstructAndRegisterSingleton<IDatabaseUpgrader, DatabaseUpgrader>();
-                Mvx.LazyConstructAndRegisterSingleton<ISqlDatabase>(() => new SqlLiteDatabase(storagePathProvider.DbFilePath));
+                Mvx.LazyConstructAndRegisterSingleton<ISqlDatabase>(() => new SQLiteDatabase(storagePathProvider.DbFilePath));
 
                 // The current application instance must exist here, as the push manager and
                 // navigator are built from it.

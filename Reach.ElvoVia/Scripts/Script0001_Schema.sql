@@ -1,5 +1,5 @@
 -- The device database: one table for each model the repositories in src/Data/Repos read and write.
--- Columns are the models' stored properties; DateTime is TEXT (SqlLiteDatabase stores it as text), bool is INTEGER.
+-- Columns are the models' stored properties; DateTime is TEXT (SQLiteDatabase stores it as text), bool is INTEGER.
 CREATE TABLE Server (Id INTEGER PRIMARY KEY, Name TEXT, SyncUrl TEXT);
 
 CREATE TABLE ApplicationSettings (Id INTEGER PRIMARY KEY, GcmSenderId TEXT, ServerId INTEGER, GcmRegistrationId TEXT);

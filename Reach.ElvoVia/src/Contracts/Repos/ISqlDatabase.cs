@@ -4,7 +4,7 @@ using System.Linq.Expressions;
 
 namespace Reach.ElvoVia.Contracts.Repos {
 	/// <summary>
-	/// The device database; the members without a body in SqlLiteDatabase come from SQLiteConnection.
+	/// The device database; the members without a body in SQLiteDatabase come from SQLiteConnection.
 	/// </summary>
 	public interface ISqlDatabase : IDisposable {
 		T Get<T>(int id) where T : IModelObject, new();

@@ -5,13 +5,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 
-namespace Reach.ElvoVia.Android.Repos.SqlLite
+namespace Reach.ElvoVia.Android.Repos.SQLite
 {
     /// <summary>
     /// One static lock serialises access across every instance of this class, not just within one
     /// connection.
     /// </summary>
-    public class SqlLiteDatabase : SQLiteConnection, Reach.ElvoVia.Contracts.Repos.ISqlDatabase, IDisposable
+    public class SQLiteDatabase : SQLiteConnection, Reach.ElvoVia.Contracts.Repos.ISqlDatabase, IDisposable
     {
         private static readonly object synObj = new object();
 
@@ -19,7 +19,7 @@ namespace Reach.ElvoVia.Android.Repos.SqlLite
         /// With storeDateTimeAsTicks false, DateTime values are stored as text rather than tick
         /// counts. Rows already written depend on this setting.
         /// </summary>
-        public SqlLiteDatabase(string path) : base(path, storeDateTimeAsTicks: false)
+        public SQLiteDatabase(string path) : base(path, storeDateTimeAsTicks: false)
         { }
 
         public T Get<T>(int id)
@@ -116,7 +116,7 @@ namespace Reach.ElvoVia.Android.Repos.SqlLite
             // instance.
             Close();
             Dispose();
-            return new SqlLiteDatabase(dbFilePath);
+            return new SQLiteDatabase(dbFilePath);
         }
     }
 }
