@@ -35,9 +35,9 @@ namespace Reach.ElvoVia.Tests
             get
             {
                 for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-                    if (Directory.Exists(Path.Combine(dir.FullName, "002_ReachElvoViaAndroid")))
-                        return Path.Combine(dir.FullName, "002_ReachElvoViaAndroid");
-                throw new DirectoryNotFoundException("002_ReachElvoViaAndroid");
+                    if (Directory.Exists(Path.Combine(dir.FullName, "Reach.ElvoVia.Android")))
+                        return Path.Combine(dir.FullName, "Reach.ElvoVia.Android");
+                throw new DirectoryNotFoundException("Reach.ElvoVia.Android");
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Acr.DeviceInfo: the device details read by 001 (SyncViewModel, RegisterDeviceSyncTask).
+// Stand-in for Acr.DeviceInfo: the device details read by the core (SyncViewModel, RegisterDeviceSyncTask).
 namespace Acr.DeviceInfo
 {
     public interface IHardware

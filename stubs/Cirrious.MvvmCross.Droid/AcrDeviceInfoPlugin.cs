@@ -1,5 +1,5 @@
 // Stand-in for the Acr DeviceInfo MvvmCross plugin (Acr.MvvmCross.Plugins.DeviceInfo and its .Droid part): the
-// plugin loader that registers Acr.DeviceInfo's IHardware, run by the app's DeviceInfoPluginBootstrap (002).
+// plugin loader that registers Acr.DeviceInfo's IHardware, run by the app's DeviceInfoPluginBootstrap (Reach.ElvoVia.Android).
 using Acr.DeviceInfo;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Plugins;

@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross 3 Android bindings: small replacement of binding inflation (views with local:MvxBind
 // bound to the owner's DataContext), Android target bindings (view properties, Click to a command), MvxSpinner with
-// item templates, and the Visibility plugin's converters; used by the app's layouts and views (002).
+// item templates, and the Visibility plugin's converters; used by the app's layouts and views (Reach.ElvoVia.Android).
 using System;
 using System.Collections;
 using System.Collections.Generic;

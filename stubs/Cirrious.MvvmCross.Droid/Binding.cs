@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross 3 data binding: small replacement of binding descriptions (the Swiss "MvxBind" text and
 // fluent binding sets), source paths watched through INotifyPropertyChanged, target bindings and their factory
-// registry, and value converters found by name; used by the Android part and the app's layouts (002).
+// registry, and value converters found by name; used by the Android part and the app's layouts (Reach.ElvoVia.Android).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

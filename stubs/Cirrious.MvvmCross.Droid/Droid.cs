@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross 3 on Android: small replacement of the setup run by the splash activity, the activity and
 // fragment bases (view model loading, binding inflation, lifetime calls), the view presenter, the view lookup
-// (view model -> activity) and the request carried in intents; used by the Android app (002).
+// (view model -> activity) and the request carried in intents; used by the Android app (Reach.ElvoVia.Android).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 // Stand-in for MvvmCross 3 CrossCore: small replacement of the IoC container (Mvx), main-thread dispatch,
-// value converters and plugin bootstrap used by the core (001) and the Android app (002).
+// value converters and plugin bootstrap used by the core (Reach.ElvoVia) and the Android app (Reach.ElvoVia.Android).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross 3 view models: small replacement of view-model bases, navigation requests, the
 // view-model loader (construct -> Init -> InitFromBundle -> ReloadFromBundle -> Start), commands and
-// application/app-start types used by the core (001) and the Android app (002).
+// application/app-start types used by the core (Reach.ElvoVia) and the Android app (Reach.ElvoVia.Android).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

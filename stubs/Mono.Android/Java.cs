@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Android's Java.* bindings: the few Java types the app in 002 uses (Object, String, Exception, JavaSystem, File, reflection).
+// Stand-in for Xamarin.Android's Java.* bindings: the few Java types the app in Reach.ElvoVia.Android uses (Object, String, Exception, JavaSystem, File, reflection).
 using System;
 using System.Reflection;
 using System.Threading;

@@ -1,4 +1,4 @@
-// Stand-in for RestSharp.Portable 2.x: the interfaces used by 001 Services/RestApi.cs (and the app's
+// Stand-in for RestSharp.Portable 2.x: the interfaces used by Reach.ElvoVia's Services/RestApi.cs (and the app's
 // RestSharpHttpClientFactory / RestApiBasicAuthenticator), over System.Net.Http and Newtonsoft.Json.
 using System.Collections.Generic;
 using System.Net;

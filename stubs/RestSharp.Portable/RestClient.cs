@@ -1,4 +1,4 @@
-// Stand-in for RestSharp.Portable 2.x: RestClient over System.Net.Http.HttpClient, as used by 001 Services/RestApi.cs.
+// Stand-in for RestSharp.Portable 2.x: RestClient over System.Net.Http.HttpClient, as used by Reach.ElvoVia's Services/RestApi.cs.
 // Transport failures come out wrapped in an AggregateException (RestApi.HandleAggregateException looks inside it).
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for RestSharp.Portable 2.x: a request (resource, method, query parameters, JSON body) as built by 001 Services/RestApi.cs.
+// Stand-in for RestSharp.Portable 2.x: a request (resource, method, query parameters, JSON body) as built by Reach.ElvoVia's Services/RestApi.cs.
 using System.Collections.Generic;
 using System.Net.Http;
 using RestSharp.Portable.Serializers;

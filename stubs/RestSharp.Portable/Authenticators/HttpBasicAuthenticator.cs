@@ -1,5 +1,5 @@
 // Stand-in for RestSharp.Portable 2.x: HTTP Basic authentication, asking a callback for the credential on every request
-// (no header when it gives null); a base for 001's RestApiBasicAuthenticator.
+// (no header when it gives null); a base for the core's RestApiBasicAuthenticator.
 using System;
 using System.Net;
 using System.Net.Http;

@@ -1,4 +1,4 @@
-// Stand-in for RestSharp.Portable 2.x: the default HttpClient factory (a plain HttpClientHandler); 001 Services/RestApi.cs falls back to it.
+// Stand-in for RestSharp.Portable 2.x: the default HttpClient factory (a plain HttpClientHandler); Reach.ElvoVia's Services/RestApi.cs falls back to it.
 using System.Net.Http;
 
 namespace RestSharp.Portable.HttpClientImpl

@@ -1,4 +1,4 @@
-// Stand-in for RestSharp.Portable 2.x: JSON (de)serialiser over Newtonsoft.Json; 001 Sync/ReachJsonNetSerializer.cs overrides ConfigureSerializer.
+// Stand-in for RestSharp.Portable 2.x: JSON (de)serialiser over Newtonsoft.Json; Reach.ElvoVia's Sync/ReachJsonNetSerializer.cs overrides ConfigureSerializer.
 using System.IO;
 
 namespace RestSharp.Portable.Serializers
